@@ -1,0 +1,9 @@
+namespace Aldavo.Cache
+{
+    public enum ECacheItemPriority
+    {
+        Low = 0,
+        Normal = 1,
+        high = 2
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Aldavo.Cache.Scavenge
+{
+    public interface IScavengerAlgorithm
+    {
+        Dictionary<string, CacheItem> GetItemsToBeRemoved();
+    }
+}

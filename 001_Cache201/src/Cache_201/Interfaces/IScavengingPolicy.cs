@@ -1,0 +1,7 @@
+namespace Aldavo.Cache.Scavenge
+{
+    public interface IScavengingPolicy 
+    {
+        bool IsScavengingNeeded(Cache cache);
+    }
+}

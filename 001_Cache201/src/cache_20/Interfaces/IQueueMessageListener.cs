@@ -1,0 +1,9 @@
+using System;
+
+namespace Aldavo.Cache
+{
+    public interface IQueueMessageListener
+    {
+        void HandleQueueMessage(Object objMessage);
+    }
+}

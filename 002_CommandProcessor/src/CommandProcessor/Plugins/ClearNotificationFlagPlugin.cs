@@ -1,0 +1,23 @@
+using Aldavo.Common.Queueing;
+using Common;
+
+namespace Engine.CommandProcessor.Plugins
+{
+    public class ClearNotificationFlagPlugin : BaseCommandPlugin
+    {
+        public ClearNotificationFlagPlugin()
+            : base(ECommandNumber.PART_CMD_CLEAR_NOTIFY_FLAG)
+        {
+        }
+
+        public override void ProcessRequest(CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.EngineEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+
+        public override void ProcessorResponse(CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.UIEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+    }
+}

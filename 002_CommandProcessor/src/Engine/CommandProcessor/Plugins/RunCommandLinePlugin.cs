@@ -1,0 +1,21 @@
+using Common;
+using Aldavo.Common.Queueing;
+
+namespace Engine.CommandProcessor.Plugins
+{
+    public class RunCommandLinePlugin : BaseCommandPlugin
+    {
+        public RunCommandLinePlugin() : base(ECommandNumber.RunCommandLine)
+        {
+        }
+
+        public override void ProcessRequest(CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.EngineEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+
+        public override void ProcessorResponse(CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+        }
+    }
+}

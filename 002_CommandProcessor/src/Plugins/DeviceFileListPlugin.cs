@@ -1,0 +1,30 @@
+using Aldavo.Common.Queueing;
+using Common;
+using Common.Generic;
+
+namespace Engine.CommandProcessor.Plugins
+{
+    public class DeviceFileListPlugin : BaseCommandPlugin
+    {
+        public DeviceFileListPlugin()
+            : base(ECommandNumber.GetDeviceFileList)
+        {
+        }
+
+        #region ICommandPlugin Members
+
+        public override void ProcessRequest(
+            CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.PhoneCommEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+
+        public override void ProcessorResponse(
+            CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.UIEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+
+        #endregion
+    }
+}

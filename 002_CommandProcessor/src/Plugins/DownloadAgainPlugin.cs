@@ -1,0 +1,30 @@
+using Aldavo.Common.Queueing;
+using Common;
+using Common.Generic;
+
+namespace Engine.CommandProcessor.Plugins
+{
+    public class DownloadAgainPlugin : BaseCommandPlugin
+    {
+        public DownloadAgainPlugin()
+            : base(ECommandNumber.DownloadItem)
+        {
+        }
+
+        #region ICommandPlugin Members
+
+        public override void ProcessRequest(
+            CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.EngineEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+
+        public override void ProcessorResponse(
+            CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.UIEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,24 @@
+using Common;
+using Aldavo.Common.Queueing;
+
+namespace Engine.CommandProcessor.Plugins
+{
+	class MakeSearchPlugin : BaseCommandPlugin
+	{
+        public MakeSearchPlugin()
+            : base(ECommandNumber.MakeSearch)
+        {
+        }
+
+        public override void ProcessRequest(CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.ServerCommEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+
+        public override void ProcessorResponse(CommandItem cmdItem, IEngineDispatcher engineDispatcher, ISettings settings)
+        {
+            engineDispatcher.UIEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+            engineDispatcher.EngineEvent.DispatchCommand(cmdItem, engineDispatcher.EngineInstance, settings);
+        }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Common.DataTypes.PurchaseSync
+{
+    public class KeyNotFound : Exception
+    {
+        public KeyNotFound() : base() { }
+    }
+}

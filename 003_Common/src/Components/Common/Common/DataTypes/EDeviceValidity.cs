@@ -1,0 +1,15 @@
+namespace Aldavo.Common.DataTypes
+{
+    #region Enumerations
+    /// <summary>
+    /// Client definitions enumeration.
+    /// </summary>
+    public enum EDeviceValidity
+    {
+        // Definitions for the compatibility report.
+        Compatible = 1,                         /**< Compatible.*/
+        NeedToConfirm = 2,                      /**< Need to confirm.*/
+        Incompatible = 3,                       /**< Incompatible.*/
+    };
+    #endregion
+}

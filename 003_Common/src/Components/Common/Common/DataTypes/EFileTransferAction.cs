@@ -1,0 +1,14 @@
+namespace Aldavo.Common.DataTypes
+{
+    /// <summary>
+    /// Defines something that should be performed automatically when file is downloaded.
+    /// </summary>
+    public enum EFileTransferAction
+    {
+        CopyOnly = 0,                           /** Just copies files. */
+        Install = 1,                            /** Launch install application. */
+        SetWallPaper = 2,                       /** Set wallpaper. **/
+        SetRingTone = 3,                        /** Set ringtone. **/
+        SetTheme = 4                            /** Set theme. **/
+    }
+}

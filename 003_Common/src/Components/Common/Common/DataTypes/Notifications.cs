@@ -1,0 +1,28 @@
+using System;
+
+namespace Aldavo.Common.DataTypes
+{
+    /// <summary>
+    /// Ways a notification can be shown to the user.
+    /// </summary>
+    [Flags]
+    public enum NotificationForum : ulong
+    {
+        Panel = 1,
+        MessageBox = 2,
+        YesNoMessageBox = 4,
+        MessageBoxWithAction = 8
+    }
+
+    /// <summary>
+    /// Severity of a notification message.
+    /// </summary>
+    public enum NotificationMessageType
+    {
+        Information = 0,
+        Notification = 1,
+        Warning = 2,
+        Error = 3,
+        Debug = 4
+    }
+}

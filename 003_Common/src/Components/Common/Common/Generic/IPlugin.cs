@@ -1,0 +1,7 @@
+namespace Common.Generic
+{
+    public interface IPlugin<TKey>
+    {
+        TKey Key { get; }
+    }
+}

@@ -1,0 +1,133 @@
+namespace Aldavo.Common.Queueing
+{
+    /// <summary>
+    /// Command numbers exchanged between the engines.
+    /// </summary>
+    public enum ECommandNumber : ulong
+    {
+        // Init flow
+        AllCreated              = 1,
+
+        // From UI
+        UIInitialized           = 2,
+        CreateDevice            = 3,
+        GetDeviceList           = 4,
+        GetActiveDevice         = 5,
+        SetActiveDevice         = 6,
+        RemoveDevice            = 7,
+        GetDeviceFileList       = 8,
+        GetDevicePaths          = 9,  // to device engine
+        GetDeviceApplicationList= 10,
+        GetDeviceMemoryStatus   = 11,
+
+        // to device engine
+        
+        UninstallApplication    = 12, 
+        
+        // to sms sending engine
+        SendSMS                 = 13,
+
+        // to purchase history engine
+        PurchaseHistorySyncNtf  = 14,
+        PurchaseHistoryItemUpdated = 15,
+        QueryPurchaseHistory    = 16,
+        ReceivePurchaseHistory  = 17,
+        // now sent to PHE from GCW after ReceivePurchaseHistory has finished
+        SendPurchaseHistory     = 18,
+        SyncDevice              = 19,
+        AddPurchaseToHistory    = 20, 
+
+        // file engine to PHE notifications
+        PurchaseDownloadCompleted = 21,
+        DependencyDownloadCompleted = 22,
+        MultipleFilesItemDownloadCompleted = 23,
+
+        // to platform engine
+        ClientUpdate            = 24,
+        DownloadDRM             = 25,
+        SetWallpaper            = 26,
+        SetRingtone             = 27,
+        SetTheme                = 28,
+        SetFriendlyName         = 29,
+        GetClientInfo           = 30,
+        GetDeviceInfo           = 31,
+        GetVersionInfo          = 32,
+        GetNetworkInfo          = 33,
+        GetDeviceModel          = 34,
+
+        // From Device engine
+        DeviceListUpdatedNtf    = 35,
+        DeviceAddedNtf          = 36,
+        DeviceRemovedNtf        = 37,
+        DeviceUpdatedNtf        = 38,
+        DeviceProgressNtf       = 39,
+        // Device discovery
+        EnumeratingConnectedDevicesNtf = 40,          // Enumerating connected devices.
+        EnumeratingKnownDevicesNtf = 41,              // Enumerating known devices.
+        EnumeratingDevicesDoneNtf = 42,               // Device enumeration completed.
+        ProtocolMessageNtf       = 43,                // Send dev connection protocol message.
+                
+        // propegate down from UI. 
+        DownloadAgain           = 44,
+        Manage                  = 45,
+        
+        // From notification service
+        AddNewItemNotification  = 46,
+        UpdateNotificationItem  = 47,
+        ClearNotificationFlag   = 48,
+
+        // from UI 
+        DeletePCFile            = 49,  // to file engine
+        
+        // to Server engine
+        SCGetCatalogs           = 50,
+        SCBrowsePCClientConfigurations=51,
+        SCMakeSearch            =52,
+        SCManageSubscriptions   =53,
+        SCBrowseCatalogChildNodes=54,
+        SCGetPaymentMethods     =55,
+        SCMakePayment           =56,
+
+        // from UI
+        Download                =57,
+
+        //to server engine
+        SCGetDownloadingStatus  =58,
+
+        // Favorites
+        GetFavorites = 59,             // From UI to Server Engine
+        AddFavorite = 60,              // From (UI | Server Engine) to (Server Engine | UI)
+        RemoveFavorite = 61,           // From UI to Server Engine
+        UpdateFavorite = 62,           // From (UI | Server Engine) to (Server Engine | UI)
+        FavoritesUpdated = 63,         // From (UI | Server Engine) to (Server Engine | UI)
+
+        //HTTP File Transfer
+        TransferFile = 64,   // file engine
+		TransferDependencyItem = 65,  // file engine to file engine, contains dependent Items to be transfered
+		TransferMultipleFilesItem = 66, 
+        // file operation
+        DeleteFile           = 67,  // from UI to file engine
+
+        //Send target mobiole notifications
+        SendNotificationMessageNtf = 68,  // to Notification service
+
+        //Settings
+        SaveSettings = 69, // From CMD_HANDLER to Settings
+        SettingsChanged = 70, // From Settings to plugins
+
+        // Cookie Syncronization related.
+        HTTPCookiesReceived             = 71,
+        PreminetCookiesReceived         = 72,
+        UpdateBrowsers                  = 73,
+        UpdatePreminetCookies           = 74,
+        // Win Mobile / Hosted mode functions
+        RunCommandLine = 75,
+        ClearCache = 76,
+        SendInstallNotify = 77,
+        // Platform Engine (To avoid brutal crashes -> reboot) 
+        Shutdown = 78,
+        
+        // Quit command
+        Quit = 79,
+    };
+}

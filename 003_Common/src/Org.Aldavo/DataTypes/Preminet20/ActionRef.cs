@@ -1,0 +1,13 @@
+using System;
+using Aldavo.Common.DataTypes.Configuration10;
+
+namespace Aldavo.Common.DataTypes.Preminet20
+{
+    /// <summary>
+    /// Action reference
+    /// </summary>
+    [Serializable]
+    public class ActionRef : EntityRef
+    {
+    }
+}

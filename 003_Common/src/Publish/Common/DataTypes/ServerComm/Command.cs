@@ -1,0 +1,24 @@
+using System;
+using Aldavo.Common.DataTypes;
+
+namespace Common
+{
+    /// <summary>
+    /// callback that is fired if the task is completed
+    /// </summary>
+    /// <param name="result"></param>
+    public delegate void DownloadCompletedHandler(object sender, Byte[] result, Object userData);
+
+    public enum EDownloadStatus : int
+    {
+        OK,
+        Cancelled,
+        Failed,
+        PostProcessFailed,
+        NotStarted,
+        Started,
+        Interrupted,
+        RenameFailure
+    }
+
+}

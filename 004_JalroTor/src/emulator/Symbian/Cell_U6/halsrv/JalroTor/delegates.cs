@@ -1,0 +1,57 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Aldavo.Common;
+using Common;
+
+namespace JalroTor
+{
+    public delegate void VirtualSizeChanged(object sender, int virtualWidth, int virtualHeight);
+    public delegate void VirtualPositionChanged(int virtualX, int virtualY);
+    public delegate AldavoError ActiveTabpageChanged(ButtonId id);
+    public delegate AldavoError ActiveItemChangedEvent(ButtonId id);
+    public delegate void ActiveStatusChanged(object sender, bool isActive);
+    public delegate void VirtualMouseMove(int vCursorX, int vCursorY);
+    public delegate void VirtualMouseEnter(int vCursorX, int vCursorY);
+    public delegate void VirtualMouseLeave(int vCursorX, int vCursorY);
+    public delegate void VirtualMouseDown(int vCursorX, int vCursorY);
+    public delegate void VirtualMouseUp(int vCursorX, int vCursorY);
+    public delegate void ObjectStateChanged(ObjectState state, Rectangle rcUpdate);
+    public delegate void Expanded(Common.DataTypes.Preminet20.CatalogNode nodeExpanded, SkinNodeGroup nodeGroup);
+    public delegate void Expanding(VirtualNode nodeExpanding);
+    public delegate void Collapsing(VirtualNode nodeCollapsing);
+    public delegate void Collapsed(VirtualNode nodeCollapsed);
+    public delegate void NodeCollapsed(int extractCollapsedHeight);
+    public delegate void NodeExpanded(int addExpandedHeight);
+    public delegate void PositionChanged(int positionX, int positionY);
+    public delegate void Command(object sender, CommandItem cmdItem);
+    public delegate AldavoError SkinButtonClicked(object sender, CmdObject cmdObject, object data);
+    public delegate AldavoError SkinTextPanelClicked(object sender, CmdObject cmdObject, object data);
+    public delegate void PanelFocused();
+    public delegate void TreeConstructComplete(SkinNodeGroup tree);
+    public delegate void Sort(string itemId, int columnIndex);
+    public delegate void NodeExpanding(VirtualNode nodeExpanding);
+    public delegate void NodeCollapsing(VirtualNode nodeCollapsing);
+    public delegate void LeafSelected(VirtualNode nodeSelected);
+    public delegate void LeafSelecting(VirtualNode nodeSelecting);
+    public delegate AldavoError ActivePanelChanged(ButtonId activePanel);
+    public delegate void SeparatorPositionChanged(int x, int y, string key);
+    public delegate void CheckStatusChanged(bool checkState, int itemBottom);
+    public delegate void BitmapLoaded();
+    public delegate void CheckStateChanged(object sender, bool checkState);
+    public delegate void CursorChangedDelegate(Cursor cursor);
+    public delegate void ExternalMemorybarState(bool isPresent);
+    public delegate void ItemCheckStatusChanged(int id);
+    public delegate void SelectedItemChanged(int id);
+    public delegate void UpdatePositions();
+    public delegate AldavoError ActiveTabPageChanged(ButtonId id);
+    public delegate void ShowSubscriptionPanel(object sender, Aldavo.Common.DataTypes.Preminet20.CatalogNode catalogNode);
+    public delegate void SubscriptionPanelShown(object sender, Aldavo.Common.DataTypes.Preminet20.CatalogNode catalogNode);
+    public delegate void ShowDisclaimer(object sender, object data);
+    public delegate void DisclaimerAccepted(object sender, object data);
+    public delegate void RadioButtonExpanded(object sender);
+    public delegate void BrowsingFailed();
+    public delegate void FavoritesBrowingStarted(object sender);
+    public delegate void ShowItems(object sender, Aldavo.Common.DataTypes.Preminet20.CatalogNode catalogNode);           
+    public delegate void GoToOnlineView(SkinNodeGroup tree);
+    public delegate void SkinLoaderEvent(JalroTor.SkinLoading.ISkinReader reader);
+}

@@ -1,0 +1,16 @@
+using System;
+using Aldavo.Common;
+using Aldavo.Common.LocMgr.Res;
+
+namespace Aldavo.ServerComm.ServerCommExceptions
+{
+    /// <summary>
+    /// This exception is raised when the request to BrowseCatalog command has failed.
+    /// </summary>
+    public class BrowseCatalogFailedException : Exception
+    {
+        public BrowseCatalogFailedException()
+        {
+        }
+    }
+}

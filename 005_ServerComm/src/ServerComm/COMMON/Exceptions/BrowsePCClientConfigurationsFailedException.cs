@@ -1,0 +1,16 @@
+using System;
+using Aldavo.Common;
+using Aldavo.Common.LocMgr.Res;
+
+namespace Aldavo.ServerComm.ServerCommExceptions
+{
+    /// <summary>
+    /// This exception is raised when the request to BrowsePCClientConfigurations command has failed. 
+    /// </summary>
+    public class BrowsePCClientConfigurationsFailedException : Exception
+    {
+        public BrowsePCClientConfigurationsFailedException()
+        {
+        }
+    }
+}

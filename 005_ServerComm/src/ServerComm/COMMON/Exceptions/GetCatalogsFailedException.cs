@@ -1,0 +1,18 @@
+using System;
+using Aldavo.Common;
+using Aldavo.Common.LocMgr.Res;
+
+namespace Aldavo.ServerComm.ServerCommExceptions
+{
+    /// <summary>
+    /// This exception is raised when the request to GetCatalogs command has failed.
+    /// </summary>
+    public class GetCatalogsFailedException : Exception
+    {
+        public GetCatalogsFailedException()
+        {
+            
+        }
+
+    }
+}

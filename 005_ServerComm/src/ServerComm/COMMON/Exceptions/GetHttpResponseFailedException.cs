@@ -1,0 +1,16 @@
+using System;
+using Aldavo.Common;
+using Aldavo.Common.LocMgr.Res;
+
+namespace Aldavo.ServerComm.ServerCommExceptions
+{
+    /// <summary>
+    /// This exception is raised when the HTTP response couldn't be obtained.
+    /// </summary>
+    public class GetHttpResponseFailedException : Exception
+    {
+        public GetHttpResponseFailedException()
+        {
+        }
+    }
+}

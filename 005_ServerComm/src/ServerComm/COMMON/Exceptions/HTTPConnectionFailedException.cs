@@ -1,0 +1,16 @@
+using System;
+using Aldavo.Common;
+using Aldavo.Common.LocMgr.Res;
+
+namespace Aldavo.ServerComm.ServerCommExceptions
+{
+    /// <summary>
+    /// This exception is raised when the HTTP Connection couldn't be made.
+    /// </summary>
+    public class HTTPConnectionFailedException : Exception
+    {
+        public HTTPConnectionFailedException()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Aldavo.ServerComm.HTTPManager
+{
+    /// <summary>
+    /// defines request object
+    /// </summary>
+    public interface IRequest
+    {
+        string GetRequest();
+ 
+    }
+}
