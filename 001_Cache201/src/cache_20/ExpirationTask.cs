@@ -17,7 +17,7 @@ namespace Aldavo.Cache
                 {
                     if (kv.Value.HasExpired())
                     {
-                        kv.Value.FireRemovedCallback(ECacheItemRemovedReason.Scavenged);                                                                       
+                        kv.Value.FireRemovedCallback(ECacheItemRemovedReason.Expired);                                                                       
                         m_cache.Remove(kv.Key);
                     }
                 }

@@ -1091,8 +1091,8 @@ namespace Common
 
                         fileName = targetPath;
                         
-                        if (!fileName.EndsWith("\\"))
-                            fileName += "\\";
+                        if (!fileName.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                            fileName += Path.DirectorySeparatorChar;
                         
                         fileName += suggestedName;
                     }

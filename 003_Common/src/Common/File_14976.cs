@@ -18,6 +18,8 @@ namespace Aldavo.Common.DataTypes.Preminet20
         Dictionary<string, Aldavo.Common.DataTypes.Preminet20.DataBlock>    m_dataBlocks   = null;
         Dictionary<string, Aldavo.Common.DataTypes.Preminet20.Activity>     m_activities   = null;
         Session m_embeddedSession = null;
+        Dictionary<string, QueryRequest> m_queries = null;
+        Dictionary<string, Custom10> m_details = null;
 
         Dictionary<string, string> m_list = new Dictionary<string, string>();
         string m_purchaseOptionId = String.Empty;
@@ -76,6 +78,18 @@ namespace Aldavo.Common.DataTypes.Preminet20
         {
             get { return m_embeddedSession; }
             set { m_embeddedSession = value;}
+        }
+
+        public Dictionary<string, QueryRequest> Queries
+        {
+            get { return m_queries; }
+            set { m_queries = value; }
+        }
+
+        public Dictionary<string, Custom10> Details
+        {
+            get { return m_details; }
+            set { m_details = value; }
         }
     }
 }

@@ -124,12 +124,13 @@ namespace Aldavo.Common.Generic
                 
                 if (timestamp.Contains("+"))
                 {
-                    dt = dt.Add(tmSpan);
+                    dt = dt.Subtract(tmSpan);
                 }
                 else
                 {
-                    dt = dt.Subtract(tmSpan);
+                    dt = dt.Add(tmSpan);
                 }
+                dt = dt.Add(TimeZone.CurrentTimeZone.GetUtcOffset(dt));
             }
             return dt;
         }

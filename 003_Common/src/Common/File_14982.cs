@@ -18,6 +18,7 @@ namespace Aldavo.Common.DataTypes.Preminet20
         Dictionary<string, PurchaseEntity> m_purchaseDependencies;
         IPurchaseSyncInformation m_purchaseSyncInformation;
         private SubscriptionStatusReport m_subscriptionStatusReport;
+        private Dictionary<string, QueryResponse> m_queryResponseDict;
         #endregion
 
         #region constructors
@@ -88,6 +89,21 @@ namespace Aldavo.Common.DataTypes.Preminet20
                 }
 
                 return this.Purchase.Information.Payments;
+            }
+        }
+
+        /// <summary>
+        /// The responses to the queries of the payment methods, made from the queries when first asked for.
+        /// </summary>
+        public Dictionary<string, QueryResponse> QueryResponseDict
+        {
+            get
+            {
+                if (m_queryResponseDict == null && Queries != null)
+                {
+                    m_queryResponseDict = new QueryWrapper(Queries).QueryResponseDict;
+                }
+                return m_queryResponseDict;
             }
         }
 

@@ -303,9 +303,8 @@ namespace Aldavo.Common
                 m_plugins.Initialize();
 
                 m_pluginsInitialized = true;
-
-                m_direction = EFileTransferDirection.ToDevice;
             }
+            m_direction = EFileTransferDirection.ToDevice;
             m_queries = null;
         }
         public bool ParseContent()

@@ -68,7 +68,7 @@ namespace Common
                     targetFile = download.TargetPath + descriptorName;
                 }
 
-                if(Path.GetExtension(targetFile) != String.Empty)
+                if(Path.GetExtension(targetFile) == String.Empty)
                 {
                     targetFile = targetFile + descriptor.m_extension;
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Aldavo.Core.Common;
 
 namespace Aldavo.Common.DataTypes.Preminet20
 {

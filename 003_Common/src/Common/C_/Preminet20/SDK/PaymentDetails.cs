@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.DataTypes.Configuration10;
-using Aldavo.Core;
 namespace Aldavo.Common.DataTypes.Preminet20
 {
     [Serializable()]

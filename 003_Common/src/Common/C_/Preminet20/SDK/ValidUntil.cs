@@ -1,5 +1,4 @@
 using System;
-using Aldavo.Core.Common;
 
 namespace Aldavo.Common.DataTypes.Preminet20
 {

@@ -32,7 +32,8 @@ namespace Aldavo.Common.DataTypes.Preminet20
     {
         periodic,
         automaticContinous,
-        manualContinous
+        manualContinous,
+        NA // not known yet
     }
     /// <summary>
     /// Payment methods.
