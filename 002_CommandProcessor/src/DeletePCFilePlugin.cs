@@ -1,10 +1,9 @@
 using Common;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.Queueing.Command;
 
 namespace Engine.CommandProcessor.Plugins
 {
-    public class DeletePCFilePlugin : Engine.CommandProcessor.Plugins.BaseCommandPlugin
+    public class DeletePCFilePlugin : BaseCommandPlugin
     {
         public DeletePCFilePlugin()
             : base(ECommandNumber.Command_DeleteFile)

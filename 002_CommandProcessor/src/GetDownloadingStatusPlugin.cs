@@ -1,10 +1,9 @@
 using Common;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.Queueing.Command;
 
 namespace Engine.CommandProcessor.Plugins
 {
-    public class GetDownloadingStatusPlugin : Engine.CommandProcessor.Plugins.BaseCommandPlugin
+    public class GetDownloadingStatusPlugin : BaseCommandPlugin
     {
         public GetDownloadingStatusPlugin()
             : base(ECommandNumber.Command_GetDownloadingStatus)

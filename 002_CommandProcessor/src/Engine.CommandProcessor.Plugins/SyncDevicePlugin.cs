@@ -1,5 +1,4 @@
 using Aldavo.Common.Queueing;
-using Aldavo.Common.Queueing.Command;
 using Common;
 
 namespace Engine.CommandProcessor.Plugins

@@ -21,7 +21,7 @@ namespace Engine.EngineServices.PurchaseSync
 {
     public class PurchaseSync
     {
-        const string historyDataFileName = "\\history.dat";
+        static readonly string historyDataFileName = Path.DirectorySeparatorChar + "history.dat";
         PurchaseHistories m_histories;
         string m_dataPath;
         string m_dataFolder;
@@ -843,7 +843,7 @@ namespace Engine.EngineServices.PurchaseSync
                 if (icon.Uri != null && icon.Uri.Length > 0)
                 {
                     string file = System.Web.HttpUtility.UrlEncode(icon.Uri + "_" + icon.Id);
-                    string path = Folders.GetIconDownloadsFolder(m_settings, m_device) + "\\";
+                    string path = Folders.GetIconDownloadsFolder(m_settings, m_device) + Path.DirectorySeparatorChar;
                     if (File.Exists(path + file))
                     {
                         byte[] iconData = File.ReadAllBytes(path + file);

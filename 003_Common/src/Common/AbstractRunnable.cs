@@ -26,5 +26,13 @@ namespace Common
             m_thread.Start();
             m_startEvent.WaitOne();
         }
+
+        /// <summary>
+        /// Waits until Run has returned.
+        /// </summary>
+        public void Join()
+        {
+            m_thread.Join();
+        }
     }
 }

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Xml;
 using Aldavo.Common;
 using Aldavo.Common.Generic;
+using Aldavo.Common.Queueing;
 
 namespace Common
 {
@@ -102,6 +103,17 @@ namespace Common
                     writer.WriteElementString(value.Key, value.Value);
                 }
                 writer.WriteEndElement();
+            }
+        }
+
+        /// <summary>
+        /// Listener of the engine's EngineEvent: saves the settings on SaveSettings.
+        /// </summary>
+        public void OnEngineEvent(CommandItem item, IEngine engine, ISettings settings)
+        {
+            if (item.CommandNumber == ECommandNumber.SaveSettings)
+            {
+                Save();
             }
         }
 

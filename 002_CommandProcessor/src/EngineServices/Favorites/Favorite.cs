@@ -53,8 +53,8 @@ namespace Engine.EngineServices.Favorites
         // Service namespace identifier
         public string CatalogNamespace
         {
-            get { return m_catalogURI; }
-            set { m_catalogURI = value; }
+            get { return m_nameSpace; }
+            set { m_nameSpace = value; }
         }
 
         #region IFavorite Members

@@ -7,7 +7,7 @@ namespace Engine.EngineServices.Favorites
     public class FavoritesManager
     {
         private static FavoritesManager s_instance = null; 
-        private readonly Dictionary<IDevice, Engine.EngineServices.Favorites.Favorites> m_favoriteCollection = new Dictionary<IDevice, Engine.EngineServices.Favorites.Favorites>();
+        private readonly Dictionary<IDevice, global::Engine.EngineServices.Favorites.Favorites> m_favoriteCollection = new Dictionary<IDevice, global::Engine.EngineServices.Favorites.Favorites>();
 
         private FavoritesManager()
         {

@@ -224,7 +224,7 @@ namespace Engine
             }
             finally
             {
-                if (expectUiResponse == false)
+                if (expectUiResponse == false && !item.Processed)
                 {
                     EnqueueCommand(item);
                 }
@@ -515,7 +515,7 @@ namespace Engine
         public void RecordPurchase(IPaymentMethods paymentMethods)
         {
             PurchaseSync ps = GetPurchaseSync(null);
-            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + @"\";
+            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + System.IO.Path.DirectorySeparatorChar;
             ps.AddPurchase(paymentMethods, m_Settings, downLoadDir);
         }
 
@@ -523,7 +523,7 @@ namespace Engine
         public void RecordFreePurchase(CatalogNode node)
         {
             PurchaseSync ps = GetPurchaseSync(null);
-            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + @"\";
+            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + System.IO.Path.DirectorySeparatorChar;
             ps.AddFreePurchase(node, m_Settings, downLoadDir);
         }
 
@@ -531,21 +531,21 @@ namespace Engine
         public void HandleClientUpdate(Aldavo.Common.DataTypes.Configuration10.Action action, String itemName)
         {
             PurchaseSync ps = GetPurchaseSync(null);
-            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + @"\";
+            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + System.IO.Path.DirectorySeparatorChar;
             ps.AddClientUpdate(action, itemName, m_Settings, downLoadDir);
         }
 
         public void HandleEntityIdDependency(IPaymentMethods paymentMethods, object Data2)
         {
             PurchaseSync ps = GetPurchaseSync(null);
-            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + @"\";
+            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + System.IO.Path.DirectorySeparatorChar;
             ps.HandleEntityIdDependency(paymentMethods, Data2, m_Settings, downLoadDir);
         }
 
         public void HandleDownloadAgain(string Key)
         {
             PurchaseSync ps = GetPurchaseSync(null);
-            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + @"\";            
+            string downLoadDir = Common.Folders.GetDownloadsFolder(m_Settings, m_activeDevice) + System.IO.Path.DirectorySeparatorChar;            
             ps.StartDownload(Key, m_Settings, downLoadDir, true);            
         }
 

@@ -15,7 +15,11 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
     {
         NotDefined,
         MobileClient,
-        PCClient
+        PCClient,
+
+        // Names used by the engine (002)
+        Firmware = MobileClient,
+        OwlSoftware = PCClient
     }
 
     public enum EContentFilter
@@ -23,7 +27,16 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
         NotDefined,
         MobileContent,
         PCContent,
-        ServiceContent
+        ServiceContent,
+
+        // Names used by the engine (002)
+        New = NotDefined,
+        FILTER_NONE = NotDefined,
+        DeviceContentOnly = MobileContent,
+        MUSIC = MobileContent,
+        PCContentOnly = PCContent,
+        CONTENT = PCContent,
+        ServicesContent = ServiceContent
     }
 
     public enum EUpdateType
@@ -38,7 +51,28 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
         InitialAdd,
         RenameDownloadFile,
         AddMultipleFile,
-        DownloadAgainFailed
+        DownloadAgainFailed,
+
+        // Names used by the engine (002): PurchaseSync's, then PurchaseHistories'
+        AddDownloadedInfo = AddDownloadFile,
+        NoteDownloadedFailed = DownloadAgainFailed,
+        RenamedFile = RenameDownloadFile,
+        RemovedFile = FileRemovedFromDevice,
+        AddInstallationInfo = AddInstallationDetail,
+        RemovedPurchase = RemoveInstallationDetail,
+        AddDependencyFile = AddDependency,
+        AddDownloadedFile = AddMultipleFile,
+        ModifiedDetail = RemoveDownloadFile,
+        ADD = InitialAdd,
+        DOWNLOADED = AddDownloadFile,
+        DOWNLOADED_REJECTED = DownloadAgainFailed,
+        DOWNLOADED_RENAMED = RenameDownloadFile,
+        DOWNLOADED_OTHER_FILE_DELETED = FileRemovedFromDevice,
+        INSTALLED = AddInstallationDetail,
+        UNINSTALLED = RemoveInstallationDetail,
+        DEPENDENCY_DOWNLOADED = AddDependency,
+        DOWNLOADED_FILE_RENAMED = AddMultipleFile,
+        DEVICE_UPDATE = NotificationFlagCleared
     }
 
     public enum EHistoryStatus
@@ -48,13 +82,24 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
         UpdatedByPC,
         KnownItem,
         ToBeDeleted, //for internal purpose only
-        Deleted
+        Deleted,
+
+        // Names used by the engine (002)
+        NEW = NewItem,
+        CHANGED = UpdatedByPC,
+        RECORDED = KnownItem,
+        DELETED = Deleted,
+        PENDING_DELETE = ToBeDeleted
     }
 
     public enum EItemCreator
     {
         PCClient = 1,
-        MobileClient
+        MobileClient,
+
+        // Names used by the engine (002)
+        PC = PCClient,
+        TINA = PCClient
     }
 
     public struct DownloadedContentFile

@@ -64,7 +64,14 @@ namespace Aldavo.Common
         DeviceMemoryFull = 56,
         DeviceFolderNotFound = 57,
         QueueClosed = 58,
-        CancelOperation = 59
+        CancelOperation = 59,
+
+        // The same errors under the names that the engine (002) uses
+        None = OK,
+        ID_NOT_FOUND = NotFound,
+        Invalid_Argument_Object_Null = ObjectNull,
+        Invalid_Arguments_Exception = BadType,
+        Implementation_Error = ExceptionError
     }
 
     /// <summary>

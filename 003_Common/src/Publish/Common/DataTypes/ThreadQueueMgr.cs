@@ -74,8 +74,8 @@ namespace Common
         /// </summary>
         public void StopQueue()
         {
-            this.m_queuedItemEvent.Close();
             this.m_queueClosed = true;
+            this.m_queuedItemEvent.Set();
         }
 
         /// <summary>

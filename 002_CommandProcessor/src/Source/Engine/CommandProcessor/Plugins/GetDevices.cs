@@ -1,6 +1,5 @@
 using Common;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.LogExceptions;
 
 namespace Engine.CommandProcessor.Plugins
 {

@@ -8,6 +8,7 @@ namespace Aldavo.Common.DataTypes
     {
         ToDevice = 1,   /** Send file to a device. */    
         ToPC = 2,       /** Get file to PC**/
+        Send = ToDevice
     };
     #endregion    
 }

@@ -9,6 +9,7 @@ namespace Aldavo.Common.DataTypes
         Install = 1,                            /** Launch install application. */
         SetWallPaper = 2,                       /** Set wallpaper. **/
         SetRingTone = 3,                        /** Set ringtone. **/
-        SetTheme = 4                            /** Set theme. **/
+        SetTheme = 4,                           /** Set theme. **/
+        FileInstall = Install
     }
 }

@@ -11,7 +11,11 @@ namespace Aldavo.Common.DataTypes
         Panel = 1,
         MessageBox = 2,
         YesNoMessageBox = 4,
-        MessageBoxWithAction = 8
+        MessageBoxWithAction = 8,
+
+        // Names used by the engine (002)
+        NAND = Panel | MessageBox,  // in the notifications list and in a message box
+        Auto = Panel
     }
 
     /// <summary>

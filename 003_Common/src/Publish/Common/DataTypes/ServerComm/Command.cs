@@ -18,7 +18,8 @@ namespace Common
         NotStarted,
         Started,
         Interrupted,
-        RenameFailure
+        RenameFailure,
+        DownloadCompleted = OK
     }
 
 }

@@ -68,7 +68,7 @@ namespace Engine.EngineServices.Favorites
 
         public void Load()
         {
-            String folder = Common.Folders.GetDeviceFolder(m_settings, m_device) + "\\";
+            String folder = Common.Folders.GetDeviceFolder(m_settings, m_device) + System.IO.Path.DirectorySeparatorChar;
             String favoriteFilename = folder + FAVORITE_FILENAME;
 
             LoadFromFile(favoriteFilename);
@@ -102,7 +102,7 @@ namespace Engine.EngineServices.Favorites
         {
             if (m_isDirty)
             {
-                String folder = Common.Folders.GetDeviceFolder(m_settings, m_device) + "\\";
+                String folder = Common.Folders.GetDeviceFolder(m_settings, m_device) + System.IO.Path.DirectorySeparatorChar;
                 String favoriteFilename = folder + FAVORITE_FILENAME;
 
                 SaveToFile(favoriteFilename);

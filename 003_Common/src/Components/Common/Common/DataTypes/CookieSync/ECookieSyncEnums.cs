@@ -5,14 +5,25 @@ namespace Common.DataTypes.CookieSync
         MINI_VIEW,
         LANDING_VIEW,
         BOTH,
-        NONE
+        NONE,
+
+        // Names used by the engine (002): the browsers to update after a cookie change
+        IE = BOTH,
+        Firefox = LANDING_VIEW,
+        Miniview = MINI_VIEW,
+        None = NONE
     };
 
     public enum ECookieSource
     {
         COOKIE_SOURCE_CDB,
         COOKIE_SOURCE_LANDING_VIEW,
-        COOKIE_SOURCE_MINI_VIEW
+        COOKIE_SOURCE_MINI_VIEW,
+
+        // Names used by the engine (002)
+        Preminet = COOKIE_SOURCE_CDB,
+        IE = COOKIE_SOURCE_MINI_VIEW,
+        Firefox = COOKIE_SOURCE_LANDING_VIEW
     }
 	
 }

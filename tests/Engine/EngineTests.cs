@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Aldavo.Common;
+using Aldavo.Common.DataTypes;
+using Aldavo.Common.DataTypes.Configuration10;
+using Aldavo.Common.Queueing;
+using Common;
+using Common.DataTypes.CookieSync;
+using Xunit;
+
+namespace JalroTor.Tests.Engine
+{
+    public class EngineTests
+    {
+        private static CookieOperation Cookie(string key, string value)
+        {
+            CookieOperation cookie = new CookieOperation();
+            cookie.Key = key;
+            cookie.Values = new Dictionary<string, string> { { "0", value } };
+            cookie.SourceUri = "http://127.0.0.1/";
+            return cookie;
+        }
+
+        [Fact]
+        public void SharedCookiesAreSyncedBetweenServerAndBrowsers()
+        {
+            using (EngineHarness engine = new EngineHarness())
+            {
+                engine.ActivatePhone();
+                ConfigurationResponse configuration = new ConfigurationResponse();
+                configuration.ClientConfiguration = new ClientConfiguration();
+                configuration.ClientConfiguration.PCClientConfiguration = new PCClientConfiguration();
+                configuration.ClientConfiguration.PCClientConfiguration.PCClientConfigurations.Add("sharedCookies", "session");
+                configuration.ClientConfiguration.PCClientConfiguration.PCClientConfigurations.Add("myNokiaMainView", "http://127.0.0.1/mynokia");
+                configuration.ClientConfiguration.Cookies = new Dictionary<string, CookieOperation> { { "session", Cookie("session", "s1") }, { "other", Cookie("other", "o1") } };
+                engine.ServerAnswers[ECommandNumber.SCGetCatalogs] = item => item.Object = configuration;
+
+                // the configuration names the shared cookies and brings the first value
+                int sentBefore = EngineHarness.Count(engine.Server, ECommandNumber.UpdatePreminetCookies);
+                int browsedBefore = EngineHarness.Count(engine.Ui, ECommandNumber.UpdateBrowsers);
+                engine.Send(ECommandNumber.SCGetCatalogs);
+                EngineHarness.WaitFor(engine.Ui, ECommandNumber.SCGetCatalogs);
+                Dictionary<string, CookieOperation> sent = (Dictionary<string, CookieOperation>)EngineHarness.WaitFor(engine.Server, ECommandNumber.UpdatePreminetCookies, null, sentBefore + 1).Object;
+                Assert.Equal(new[] { "session" }, sent.Keys);
+                Assert.Equal("http://127.0.0.1/mynokia", engine.Settings.MyNokiaMiniview);
+                Assert.Equal(ETargetBrowser.BOTH, EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateBrowsers, null, browsedBefore + 1).Object);
+
+                // a new value from the store server goes to the browsers
+                engine.Send(ECommandNumber.PreminetCookiesReceived, new Dictionary<string, CookieOperation> { { "session", Cookie("session", "s2") } });
+                sent = (Dictionary<string, CookieOperation>)EngineHarness.WaitFor(engine.Server, ECommandNumber.UpdatePreminetCookies, null, sentBefore + 2).Object;
+                Assert.Equal("s2", sent["session"].Values["0"]);
+                EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateBrowsers, null, browsedBefore + 2);
+
+                // a new value seen by a browser goes to the server and to the other browser; other cookies stay out
+                ALDAVOHttpCookie browserCookie = new ALDAVOHttpCookie();
+                browserCookie.CookieString = "session=s3; other=o2";
+                browserCookie.SourceUrl = "http://127.0.0.1/";
+                browserCookie.ESource = ECookieSource.COOKIE_SOURCE_MINI_VIEW;
+                engine.Send(ECommandNumber.HTTPCookiesReceived, browserCookie);
+                sent = (Dictionary<string, CookieOperation>)EngineHarness.WaitFor(engine.Server, ECommandNumber.UpdatePreminetCookies, null, sentBefore + 3).Object;
+                Assert.Equal(new[] { "session" }, sent.Keys);
+                Assert.Equal("s3", sent["session"].Values["0"]);
+                Assert.Equal(ETargetBrowser.LANDING_VIEW, EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateBrowsers, null, browsedBefore + 3).Object);
+            }
+        }
+
+        [Fact]
+        public void CommandLinesRunAndAFailureIsShown()
+        {
+            using (EngineHarness engine = new EngineHarness())
+            {
+                string marker = Path.Combine(engine.Folder.Path, "ran");
+                engine.Send(ECommandNumber.RunCommandLine, new ProcessStartInfo("/bin/sh", "-c 'touch \"" + marker + "\"'") { UseShellExecute = false });
+                for (int i = 0; i < 100 && !File.Exists(marker); i++)
+                    Thread.Sleep(50);
+                Assert.True(File.Exists(marker));
+
+                engine.Send(ECommandNumber.RunCommandLine, new ProcessStartInfo(Path.Combine(engine.Folder.Path, "missing-program")) { UseShellExecute = false });
+                NotificationMessage message = (NotificationMessage)EngineHarness.WaitFor(engine.Ui, ECommandNumber.SendNotificationMessageNtf).Object;
+                Assert.Equal(NotificationForum.Panel | NotificationForum.MessageBox, message.NotificationForum);
+            }
+        }
+
+        [Fact]
+        public void NotificationItemsReachTheUiOnce()
+        {
+            using (EngineHarness engine = new EngineHarness())
+            {
+                NotificationMessage added = new NotificationMessage { Name = "New item" };
+                engine.Send(ECommandNumber.AddNewItemNotification, added);
+                Assert.Same(added, EngineHarness.WaitFor(engine.Ui, ECommandNumber.AddNewItemNotification).Object);
+                engine.Send(ECommandNumber.UpdateNotificationItem, added);
+                EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateNotificationItem);
+
+                // a response that passes the engine on its way to the UI is delivered once too
+                engine.ServerAnswers[ECommandNumber.SCMakeSearch] = item => item.Object = "results";
+                engine.Send(ECommandNumber.SCMakeSearch);
+                EngineHarness.WaitFor(engine.Ui, ECommandNumber.SCMakeSearch);
+                Thread.Sleep(300);
+                Assert.Equal(1, EngineHarness.Count(engine.Ui, ECommandNumber.AddNewItemNotification));
+                Assert.Equal(1, EngineHarness.Count(engine.Ui, ECommandNumber.UpdateNotificationItem));
+                Assert.Equal(1, EngineHarness.Count(engine.Ui, ECommandNumber.SCMakeSearch));
+            }
+        }
+
+        [Fact]
+        public void SaveSettingsWritesTheSettingsFile()
+        {
+            using (EngineHarness engine = new EngineHarness())
+            {
+                engine.Settings.ProxyAddress = "proxy.example:8080";
+                engine.Send(ECommandNumber.SaveSettings);
+                for (int i = 0; i < 100 && !File.Exists(engine.Settings.FileName); i++)
+                    Thread.Sleep(50);
+                Assert.Equal("proxy.example:8080", new Settings(engine.Folder.Path).ProxyAddress);
+            }
+        }
+
+        [Fact]
+        public void EveryCommandHasItsPluginAndAnUnknownOneIsRefused()
+        {
+            using (EngineHarness engine = new EngineHarness())
+            {
+                CommandItem unknown = new CommandItem((ECommandNumber)999);
+                engine.Engine.EnqueueCommand(unknown);
+                for (int i = 0; i < 100 && unknown.ErrorCode != AldavoError.NotFound; i++)
+                    Thread.Sleep(50);
+                Assert.Equal(AldavoError.NotFound, unknown.ErrorCode);
+            }
+
+            global::Engine.CommandProcessor.CommandProcessorPlugins plugins = new global::Engine.CommandProcessor.CommandProcessorPlugins();
+            plugins.Initialize();
+            for (ECommandNumber command = ECommandNumber.AllCreated; command <= ECommandNumber.Quit; command++)
+                Assert.True(plugins.ContainsKey(command), command + " has no plugin");
+            Assert.Equal(79, plugins.Count);
+        }
+    }
+}
