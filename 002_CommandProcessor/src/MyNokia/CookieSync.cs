@@ -54,8 +54,9 @@ namespace Engine.EngineServices.MyNokia
         {
             // add the session's ssid to the CookieSync cookie file
             m_ssid = ssid;
-            m_sharedCookiesFilePath = m_baseCookiePath + @"\SharedCookies_" + ssid;
-            m_cookiesFilePath = m_baseCookiePath + @"\Cookies_" + ssid;
+            Directory.CreateDirectory(m_baseCookiePath);
+            m_sharedCookiesFilePath = Path.Combine(m_baseCookiePath, "SharedCookies_" + ssid);
+            m_cookiesFilePath = Path.Combine(m_baseCookiePath, "Cookies_" + ssid);
 
             // check for existing shared cookie instance for this ssid
             m_sharedCookies = (List<string>)LoadData(m_sharedCookiesFilePath, typeof(List<string>));
