@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
+using Aldavo.Engine.Device;
 using Common;
 
 namespace JalroTor
@@ -14,11 +16,8 @@ namespace JalroTor
         [STAThread]
         public static void Main()
         {
-            Settings settings = new Settings();
-            global::Engine.Engine engine = new global::Engine.Engine(settings, AldavoConsts.QueueNotificationLimit);
-            engine.EngineEvent.AddListener(settings.OnEngineEvent);
-            engine.Start();
-
+            List<AbstractRunnable> modules = StartModules(new Settings());
+            IEngine engine = (IEngine)modules[0];
             engine.EnqueueCommand(new CommandItem(ECommandNumber.AllCreated));
             engine.EnqueueCommand(new CommandItem(ECommandNumber.UIInitialized));
 
@@ -32,17 +31,38 @@ namespace JalroTor
             Console.WriteLine("JalroTor is running; Ctrl+C ends it.");
             end.WaitOne();
 
-            Shutdown(engine);
+            Shutdown(modules);
         }
 
         /// <summary>
-        /// Tells the modules to shut down, then to quit; the Engine's queue stops on Quit.
+        /// Creates the Engine and the modules, joins them, and starts each on its thread; the Engine comes first.
         /// </summary>
-        public static void Shutdown(global::Engine.Engine engine)
+        public static List<AbstractRunnable> StartModules(Settings settings)
         {
+            global::Engine.Engine engine = new global::Engine.Engine(settings, AldavoConsts.QueueNotificationLimit);
+            engine.EngineEvent.AddListener(settings.OnEngineEvent);
+            PhoneComm phoneComm = new PhoneComm(settings.PhonesFolder);
+            phoneComm.InitializeModule(engine, AldavoConsts.QueueNotificationLimit, settings);
+            List<AbstractRunnable> modules = new List<AbstractRunnable> { engine, phoneComm };
+            foreach (AbstractRunnable module in modules)
+            {
+                module.Start();
+            }
+            return modules;
+        }
+
+        /// <summary>
+        /// Tells the modules to shut down, then to quit, and waits until each has ended.
+        /// </summary>
+        public static void Shutdown(List<AbstractRunnable> modules)
+        {
+            IEngine engine = (IEngine)modules[0];
             engine.EnqueueCommand(new CommandItem(ECommandNumber.Shutdown));
             engine.EnqueueCommand(new CommandItem(ECommandNumber.Quit));
-            engine.Join();
+            foreach (AbstractRunnable module in modules)
+            {
+                module.Join();
+            }
         }
     }
 }

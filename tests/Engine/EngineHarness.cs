@@ -4,40 +4,12 @@ using System.Threading;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.Queueing;
+using Aldavo.Engine.Device;
 using Common;
 using Xunit;
 
 namespace JalroTor.Tests.Engine
 {
-    /// <summary>
-    /// A phone as the engine sees it, with fixed values.
-    /// </summary>
-    public sealed class TestDevice : IDevice
-    {
-        public TestDevice(string serialNumber) { SerialNumber = serialNumber; }
-        public string SerialNumber { get; private set; }
-        public string FriendlyName { get { return "Test phone"; } }
-        public string Model { get { return "RM-1"; } }
-        public string DeviceModel { get { return "N95"; } }
-        public List<int> MediaTypes { get { return new List<int>(); } }
-        public bool IsConnected { get { return true; } }
-        public bool IsFileSystemOpen { get { return true; } }
-        public string ThemeFileName { get; set; }
-        public string SSID { get { return "SSID-" + SerialNumber; } }
-        public bool IsCatalogsCompatible { get { return true; } }
-        public bool IsNSeriesDevice { get { return true; } }
-        public EDeviceValidity DeviceValidity { get; set; }
-        public string DeviceInfo { get { return ""; } }
-        public string ClientInfo { get { return ""; } }
-        public string FamilyUid { get { return "FAMILY-1"; } }
-        public string NetworkInfo { get { return ""; } }
-        public string VersionInfo { get { return ""; } }
-        public MemoryStatus ExternalMemoryStatus { get { return null; } }
-        public uint GetPurchaseHistoryFromDevice(string strHistoryFilePath) { return 0; }
-        public uint SetPurchaseHistoryToDevice(string strHistoryFilePath) { return 0; }
-        public string MobileClientVersion { get { return "1.0"; } }
-    }
-
     /// <summary>
     /// A command as one of the engine's channels saw it.
     /// </summary>
@@ -51,31 +23,36 @@ namespace JalroTor.Tests.Engine
     }
 
     /// <summary>
-    /// The real Engine with its plugins, started as the program starts it, with the test listening on the
-    /// UI, server and phone channels. The phone channel answers SetActiveDevice with the test's phone, and each
-    /// request in PhoneAnswers is answered by the function given for it, as the phone module would.
+    /// The real Engine, its plugins and the phone module, started as the program starts them, on copies of the
+    /// sample phones in a temporary folder; the test listens on the UI, server and phone channels, and plays the
+    /// store server: each server request in ServerAnswers is answered by the function given for it.
     /// </summary>
     public sealed class EngineHarness : IDisposable
     {
         public readonly TempFolder Folder = new TempFolder();
         public readonly Settings Settings;
+        public readonly List<AbstractRunnable> Modules;
         public readonly global::Engine.Engine Engine;
-        public readonly TestDevice Device = new TestDevice("SERIAL-1");
         public readonly List<Seen> Ui = new List<Seen>(), Server = new List<Seen>(), Phone = new List<Seen>();
-        public readonly Dictionary<ECommandNumber, Action<CommandItem>> PhoneAnswers = new Dictionary<ECommandNumber, Action<CommandItem>>();
         public readonly Dictionary<ECommandNumber, Action<CommandItem>> ServerAnswers = new Dictionary<ECommandNumber, Action<CommandItem>>();
+        public MobileDevice Device;
 
-        public EngineHarness()
+        /// <param name="phones">the sample phones (folders of stubs/phone/samples) connected at the start</param>
+        public EngineHarness(params string[] phones)
         {
             Settings = new Settings(Folder.Path);
+            Settings.PhonesFolder = System.IO.Path.Combine(Folder.Path, "Phones");
+            foreach (string phone in phones)
+                SamplePhones.Copy(phone, Settings.PhonesFolder);
             Environment.SetEnvironmentVariable("JALROTOR_COOKIE_JAR", System.IO.Path.Combine(Folder.Path, "InternetCookies.txt"));
-            Engine = new global::Engine.Engine(Settings, AldavoConsts.QueueNotificationLimit);
-            Engine.EngineEvent.AddListener(Settings.OnEngineEvent);
+            Modules = JalroTor.Program.StartModules(Settings);
+            Engine = (global::Engine.Engine)Modules[0];
             Engine.UIEvent.AddListener((item, engine, settings) => Record(Ui, item));
             Engine.ServerCommEvent.AddListener((item, engine, settings) => Answer(Server, ServerAnswers, item));
-            Engine.PhoneCommEvent.AddListener((item, engine, settings) => Answer(Phone, PhoneAnswers, item));
-            PhoneAnswers[ECommandNumber.SetActiveDevice] = item => item.Object = Device;
-            Engine.Start();
+            Engine.PhoneCommEvent.AddListener((item, engine, settings) => Record(Phone, item));
+            Send(ECommandNumber.AllCreated);
+            Send(ECommandNumber.UIInitialized);
+            WaitFor(Ui, ECommandNumber.EnumeratingDevicesDoneNtf);
         }
 
         private static void Record(List<Seen> seen, CommandItem item)
@@ -132,19 +109,22 @@ namespace JalroTor.Tests.Engine
         }
 
         /// <summary>
-        /// Makes the test's phone the active one, as the UI does when a phone is chosen.
+        /// Makes the first phone of the phone list the active one, as the UI does when a phone is chosen,
+        /// and waits until its purchase history is synchronized.
         /// </summary>
         public void ActivatePhone()
         {
+            int lists = Count(Ui, ECommandNumber.GetDeviceList);
+            Send(ECommandNumber.GetDeviceList);
+            Device = (MobileDevice)((List<IDevice>)WaitFor(Ui, ECommandNumber.GetDeviceList, null, lists + 1).Object)[0];
+            int synchronized = Count(Phone, ECommandNumber.SendPurchaseHistory);
             Send(ECommandNumber.SetActiveDevice, Device);
-            WaitFor(Ui, ECommandNumber.PurchaseHistorySyncNtf);
+            WaitFor(Phone, ECommandNumber.SendPurchaseHistory, null, synchronized + 1);
         }
 
         public void Dispose()
         {
-            Send(ECommandNumber.Shutdown);
-            Send(ECommandNumber.Quit);
-            Engine.Join();
+            JalroTor.Program.Shutdown(Modules);
             Folder.Dispose();
         }
     }

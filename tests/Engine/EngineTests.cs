@@ -26,7 +26,7 @@ namespace JalroTor.Tests.Engine
         [Fact]
         public void SharedCookiesAreSyncedBetweenServerAndBrowsers()
         {
-            using (EngineHarness engine = new EngineHarness())
+            using (EngineHarness engine = new EngineHarness(SamplePhones.Nokia6300))
             {
                 engine.ActivatePhone();
                 ConfigurationResponse configuration = new ConfigurationResponse();
@@ -112,9 +112,13 @@ namespace JalroTor.Tests.Engine
             {
                 engine.Settings.ProxyAddress = "proxy.example:8080";
                 engine.Send(ECommandNumber.SaveSettings);
-                for (int i = 0; i < 100 && !File.Exists(engine.Settings.FileName); i++)
+                string saved = null;
+                for (int i = 0; i < 100 && saved != "proxy.example:8080"; i++)
+                {
                     Thread.Sleep(50);
-                Assert.Equal("proxy.example:8080", new Settings(engine.Folder.Path).ProxyAddress);
+                    try { saved = new Settings(engine.Folder.Path).ProxyAddress; } catch (System.Xml.XmlException) { }
+                }
+                Assert.Equal("proxy.example:8080", saved);
             }
         }
 

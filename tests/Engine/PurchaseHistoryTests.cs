@@ -12,7 +12,7 @@ namespace JalroTor.Tests.Engine
 {
     public class PurchaseHistoryTests : System.IDisposable
     {
-        private readonly EngineHarness m_engine = new EngineHarness();
+        private readonly EngineHarness m_engine = new EngineHarness(SamplePhones.Nokia6300);
         private readonly LocalHttpServer m_server = new LocalHttpServer();
 
         public PurchaseHistoryTests()
@@ -127,16 +127,13 @@ namespace JalroTor.Tests.Engine
             transfer.Direction = EFileTransferDirection.ToDevice;
             transfer.Action = EFileTransferAction.CopyOnly;
             transfer.SourceFile = item.AbsolutePCPaths[0];
-            transfer.TargetLocation = "E:\\Sounds\\";
-            m_engine.PhoneAnswers[ECommandNumber.TransferFile] = command => { };
-            m_engine.PhoneAnswers[ECommandNumber.DeleteFile] = command =>
-                command.Object = new List<DeleteFileInfo> { new DeleteFileInfo { FileName = "E:\\Sounds\\tune.mid", Deleted = true } };
+            transfer.TargetLocation = "\\\\C:\\Sounds\\Digital\\";
 
             m_engine.Send(ECommandNumber.TransferFile, new List<BaseFileTransferInfo> { transfer });
             EngineHarness.WaitFor(m_engine.Ui, ECommandNumber.PurchaseHistoryItemUpdated,
                 s => ((HistoryData)s.Object).UpdateType == EUpdateType.NotificationFlagCleared && ((HistoryData)s.Object).ContentInMobile);
 
-            m_engine.Send(ECommandNumber.DeleteFile);
+            m_engine.Send(ECommandNumber.DeleteFile, new List<DeleteFileInfo> { new DeleteFileInfo { FileName = "C:\\Sounds\\Digital\\tune.mid" } });
             WaitForUpdate(EUpdateType.FileRemovedFromDevice);
             Assert.False(Assert.Single(Query()[EContentFilter.NotDefined]).ContentInMobile);
         }

@@ -59,6 +59,7 @@ namespace Common
             m_values["MyNokia"] = String.Empty;
             m_values["DateFormatString"] = DateFormatStrings.YearMonthDayFull;
             m_values["DateSeparator"] = DateSeparators.Dash;
+            m_values["PhonesFolder"] = Path.Combine(userFolder, "Phones");
             Load();
         }
 
@@ -166,6 +167,15 @@ namespace Common
             {
                 settingsChanged();
             }
+        }
+
+        /// <summary>
+        /// Where the phone connectivity finds the connected phones.
+        /// </summary>
+        public string PhonesFolder
+        {
+            get { return Get("PhonesFolder"); }
+            set { Set("PhonesFolder", value); }
         }
 
         #region ISettings Members

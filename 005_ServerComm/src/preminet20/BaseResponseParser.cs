@@ -6,6 +6,7 @@ using System.Diagnostics;
 
 using Aldavo.Protocol;
 using Aldavo.Common;
+using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
 using Uri = Aldavo.Common.DataTypes.Preminet20.Uri;

@@ -6,7 +6,6 @@ using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Configuration10;
 using Preminet20 = Aldavo.Common.DataTypes.Preminet20;
-using Aldavo.Protocol.Common.Configuration10;
 
 namespace Aldavo.Protocol.Preminet20
 {

@@ -6,7 +6,6 @@ using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.ServerComm.CatalogManager;
 using Aldavo.ServerComm.HTTPManager;
 using Aldavo.ServerComm.Preminet20.Request;
-using Aldavo.ServerComm.Preminet20.SessionManager;
 using Common;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;

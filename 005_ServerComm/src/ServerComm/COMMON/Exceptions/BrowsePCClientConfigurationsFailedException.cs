@@ -1,6 +1,5 @@
 using System;
 using Aldavo.Common;
-using Aldavo.Common.LocMgr.Res;
 
 namespace Aldavo.ServerComm.ServerCommExceptions
 {

@@ -2,12 +2,10 @@ using System;
 using System.Xml;
 
 using Aldavo.Common;
-using Aldavo.Common.Data;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.DataTypes.Configuration10;
 using Common;
-using Aldavo.Common.Network;
 using Aldavo.ServerComm.Preminet20.Request;
 
 namespace Aldavo.Request

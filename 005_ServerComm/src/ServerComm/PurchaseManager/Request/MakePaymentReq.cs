@@ -2,14 +2,12 @@ using System.Collections.Generic;
 using System.Xml;
 
 using Aldavo.Common;
-using Aldavo.Common.Data;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
 
 
 using Aldavo.Common.DataTypes;
 using Common;
-using Aldavo.Common.Network;
 using Aldavo.ServerComm.Preminet20.Request;
 
 namespace Aldavo.Request

@@ -1,5 +1,4 @@
 using Common;
-using Cache;
 using Aldavo.Common.DataTypes.Configuration10;
 
 namespace Aldavo.ServerComm

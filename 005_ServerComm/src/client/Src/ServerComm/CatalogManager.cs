@@ -4,7 +4,6 @@ using Aldavo.Common;
 using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Preminet20;
-using Aldavo.Common.DataTypes.SimpleAndSol20;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Protocol.Configuration10;
 using Aldavo.Request;

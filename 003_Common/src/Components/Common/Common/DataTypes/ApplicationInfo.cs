@@ -30,5 +30,6 @@ namespace Aldavo.Common.DataTypes
     {
         public string Uri;
         public string Mime;
+        public string DataBlock;
     }
 }
