@@ -49,7 +49,7 @@ namespace JalroTor.Tests
     /// </summary>
     public sealed class LocalHttpServer : IDisposable
     {
-        private class Route { public string ContentType; public byte[] Body; public string Disposition; public int DelayMs; }
+        private class Route { public string ContentType; public byte[] Body; public string Disposition; public int DelayMs; public int Status = 200; }
 
         private readonly HttpListener m_listener = new HttpListener();
         private readonly Dictionary<string, Route> m_routes = new Dictionary<string, Route>();
@@ -73,9 +73,11 @@ namespace JalroTor.Tests
             return BaseUri + path.TrimStart('/');
         }
 
-        public string Add(string path, string contentType, string body)
+        public string Add(string path, string contentType, string body, int status = 200)
         {
-            return Add(path, contentType, Encoding.UTF8.GetBytes(body));
+            string uri = Add(path, contentType, Encoding.UTF8.GetBytes(body));
+            lock (m_routes) { m_routes[path].Status = status; }
+            return uri;
         }
 
         private void Serve()
@@ -100,6 +102,7 @@ namespace JalroTor.Tests
                     context.Response.Close();
                     return;
                 }
+                context.Response.StatusCode = route.Status;
                 context.Response.ContentType = route.ContentType;
                 if (route.Disposition != null)
                     context.Response.AddHeader("Content-Disposition", route.Disposition);

@@ -4,6 +4,7 @@ using System.Threading;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
 using Aldavo.Engine.Device;
+using Aldavo.ServerComm;
 using Common;
 
 namespace JalroTor
@@ -43,7 +44,8 @@ namespace JalroTor
             engine.EngineEvent.AddListener(settings.OnEngineEvent);
             PhoneComm phoneComm = new PhoneComm(settings.PhonesFolder);
             phoneComm.InitializeModule(engine, AldavoConsts.QueueNotificationLimit, settings);
-            List<AbstractRunnable> modules = new List<AbstractRunnable> { engine, phoneComm };
+            ServerComm serverComm = new ServerComm(engine, AldavoConsts.QueueNotificationLimit, settings);
+            List<AbstractRunnable> modules = new List<AbstractRunnable> { engine, phoneComm, serverComm };
             foreach (AbstractRunnable module in modules)
             {
                 module.Start();

@@ -23,9 +23,9 @@ namespace JalroTor.Tests.Engine
     }
 
     /// <summary>
-    /// The real Engine, its plugins and the phone module, started as the program starts them, on copies of the
-    /// sample phones in a temporary folder; the test listens on the UI, server and phone channels, and plays the
-    /// store server: each server request in ServerAnswers is answered by the function given for it.
+    /// The real Engine, its plugins and modules, started as the program starts them, on copies of the sample phones
+    /// in a temporary folder and with the store-server stand-in on 127.0.0.1; the test listens on the UI, server and
+    /// phone channels.
     /// </summary>
     public sealed class EngineHarness : IDisposable
     {
@@ -34,7 +34,7 @@ namespace JalroTor.Tests.Engine
         public readonly List<AbstractRunnable> Modules;
         public readonly global::Engine.Engine Engine;
         public readonly List<Seen> Ui = new List<Seen>(), Server = new List<Seen>(), Phone = new List<Seen>();
-        public readonly Dictionary<ECommandNumber, Action<CommandItem>> ServerAnswers = new Dictionary<ECommandNumber, Action<CommandItem>>();
+        public readonly StoreServer.StoreServer Store;
         public MobileDevice Device;
 
         /// <param name="phones">the sample phones (folders of stubs/phone/samples) connected at the start</param>
@@ -42,13 +42,18 @@ namespace JalroTor.Tests.Engine
         {
             Settings = new Settings(Folder.Path);
             Settings.PhonesFolder = System.IO.Path.Combine(Folder.Path, "Phones");
+            Store = new StoreServer.StoreServer(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), 0);
+            Settings.MasterUri = Store.BaseUri + "config";
             foreach (string phone in phones)
                 SamplePhones.Copy(phone, Settings.PhonesFolder);
             Environment.SetEnvironmentVariable("JALROTOR_COOKIE_JAR", System.IO.Path.Combine(Folder.Path, "InternetCookies.txt"));
+            // the program has one ServerComm a process; its HTTP manager's shutdown flag is static, so it is cleared
+            // for each start here
+            typeof(Aldavo.ServerComm.HTTPManager.HTTPManager2).GetField("s_shutdown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             Modules = JalroTor.Program.StartModules(Settings);
             Engine = (global::Engine.Engine)Modules[0];
             Engine.UIEvent.AddListener((item, engine, settings) => Record(Ui, item));
-            Engine.ServerCommEvent.AddListener((item, engine, settings) => Answer(Server, ServerAnswers, item));
+            Engine.ServerCommEvent.AddListener((item, engine, settings) => Record(Server, item));
             Engine.PhoneCommEvent.AddListener((item, engine, settings) => Record(Phone, item));
             Send(ECommandNumber.AllCreated);
             Send(ECommandNumber.UIInitialized);
@@ -61,17 +66,6 @@ namespace JalroTor.Tests.Engine
             {
                 seen.Add(new Seen { Item = item, CommandNumber = item.CommandNumber, Response = item.Processed,
                                     Object = item.Object, Object2 = item.Object2, ErrorCode = item.ErrorCode });
-            }
-        }
-
-        private void Answer(List<Seen> seen, Dictionary<ECommandNumber, Action<CommandItem>> answers, CommandItem item)
-        {
-            Record(seen, item);
-            Action<CommandItem> answer;
-            if (!item.Processed && answers.TryGetValue(item.CommandNumber, out answer))
-            {
-                answer(item);
-                Engine.EnqueueCommand(item);
             }
         }
 
@@ -125,6 +119,7 @@ namespace JalroTor.Tests.Engine
         public void Dispose()
         {
             JalroTor.Program.Shutdown(Modules);
+            Store.Dispose();
             Folder.Dispose();
         }
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
@@ -29,39 +30,33 @@ namespace JalroTor.Tests.Engine
             using (EngineHarness engine = new EngineHarness(SamplePhones.Nokia6300))
             {
                 engine.ActivatePhone();
-                ConfigurationResponse configuration = new ConfigurationResponse();
-                configuration.ClientConfiguration = new ClientConfiguration();
-                configuration.ClientConfiguration.PCClientConfiguration = new PCClientConfiguration();
-                configuration.ClientConfiguration.PCClientConfiguration.PCClientConfigurations.Add("sharedCookies", "session");
-                configuration.ClientConfiguration.PCClientConfiguration.PCClientConfigurations.Add("myNokiaMainView", "http://127.0.0.1/mynokia");
-                configuration.ClientConfiguration.Cookies = new Dictionary<string, CookieOperation> { { "session", Cookie("session", "s1") }, { "other", Cookie("other", "o1") } };
-                engine.ServerAnswers[ECommandNumber.SCGetCatalogs] = item => item.Object = configuration;
-
-                // the configuration names the shared cookies and brings the first value
                 int sentBefore = EngineHarness.Count(engine.Server, ECommandNumber.UpdatePreminetCookies);
                 int browsedBefore = EngineHarness.Count(engine.Ui, ECommandNumber.UpdateBrowsers);
+
+                // the store's configuration names the shared cookies and brings their values
                 engine.Send(ECommandNumber.SCGetCatalogs);
-                EngineHarness.WaitFor(engine.Ui, ECommandNumber.SCGetCatalogs);
+                Seen configuration = EngineHarness.WaitFor(engine.Ui, ECommandNumber.SCGetCatalogs, s => s.Response);
+                Assert.True(configuration.ErrorCode == AldavoError.OK, configuration.ErrorCode + " " + configuration.Item.ErrorMsg);
                 Dictionary<string, CookieOperation> sent = (Dictionary<string, CookieOperation>)EngineHarness.WaitFor(engine.Server, ECommandNumber.UpdatePreminetCookies, null, sentBefore + 1).Object;
-                Assert.Equal(new[] { "session" }, sent.Keys);
-                Assert.Equal("http://127.0.0.1/mynokia", engine.Settings.MyNokiaMiniview);
+                Assert.Equal("UTC", sent["timezone"].Values["0"]);
+                Assert.Equal(engine.Store.BaseUri + "web/main.html", engine.Settings.MyNokiaMiniview);
                 Assert.Equal(ETargetBrowser.BOTH, EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateBrowsers, null, browsedBefore + 1).Object);
 
                 // a new value from the store server goes to the browsers
-                engine.Send(ECommandNumber.PreminetCookiesReceived, new Dictionary<string, CookieOperation> { { "session", Cookie("session", "s2") } });
+                engine.Send(ECommandNumber.PreminetCookiesReceived, new Dictionary<string, CookieOperation> { { "timezone", Cookie("timezone", "CET") } });
                 sent = (Dictionary<string, CookieOperation>)EngineHarness.WaitFor(engine.Server, ECommandNumber.UpdatePreminetCookies, null, sentBefore + 2).Object;
-                Assert.Equal("s2", sent["session"].Values["0"]);
+                Assert.Equal("CET", sent["timezone"].Values["0"]);
                 EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateBrowsers, null, browsedBefore + 2);
 
                 // a new value seen by a browser goes to the server and to the other browser; other cookies stay out
                 ALDAVOHttpCookie browserCookie = new ALDAVOHttpCookie();
-                browserCookie.CookieString = "session=s3; other=o2";
+                browserCookie.CookieString = "locale=fi-FI; other=o2";
                 browserCookie.SourceUrl = "http://127.0.0.1/";
                 browserCookie.ESource = ECookieSource.COOKIE_SOURCE_MINI_VIEW;
                 engine.Send(ECommandNumber.HTTPCookiesReceived, browserCookie);
                 sent = (Dictionary<string, CookieOperation>)EngineHarness.WaitFor(engine.Server, ECommandNumber.UpdatePreminetCookies, null, sentBefore + 3).Object;
-                Assert.Equal(new[] { "session" }, sent.Keys);
-                Assert.Equal("s3", sent["session"].Values["0"]);
+                Assert.Equal(new[] { "locale", "timezone" }, sent.Keys.OrderBy(k => k));
+                Assert.Equal("fi-FI", sent["locale"].Values["0"]);
                 Assert.Equal(ETargetBrowser.LANDING_VIEW, EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateBrowsers, null, browsedBefore + 3).Object);
             }
         }
@@ -95,13 +90,12 @@ namespace JalroTor.Tests.Engine
                 EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateNotificationItem);
 
                 // a response that passes the engine on its way to the UI is delivered once too
-                engine.ServerAnswers[ECommandNumber.SCMakeSearch] = item => item.Object = "results";
-                engine.Send(ECommandNumber.SCMakeSearch);
-                EngineHarness.WaitFor(engine.Ui, ECommandNumber.SCMakeSearch);
+                engine.Send(ECommandNumber.GetActiveDevice);
+                EngineHarness.WaitFor(engine.Ui, ECommandNumber.GetActiveDevice);
                 Thread.Sleep(300);
                 Assert.Equal(1, EngineHarness.Count(engine.Ui, ECommandNumber.AddNewItemNotification));
                 Assert.Equal(1, EngineHarness.Count(engine.Ui, ECommandNumber.UpdateNotificationItem));
-                Assert.Equal(1, EngineHarness.Count(engine.Ui, ECommandNumber.SCMakeSearch));
+                Assert.Equal(1, EngineHarness.Count(engine.Ui, ECommandNumber.GetActiveDevice));
             }
         }
 

@@ -17,8 +17,6 @@ namespace JalroTor.Tests.Engine
 
         public PurchaseHistoryTests()
         {
-            // the test is the server module: it runs each download it is given
-            m_engine.ServerAnswers[ECommandNumber.Download] = item => ((FileDownload)item.Object).StartDownload(null);
             m_engine.ActivatePhone();
         }
 

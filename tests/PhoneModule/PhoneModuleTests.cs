@@ -279,7 +279,6 @@ namespace JalroTor.Tests.PhoneModule
             using (EngineHarness engine = new EngineHarness(SamplePhones.NokiaN95))
             using (LocalHttpServer server = new LocalHttpServer())
             {
-                engine.ServerAnswers[ECommandNumber.Download] = item => ((FileDownload)item.Object).StartDownload(null);
 
                 // read from the phone on activation
                 engine.ActivatePhone();

@@ -93,6 +93,7 @@ namespace Aldavo.ServerComm
                         exitHandling = true;
                         break;
                     case ECommandNumber.GetSubCatalogs:
+                    case ECommandNumber.SCBrowsePCClientConfigurations: // the PC client catalogs come with the configuration
                         if (m_activeDevice.DeviceValidity != EDeviceValidity.Invalid)
                         {
                             String masterUri = m_serverComm.Settings.MasterUri;
@@ -214,6 +215,17 @@ namespace Aldavo.ServerComm
                     case ECommandNumber.ExecuteScriptCommands:
                     default:
                         exitHandling = true;
+                        break;
+                    case ECommandNumber.SCMakeSearch:
+                        {
+                            ICatalogBrowse catalogBrowse = (ICatalogBrowse)cmdItem.Object;
+                            CatalogManager.CatalogManager.SearchRequest search = new CatalogManager.CatalogManager.SearchRequest(catalogBrowse, m_activeDevice, m_serverComm.Settings);
+                            cmdItem.ErrorCode = m_serverComm.HttpManager.ProcessRequest(catalogBrowse.UriAddress, search);
+                            cmdItem.Object = search.Catalog20;
+                        }
+                        break;
+                    case ECommandNumber.SCGetDownloadingStatus:
+                        cmdItem.Object = m_serverComm.DownloadMgr.DownloadsInProgress;
                         break;
                     case ECommandNumber.UpdateCookies:
                         Dictionary<string, CookieOperation> cookieOpMap = (Dictionary<string, CookieOperation>)cmdItem.Object;

@@ -1,3 +1,4 @@
+using RequestFactory = Aldavo.ServerComm.CatalogManager.CatalogManager.RequestFactory;
 using Aldavo.ServerComm.HTTPManager;
 using Common;
 using Aldavo.Common;

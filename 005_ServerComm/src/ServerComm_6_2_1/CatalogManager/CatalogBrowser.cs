@@ -1,3 +1,4 @@
+using BrowseCatalogChildRequest = Aldavo.ServerComm.CatalogManager.CatalogManager.BrowseCatalogChildRequest;
 using Aldavo.ServerComm.HTTPManager;
 using System;
 using Common;

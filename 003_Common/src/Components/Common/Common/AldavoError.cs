@@ -71,7 +71,38 @@ namespace Aldavo.Common
         ID_NOT_FOUND = NotFound,
         Invalid_Argument_Object_Null = ObjectNull,
         Invalid_Arguments_Exception = BadType,
-        Implementation_Error = ExceptionError
+        Implementation_Error = ExceptionError,
+
+        // The same errors under the names that ServerComm (005) uses
+        NO_ERROR = OK,
+        ErrorNone = OK,
+        NONE = OK,
+        ALDAVO_ERROR_OK = OK,
+        SYSTEM_ERROR = RequestFailed,             // the exchange with the server failed
+        GeneralServerCommError = RequestFailed,
+        ALDAVO_ERROR_UNABLE_TO_CONNECT_TO_URL = RequestFailed,
+        ErrorHttpStatus = RequestFailed,
+        ALDAVO_GENERAL_ERROR = RequestFailed,
+        HTTP_ERROR = SendHttpRequestError,
+        ServerCommHttpConnectionFailed = SendHttpRequestError,
+        SERVER_ERROR = ParseResponseFailed,
+        CORRUPT_OR_INVALID_XML = ConvertStringToXmlObjectFailed,
+        CATALOG_SERVICE_ERROR = CreateRequestFailed,
+        APPLICATION_ERROR = GetCatalogsResFailed,      // the server answered with errors
+        ServerCommGetCatalogsFailed = GetCatalogsResFailed,
+        ServerCommBrowseCatalogChildNodesFailed = GetCatalogChildNodesResFailed,
+        ALDAVO_ERROR_SERVER_ERROR_CODE_PRESENT = GetPaymentMethodsResFailed,
+        ServerCommBrowseCatalogFailed = BrowseCatalogsFailed,
+        ServerCommBrowsePCClientConfigurationFailed = BrowsePCClientConfigurationsFailed,
+        ServerCommGetPaymentMethodsFailed = GetPaymentMethodsFailed,
+        ServerCommMakePaymentFailed = MakePaymentFailed,
+        ServerCommGetHttpResponseFailed = GetHttpResponseFailed,
+        ServerCommInvalidCertificate = InvalidCertificate,
+        COMMUNICATION_CANCELED = CancelOperation,
+        MASTER_NOT_AVAILABLE = MasterUriNotFoundError,
+        UNSUPPORTED_DEVICE = IncompatibleClient,
+        InvalidConfig = IncompatibleClient,
+        ErrorNodeNotFound = NotFound
     }
 
     /// <summary>

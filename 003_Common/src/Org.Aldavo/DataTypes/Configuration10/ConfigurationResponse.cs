@@ -14,6 +14,7 @@ namespace Aldavo.Common.DataTypes.Configuration10
         private ServerDetails m_serverDetails;
         private ClientConfiguration m_clientConfiguration;
         private System.Collections.Generic.Dictionary<string, Action> m_actionRequest;
+        private System.Collections.Generic.Dictionary<string, Custom10> m_details;
 
         /// <summary>
         /// Period / TTL in seconds before client should request a new one.
@@ -57,6 +58,15 @@ namespace Aldavo.Common.DataTypes.Configuration10
         {
             get { return m_actionRequest; }
             set { m_actionRequest = value; }
+        }
+
+        /// <summary>
+        /// Details of the configuration
+        /// </summary>
+        public System.Collections.Generic.Dictionary<string, Custom10> Details
+        {
+            get { return m_details; }
+            set { m_details = value; }
         }
     }
 }

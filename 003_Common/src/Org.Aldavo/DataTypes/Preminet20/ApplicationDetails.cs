@@ -32,6 +32,11 @@ namespace Aldavo.Common.DataTypes.Preminet20
         private string m_timing = string.Empty;
 
         /// <summary>
+        /// Parameters of the application
+        /// </summary>
+        private System.Collections.Generic.Dictionary<string, Parameter> m_parameters;
+
+        /// <summary>
         /// Predefined application details for a seamless / shared client side experience.
         /// </summary>
         public Application Application
@@ -88,6 +93,21 @@ namespace Aldavo.Common.DataTypes.Preminet20
             set
             {
                 m_timing = value;
+            }
+        }
+
+        /// <summary>
+        /// Parameters of the application
+        /// </summary>
+        public System.Collections.Generic.Dictionary<string, Parameter> Parameters
+        {
+            get
+            {
+                return m_parameters;
+            }
+            set
+            {
+                m_parameters = value;
             }
         }
 

@@ -10,7 +10,9 @@ namespace Aldavo.Common.DataTypes.Preminet20
     {
         private string m_action = String.Empty;
         private string m_dateTime;
-        private string m_score;
+        private int m_score;
+        private string m_reviewBy = String.Empty;
+        private string m_value = String.Empty;
         private string m_id = String.Empty;
         private string m_timestamp;
 
@@ -35,7 +37,7 @@ namespace Aldavo.Common.DataTypes.Preminet20
         /// <summary>
         /// Score
         /// </summary>
-        public string Score
+        public int Score
         {
             get { return m_score; }
             set { m_score = value; }
@@ -44,6 +46,24 @@ namespace Aldavo.Common.DataTypes.Preminet20
         /// <summary>
         /// Id of the comment
         /// </summary>
+        /// <summary>
+        /// Who wrote the review.
+        /// </summary>
+        public string ReviewBy
+        {
+            get { return m_reviewBy; }
+            set { m_reviewBy = value; }
+        }
+
+        /// <summary>
+        /// The text of the review.
+        /// </summary>
+        public string Value
+        {
+            get { return m_value; }
+            set { m_value = value; }
+        }
+
         public string Id
         {
             get { return m_id; }

@@ -1,3 +1,5 @@
+using RequestFactory = Aldavo.ServerComm.PurchaseManager.PurchaseManager.RequestFactory;
+using GetPaymentMethodsRequest = Aldavo.ServerComm.PurchaseManager.PurchaseManager.GetPaymentMethodsRequest;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;

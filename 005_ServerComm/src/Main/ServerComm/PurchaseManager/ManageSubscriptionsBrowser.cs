@@ -1,3 +1,4 @@
+using GetPaymentMethodsRequest = Aldavo.ServerComm.PurchaseManager.PurchaseManager.GetPaymentMethodsRequest;
 using System;
 using Common;
 using Aldavo.ServerComm.CatalogManager;

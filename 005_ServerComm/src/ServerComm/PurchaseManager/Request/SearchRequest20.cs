@@ -1,6 +1,7 @@
 using Aldavo.Common.DataTypes.Preminet20;
 using Common;
 using Aldavo.Common.DataTypes;
+using System.Collections.Generic;
 using System.Xml;
 namespace Aldavo.ServerComm.Preminet20.Request
 {
@@ -13,7 +14,9 @@ namespace Aldavo.ServerComm.Preminet20.Request
         }
 		protected override void CreateRequest(XmlWriter writer)
 		{
-			Entity entity = GetEntity(m_catalog.GetCatalog20());
+			// the search action browsed, and the entity it searches
+			ActionData actionData = (ActionData)m_catalog.GetCatalog20().Entities[m_catalog.Id];
+			RemoteEntity entity = new List<RemoteEntity>(actionData.Search.Entity.Values)[0];
             
 			#region -- requestHeader --
 			CreateRequestHeader(writer);
@@ -24,30 +27,28 @@ namespace Aldavo.ServerComm.Preminet20.Request
 			#region -- entity --
             writer.WriteStartElement("entity");
             writer.WriteAttributeString("id", entity.Id);
-            RemoteEntity remoteEntity = (RemoteEntity) entity;
-            writer.WriteAttributeString("includeMetaData", remoteEntity.IncludeMetaData.ToString());
+            writer.WriteAttributeString("includeMetaData", entity.IncludeMetaData.ToString());
             writer.WriteEndElement();
 			#endregion
 			
-            ActionData actionData = (ActionData)entity;
 			#region -- ResponseFilter
 			writer.WriteStartElement("responseFilter");
-            writer.WriteAttributeString("structureDepth", actionData.RemoteContent.ResponseFilter.StructureDepth.ToString() );
-            writer.WriteAttributeString("metaDataDepth", actionData.RemoteContent.ResponseFilter.MetadataDepth.ToString());
-            writer.WriteAttributeString("metaDataPerLevel", actionData.RemoteContent.ResponseFilter.MetadataPerLevel.ToString());
+            writer.WriteAttributeString("structureDepth", actionData.Search.ResponseFilter.StructureDepth.ToString() );
+            writer.WriteAttributeString("metaDataDepth", actionData.Search.ResponseFilter.MetadataDepth.ToString());
+            writer.WriteAttributeString("metaDataPerLevel", actionData.Search.ResponseFilter.MetadataPerLevel.ToString());
             writer.WriteEndElement();
 			#endregion
 			
 			#region -- entityFilter --
 			writer.WriteStartElement("entityFilter");
             writer.WriteStartElement("keywords");
-            writer.WriteAttributeString("all", actionData.RemoteContent.EntityFilter.Keywords.All.ToString());
-            writer.WriteAttributeString("caseSensitive", actionData.RemoteContent.EntityFilter.Keywords.CaseSensitive.ToString()) ;
-            for (int i = 0; i < actionData.RemoteContent.EntityFilter.Keywords.Keyword.Count; i++)
+            writer.WriteAttributeString("all", actionData.Search.EntityFilter.Keywords.All.ToString());
+            writer.WriteAttributeString("caseSensitive", actionData.Search.EntityFilter.Keywords.CaseSensitive.ToString()) ;
+            for (int i = 0; i < actionData.Search.EntityFilter.Keywords.Keyword.Count; i++)
             {
 				writer.WriteStartElement("keyword");
-				writer.WriteAttributeString("exclude", actionData.RemoteContent.EntityFilter.Keywords.Keyword[i.ToString()].Exclude.ToString() );
-				writer.WriteString(actionData.RemoteContent.EntityFilter.Keywords.Keyword[i.ToString()].Value);
+				writer.WriteAttributeString("exclude", actionData.Search.EntityFilter.Keywords.Keyword[i.ToString()].Exclude.ToString() );
+				writer.WriteString(actionData.Search.EntityFilter.Keywords.Keyword[i.ToString()].Value);
 				writer.WriteEndElement();
             }
 

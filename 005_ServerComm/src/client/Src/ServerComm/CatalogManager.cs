@@ -539,6 +539,25 @@ namespace Aldavo.ServerComm.CatalogManager
 
         }
 
+        /// <summary>
+        /// Request class for a search in a catalog
+        /// </summary>
+        public class SearchRequest : BrowseCatalogRequest
+        {
+            public SearchRequest(ICatalogBrowse catalog, IDevice activeDevice, ISettings settings)
+                : base(catalog, activeDevice, settings)
+            {
+            }
+
+            public override String GetRequest()
+            {
+                Aldavo.ServerComm.Preminet20.Request.SearchRequest20 req =
+                    new Aldavo.ServerComm.Preminet20.Request.SearchRequest20(m_catalog, m_activeDevice, m_settings);
+                req.createXMLRequest();
+                return req.XmlRequest;
+            }
+        }
+
         #region Factory classes
 
         public class RequestFactory
@@ -555,6 +574,7 @@ namespace Aldavo.ServerComm.CatalogManager
                 {
                     // Create request for configarion
                     case ECommandNumber.GET_CONFIGURATION:
+                    case ECommandNumber.SCBrowsePCClientConfigurations:
                         {
                             req = new ConfigurationRequest(device, settings);
                             break;

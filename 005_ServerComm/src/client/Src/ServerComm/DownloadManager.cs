@@ -25,6 +25,20 @@ namespace Aldavo.ServerComm
             set { m_httpMgr = value; }
         }
 
+        /// <summary>
+        /// The downloads that are running.
+        /// </summary>
+        public List<FileDownload> DownloadsInProgress
+        {
+            get
+            {
+                lock (m_downloadsInProgress)
+                {
+                    return new List<FileDownload>(m_downloadsInProgress.Values);
+                }
+            }
+        }
+
         #endregion
 
         public DownloadManager(IEngine engine,

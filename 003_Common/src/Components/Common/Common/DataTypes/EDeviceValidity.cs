@@ -10,6 +10,11 @@ namespace Aldavo.Common.DataTypes
         Compatible = 1,                         /**< Compatible.*/
         NeedToConfirm = 2,                      /**< Need to confirm.*/
         Incompatible = 3,                       /**< Incompatible.*/
+
+        // Names used by ServerComm (005)
+        Valid = Compatible,
+        Invalid = Incompatible,
+        INVALID = Incompatible
     };
     #endregion
 }

@@ -22,7 +22,11 @@ namespace Aldavo.Common.DataTypes.Preminet20
     public enum EDependency
     {
         dependency,
-        upgrade
+        upgrade,
+
+        // Names used by ServerComm (005)
+        Dependency = dependency,
+        Upgrade = upgrade
     }
     /// <summary>
     /// Subscription types.
@@ -33,7 +37,12 @@ namespace Aldavo.Common.DataTypes.Preminet20
         periodic,
         automaticContinous,
         manualContinous,
-        NA // not known yet
+        NA, // not known yet
+
+        // Names used by ServerComm (005)
+        Periodic = periodic,
+        AutoContinous = automaticContinous,
+        ManualContinous = manualContinous
     }
     /// <summary>
     /// Payment methods.
@@ -54,7 +63,11 @@ namespace Aldavo.Common.DataTypes.Preminet20
     public enum EDownloadTarget
     {
         downloadable,
-        consumable
+        consumable,
+
+        // Names used by ServerComm (005)
+        Downloadable = downloadable,
+        Consumable = consumable
     }
     /// <summary>
     /// Delivery methods.
@@ -65,7 +78,14 @@ namespace Aldavo.Common.DataTypes.Preminet20
         direct,
         sms,
         wap_push,
-        none
+        none,
+
+        // Names used by ServerComm (005); the client pulls what is delivered directly
+        DIRECT = direct,
+        Pull = direct,
+        SMS = sms,
+        WAPPUSH = wap_push,
+        NONE = none
     }
     /// <summary>
     /// Enum for purchase.
@@ -76,7 +96,13 @@ namespace Aldavo.Common.DataTypes.Preminet20
         content,
         subscription,
         partOfSubscription,
-        upgrade
+        upgrade,
+
+        // Names used by ServerComm (005)
+        Content = content,
+        Subscription = subscription,
+        PartOfSubscription = partOfSubscription,
+        Upgrade = upgrade
     }
     /// <summary>
     /// Enum for entity.

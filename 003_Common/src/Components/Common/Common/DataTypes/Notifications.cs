@@ -15,7 +15,14 @@ namespace Aldavo.Common.DataTypes
 
         // Names used by the engine (002)
         NAND = Panel | MessageBox,  // in the notifications list and in a message box
-        Auto = Panel
+        Auto = Panel,
+
+        // Names used by ServerComm (005)
+        MODAL = MessageBox,
+        Modal = MessageBox,
+        NOTIFICATION = Panel,
+        General = Panel,
+        YESNO = YesNoMessageBox
     }
 
     /// <summary>
@@ -27,6 +34,10 @@ namespace Aldavo.Common.DataTypes
         Notification = 1,
         Warning = 2,
         Error = 3,
-        Debug = 4
+        Debug = 4,
+
+        // Names used by ServerComm (005)
+        INFORMATIONAL = Information,
+        WARNING = Warning
     }
 }

@@ -217,5 +217,32 @@ namespace Aldavo.Common.Queueing
         TerminateApplication = Shutdown,
         Command_NotifyQuit = Quit,
         CloseEngine = Quit,
+
+        // The same commands under the names that ServerComm (005) uses
+        GetSubCatalogs = SCGetCatalogs,
+        GET_CONFIGURATION = SCGetCatalogs,
+        GetCatalogChildNodes = SCBrowseCatalogChildNodes,
+        BROWSE_CHILD_NODES = SCBrowseCatalogChildNodes,
+        GetPaymentMethods = SCGetPaymentMethods,
+        GetPaymentMethodsRequest = SCGetPaymentMethods,
+        MakePaymentRequest = SCMakePayment,
+        Subscribe = SCManageSubscriptions,
+        ManageSubscriptionsRequest = SCManageSubscriptions,
+        DownloadFile = Download,
+        UpdateCookies = UpdatePreminetCookies,
+        UPDATE_COOKIE = PreminetCookiesReceived,
+        InstallNotification = SendInstallNotify,
+        CleanCache = ClearCache,
+        ShutdownServerModule = Shutdown,
+        SetActiveDeviceAdditional = GetActiveDevice,
+        SaveSettingsAdditional = SettingsChanged,
+        ExecuteScriptCommands = RunCommandLine,
+        NOTIFMSG = SendNotificationMessageNtf,
+        ShowMessageBoxRequest = SendNotificationMessageNtf,
+        PreminetNotification = SendNotificationMessageNtf,
+
+        // Names that ServerComm (005) ignores, with no command of the engine
+        BrowseCatalog = 80,
+        PluginCommit = 81,
     };
 }
