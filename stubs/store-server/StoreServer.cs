@@ -501,10 +501,7 @@ namespace StoreServer
             writer.WriteElementString("priceText", item.Free ? "Free" : PriceText(item));
             if (!item.Free)
             {
-                writer.WriteStartElement("price");
-                writer.WriteAttributeString("currency", item.Currency);
-                writer.WriteString(item.Price);
-                writer.WriteEndElement();
+                Price(writer, item.Currency, item.Price);
             }
             writer.WriteFullEndElement();
             writer.WriteEndElement();
@@ -514,6 +511,14 @@ namespace StoreServer
         private long Size(StoreItem item)
         {
             return new FileInfo(Path.Combine(m_data, item.File)).Length;
+        }
+
+        private static void Price(XmlWriter writer, string currency, string price)
+        {
+            writer.WriteStartElement("price");
+            writer.WriteAttributeString("currency", currency);
+            writer.WriteString(price);
+            writer.WriteEndElement();
         }
 
         private static string PriceText(StoreItem item)
@@ -578,10 +583,7 @@ namespace StoreServer
                 writer.WriteEndElement();
                 if (!item.Free)
                 {
-                    writer.WriteStartElement("price");
-                    writer.WriteAttributeString("currency", item.Currency);
-                    writer.WriteString(item.Price);
-                    writer.WriteEndElement();
+                    Price(writer, item.Currency, item.Price);
                 }
                 writer.WriteElementString("priceText", item.Free ? "Free" : PriceText(item));
                 writer.WriteEndElement();
@@ -717,10 +719,7 @@ namespace StoreServer
                 writer.WriteStartElement("renewalDetails");
                 writer.WriteAttributeString("renewalDelta", (subscription.Days * 1440).ToString(CultureInfo.InvariantCulture));
                 writer.WriteAttributeString("transactionId", "R-" + subscription.Id);
-                writer.WriteStartElement("price");
-                writer.WriteAttributeString("currency", subscription.Currency);
-                writer.WriteString(subscription.Price);
-                writer.WriteEndElement();
+                Price(writer, subscription.Currency, subscription.Price);
                 writer.WriteEndElement();
                 writer.WriteEndElement();
             }
