@@ -11,6 +11,8 @@ namespace JalroTor
 	public class DownloadsPanel : SkinPanel
     {
         private DownloadsItemList m_DownloadsListView;
+        private MainForm mf;
+        private ThinSkinPanelHeader txt;
 
         public DownloadsPanel(MainForm parent) : base(parent)
 		{

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
 using Aldavo.Engine.Device;
@@ -17,22 +16,27 @@ namespace JalroTor
         [STAThread]
         public static void Main()
         {
-            List<AbstractRunnable> modules = StartModules(new Settings());
+            Settings settings = new Settings();
+            List<AbstractRunnable> modules = StartModules(settings);
             IEngine engine = (IEngine)modules[0];
+            UI ui = StartUI(engine, settings);
             engine.EnqueueCommand(new CommandItem(ECommandNumber.AllCreated));
             engine.EnqueueCommand(new CommandItem(ECommandNumber.UIInitialized));
 
-            // Until the main window comes in, the user ends the program with Ctrl+C.
-            ManualResetEvent end = new ManualResetEvent(false);
-            Console.CancelKeyPress += delegate (object sender, ConsoleCancelEventArgs e)
-            {
-                e.Cancel = true;
-                end.Set();
-            };
-            Console.WriteLine("JalroTor is running; Ctrl+C ends it.");
-            end.WaitOne();
-
+            // The program ends when the main window is closed.
+            ui.Join();
             Shutdown(modules);
+        }
+
+        /// <summary>
+        /// Creates the UI module, joins it to the Engine, and starts it: the main window opens on the UI's thread.
+        /// </summary>
+        public static UI StartUI(IEngine engine, Settings settings)
+        {
+            UI ui = new UI();
+            ui.InitializeModule(engine, AldavoConsts.QueueNotificationLimit, settings);
+            ui.Start();
+            return ui;
         }
 
         /// <summary>

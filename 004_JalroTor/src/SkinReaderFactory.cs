@@ -9,8 +9,8 @@ namespace JalroTor.SkinLoading
     {
         public static ISkinReader GetReader(ISettings settings, string fileName, string themeName)
         {
-            string skinFolder = settings.ApplicationFolder + "\\skins\\";
-            string skinPath = skinFolder + fileName;
+            string skinFolder = Path.Combine(settings.ApplicationFolder, "skins");
+            string skinPath = Path.Combine(skinFolder, fileName);
             ISkinReader reader = null;
 
             bool nSeries = fileName.StartsWith("NokiaN");
@@ -25,7 +25,7 @@ namespace JalroTor.SkinLoading
                 if (skinName == null || string.Empty.Equals(skinName))
                     skinName = settings.DefaultTheme;
 
-                AldavoError error = reader.OpenArchive(skinPath + ".dll", skinName);
+                AldavoError error = (AldavoError)reader.OpenArchive(skinPath + ".dll", skinName);
                 if (error != AldavoError.ALDAVO_NO_ERROR)
                 {
                     throw new Exception("Unable to open dll resource archive.");
@@ -35,7 +35,7 @@ namespace JalroTor.SkinLoading
             {
                 reader = new ZipSkinReader();
 
-                AldavoError error = reader.OpenArchive(skinPath + "_theme.zip", themeName);
+                AldavoError error = (AldavoError)reader.OpenArchive(skinPath + "_theme.zip", themeName);
                 if (error != AldavoError.ALDAVO_NO_ERROR)
                 {
                     throw new Exception("Unable to open zip resource archive.");
@@ -44,11 +44,11 @@ namespace JalroTor.SkinLoading
             else if (nSeries)
             {
                 reader = new DllReader();
-                AldavoError error = reader.OpenArchive(skinFolder + "NSeries.dll", "NSeries");
+                AldavoError error = (AldavoError)reader.OpenArchive(Path.Combine(skinFolder, "NSeries.dll"), "NSeries");
 
                 if (error != AldavoError.ALDAVO_NO_ERROR)
                 {
-                    error = reader.OpenArchive(skinFolder + settings.DefaultTheme + ".dll", settings.DefaultTheme);
+                    error = (AldavoError)reader.OpenArchive(Path.Combine(skinFolder, settings.DefaultTheme + ".dll"), settings.DefaultTheme);
                 }
 
                 if (error != AldavoError.ALDAVO_NO_ERROR)
@@ -59,7 +59,7 @@ namespace JalroTor.SkinLoading
             else
             {
                 reader = new DllReader();
-                AldavoError error = reader.OpenArchive(skinFolder + settings.DefaultTheme + ".dll", settings.DefaultTheme);
+                AldavoError error = (AldavoError)reader.OpenArchive(Path.Combine(skinFolder, settings.DefaultTheme + ".dll"), settings.DefaultTheme);
                 if (error != AldavoError.ALDAVO_NO_ERROR)
                     throw new Exception("Unable to open dll resource archive.");
             }

@@ -37,8 +37,17 @@ namespace JalroTor.Tests.Engine
         public readonly StoreServer.StoreServer Store;
         public MobileDevice Device;
 
+        /// <summary>
+        /// The UI module, when the harness starts it as the program does: after the modules, before AllCreated.
+        /// </summary>
+        public JalroTor.UI UI;
+
         /// <param name="phones">the sample phones (folders of stubs/phone/samples) connected at the start</param>
-        public EngineHarness(params string[] phones)
+        public EngineHarness(params string[] phones) : this(false, phones)
+        {
+        }
+
+        public EngineHarness(bool startUI, params string[] phones)
         {
             Settings = new Settings(Folder.Path);
             Settings.PhonesFolder = System.IO.Path.Combine(Folder.Path, "Phones");
@@ -55,6 +64,11 @@ namespace JalroTor.Tests.Engine
             Engine.UIEvent.AddListener((item, engine, settings) => Record(Ui, item));
             Engine.ServerCommEvent.AddListener((item, engine, settings) => Record(Server, item));
             Engine.PhoneCommEvent.AddListener((item, engine, settings) => Record(Phone, item));
+            if (startUI)
+            {
+                Settings.FirstTimeDisclaimer = false;
+                UI = JalroTor.Program.StartUI(Engine, Settings);
+            }
             Send(ECommandNumber.AllCreated);
             Send(ECommandNumber.UIInitialized);
             WaitFor(Ui, ECommandNumber.EnumeratingDevicesDoneNtf);
@@ -118,6 +132,12 @@ namespace JalroTor.Tests.Engine
 
         public void Dispose()
         {
+            // a main window left open by a failed test is closed without asking
+            List<MainForm> forms = new List<MainForm>();
+            foreach (System.Windows.Forms.Form open in System.Windows.Forms.Application.OpenForms)
+                if (open is MainForm) forms.Add((MainForm)open);
+            foreach (MainForm form in forms)
+                form.Invoke((System.Windows.Forms.MethodInvoker)delegate { form.DirectShutdown = form.ShutdownEnabled = true; form.Close(); });
             JalroTor.Program.Shutdown(Modules);
             Store.Dispose();
             Folder.Dispose();

@@ -10,6 +10,7 @@ namespace JalroTor
     {
         private MobileTabPage m_parent;
         private MobileFolderTreeView m_mobileTree;
+        private ThinSkinPanelHeader m_header;
 
         public event PanelFocused PanelFocusedEvent;
 

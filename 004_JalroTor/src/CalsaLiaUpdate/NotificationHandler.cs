@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Common;
 using Common.DataTypes;
+using CookieSync = Common.DataTypes.CookieSync;
 using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Preminet20;
@@ -121,7 +122,7 @@ namespace JalroTor
 						break;
 					case ECommandNumber.EPurchaseHistoryItemUpdated:
 						{
-							PurchaseHistoryItemUpdated((Common.DataTypes.PurchaseSync.HistoryData)item.Object);
+							PurchaseHistoryItemUpdated((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)item.Object);
 						}
 						break;
 					case ECommandNumber.EBrowserCookieChanged:
@@ -399,5 +400,23 @@ namespace JalroTor
 		}
 		#endregion // SendNotification Wrapper methods
 		#endregion // Methods
+
+		#region Debug output
+		private static class NativeMethods
+		{
+			internal static uint GetCurrentThreadId()
+			{
+				return (uint)System.Threading.Thread.CurrentThread.ManagedThreadId;
+			}
+		}
+
+		private static class Debug
+		{
+			internal static void PrintMessage(string message)
+			{
+				System.Diagnostics.Debug.WriteLine(message);
+			}
+		}
+		#endregion
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using Aldavo.Common;
-using LocalizationTools;
+using LocalizationTools = JalroTor;
 
 using System.Drawing;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using Aldavo.Common.DataTypes.Preminet20;
 using System;
 using System.Text;
 using System.Drawing;
-using Aldavo.System;
 
 namespace JalroTor
 {

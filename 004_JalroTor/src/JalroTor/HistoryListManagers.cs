@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using JalroTor;
-using JalroTor.Panel_ManagerView;
 using Aldavo.Common.DataTypes.PurchaseSync;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.Localization;
 using Common;
 using Aldavo.Common;
-using JalroTor.Panel_ManagerView.ContainerView.CategoryView.MyDownloadsView;
 
 namespace JalroTor
 {

@@ -3,11 +3,7 @@ namespace JalroTor
 	using System.Drawing;
 	using System.Windows.Forms;
 	using Aldavo.Common;
-	using JalroTor.SearchPanel;
 	using Aldavo.Engine;
-	using Aldavo.Engine.ZIP;
-	using Aldavo.Engine.WSAPI;
-	using Aldavo.Engine.PROGRESS;
 
 	internal class ManualsSubPanel : SkinPanel
 	{

@@ -4,11 +4,9 @@ using System.Windows.Forms;
 using System.Security;
 using System.Security.Permissions;
 
-using Common.CommonRegKey;
 
 using Aldavo.Common;
 
-using JalroTor.Panel_ManagerView;
 using Aldavo.Common.Queueing;
 
 
@@ -152,6 +150,7 @@ namespace JalroTor
 
                         // Did not send this command to default wndproc
                         m = new Message();
+                        m.HWnd = Handle;
                         m.Msg = 15;				// WM_PAINT
                     }
                     else

@@ -2,11 +2,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Security;
 
-using Common.CommonRegKey;
 
 using Aldavo.Common;
 
-using JalroTor.Panel_ManagerView;
 using Aldavo.Common.Queueing;
 
 namespace JalroTor

@@ -5,7 +5,6 @@ namespace JalroTor
     using System;
     using System.Drawing;
     using System.Windows.Forms;
-    using Aldavo.Interfaces;
     using Aldavo.Common.Queueing;
 
     public class NavigationSkinButtonGroup : SkinButtonGroup

@@ -4,7 +4,6 @@ using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.PurchaseSync;
 using Aldavo.Common.Queueing;
-using Aldavo.Interfaces;
 
 namespace JalroTor
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using Aldavo.Engine.External;
 using Aldavo.Common;
 
 using System.Security.Permissions;

@@ -6,13 +6,13 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 
 using Aldavo.Common;
-using Aldavo.SkinEngine;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.PurchaseSync;
 using Aldavo.Common.Queueing;
 
 using Common;
 using Engine;
+using SkinningMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {

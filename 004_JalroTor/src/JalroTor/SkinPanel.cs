@@ -50,6 +50,10 @@ namespace JalroTor
         // Header of the panel
         protected SkinPanelHeader m_panelHeader;
 
+        // The header and the parent form under the names that the subclasses use
+        protected SkinPanelHeader g { get { return m_panelHeader; } set { m_panelHeader = value; } }
+        protected SkinForm f { get { return m_parent; } set { m_parent = value; } }
+
         // BigSkinPanelStatusBar
         protected BigSkinPanelStatusBar m_statusBar;
 
@@ -128,9 +132,9 @@ namespace JalroTor
 
         }
 
-        public virtual Common.AldavoError Recalculate()
+        public virtual Aldavo.Common.AldavoError Recalculate()
         {
-            Common.AldavoError err = Common.AldavoError.ENoError;
+            Aldavo.Common.AldavoError err = Aldavo.Common.AldavoError.ENoError;
 
             if (m_panelHeader != null)
             {
@@ -145,40 +149,40 @@ namespace JalroTor
             return err;
         }
 
-        public virtual Common.AldavoError ActiveButtonChanged(Object sender, ButtonId id)
+        public virtual Aldavo.Common.AldavoError ActiveButtonChanged(Object sender, ButtonId id)
         {
-            return Common.AldavoError.ENoError;
+            return Aldavo.Common.AldavoError.ENoError;
         }
 
-        public virtual Common.AldavoError Recalculate(int x, int y, int width, int height)
+        public virtual Aldavo.Common.AldavoError Recalculate(int x, int y, int width, int height)
         {
-            return Common.AldavoError.ENotImplemented;
+            return Aldavo.Common.AldavoError.ENotImplemented;
         }
 
-        public virtual Common.AldavoError Initialize()
+        public virtual Aldavo.Common.AldavoError Initialize()
         {
-            return Common.AldavoError.ENotImplemented;
+            return Aldavo.Common.AldavoError.ENotImplemented;
         }
 
-        public virtual Common.AldavoError InitializeSkin()
+        public virtual Aldavo.Common.AldavoError InitializeSkin()
         {
-            return Common.AldavoError.ENotImplemented;
+            return Aldavo.Common.AldavoError.ENotImplemented;
         }
 
-        public virtual Common.AldavoError LoadBackGround()
+        public virtual Aldavo.Common.AldavoError LoadBackGround()
         {
-            return Common.AldavoError.ENotImplemented;
+            return Aldavo.Common.AldavoError.ENotImplemented;
         }
 
-        public virtual Common.AldavoError LoadBackGround(string filename)
+        public virtual Aldavo.Common.AldavoError LoadBackGround(string filename)
         {
-            return Common.AldavoError.ENotImplemented;
+            return Aldavo.Common.AldavoError.ENotImplemented;
         }
 
         // Load body background
-        public virtual Common.AldavoError LoadBackGround(string id_top, string id_middle, string id_bottom)
+        public virtual Aldavo.Common.AldavoError LoadBackGround(string id_top, string id_middle, string id_bottom)
         {
-            return Common.AldavoError.ENotImplemented;
+            return Aldavo.Common.AldavoError.ENotImplemented;
         }
 
         public virtual MainForm GetMainForm()
@@ -323,6 +327,7 @@ namespace JalroTor
 
                         // Did not send this command to default wndproc
                         m = new Message();
+                        m.HWnd = Handle;
                         m.Msg = Win32API.WM_PAINT;
                         m.Result = new IntPtr(0);
                     }

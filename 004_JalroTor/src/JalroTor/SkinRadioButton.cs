@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Aldavo.System;
 using Aldavo.Common;
-using Aldavo.SkinEngine;
 
 namespace JalroTor
 {
-    delegate void CheckStateChanged(object sender, bool checkState);
-    delegate void RadioButtonExpanded(object sender);
 
     class SkinRadioButton : SkinButton
     {
@@ -211,9 +207,9 @@ namespace JalroTor
 
         protected override void OnMouseDown(MouseEventArgs mevent)
         {
-            if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushed && GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            if (GetObjectState() != ObjectState.EPushed && GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.EPushed);
+                SetObjectState(ObjectState.EPushed);
                 this.Name = m_id.ToString();
                 m_parent.ActiveButtonChanged(this, m_id);
             }
@@ -223,22 +219,22 @@ namespace JalroTor
         protected override void OnMouseUp(MouseEventArgs mevent)
         {
             base.OnMouseUp(mevent);
-            if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushed && GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushedHover && GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            if (GetObjectState() != ObjectState.EPushed && GetObjectState() != ObjectState.EPushedHover && GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.EHover);
+                SetObjectState(ObjectState.EHover);
                 return;
             }
-            if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            if (GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.EPushedHover);
+                SetObjectState(ObjectState.EPushedHover);
             }
         }
 
         protected override void OnMouseLeave(EventArgs e)
         {
-            if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushed && GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushedHover && GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            if (GetObjectState() != ObjectState.EPushed && GetObjectState() != ObjectState.EPushedHover && GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.ENormal);
+                SetObjectState(ObjectState.ENormal);
             }
             this.Invalidate();
             this.Update();
@@ -246,13 +242,13 @@ namespace JalroTor
 
         protected override void OnMouseEnter(EventArgs e)
         {
-            if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushed && GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushedHover && GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            if (GetObjectState() != ObjectState.EPushed && GetObjectState() != ObjectState.EPushedHover && GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.EHover);
+                SetObjectState(ObjectState.EHover);
             }
-            else if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            else if (GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.EPushedHover);
+                SetObjectState(ObjectState.EPushedHover);
             }
             this.Invalidate();
             this.Update();
@@ -260,13 +256,13 @@ namespace JalroTor
 
         protected override void OnMouseMove(MouseEventArgs mevent)
         {
-            if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushed && GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushedHover && GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            if (GetObjectState() != ObjectState.EPushed && GetObjectState() != ObjectState.EPushedHover && GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.EHover);
+                SetObjectState(ObjectState.EHover);
             }
-            else if (GetObjectState() != Aldavo.SkinEngine.ObjectState.EPushed && GetObjectState() != Aldavo.SkinEngine.ObjectState.EDimmed)
+            else if (GetObjectState() != ObjectState.EPushed && GetObjectState() != ObjectState.EDimmed)
             {
-                SetObjectState(Aldavo.SkinEngine.ObjectState.EPushedHover);
+                SetObjectState(ObjectState.EPushedHover);
             }
             this.Invalidate();
             this.Update();

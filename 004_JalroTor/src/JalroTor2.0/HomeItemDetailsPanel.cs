@@ -24,6 +24,11 @@ namespace JalroTor
         HomeItemDetailSubPanel m_detailPanel;
 
         /// <summary>
+        /// The header of the panel.
+        /// </summary>
+        BigSkinPanelHeader m_skinHeader;
+
+        /// <summary>
         /// Preview button.
         /// </summary>
         SkinButton m_buttonPreview;

@@ -21,6 +21,7 @@ namespace JalroTor
 		private SkinButton m_buttonPreview;
 	    private SkinButton m_buttonBuy;
         private SkinTextPanel m_backLink;
+        private BigSkinPanelHeader header;
 
         public SkinTextPanel Backlink
         {

@@ -7,7 +7,6 @@ using Common;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common;
-using Aldavo.ExceptionTypes;
 
 
 namespace JalroTor

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Aldavo.Common;
-using Aldavo.ExceptionTypes;
 
 namespace JalroTor
 {

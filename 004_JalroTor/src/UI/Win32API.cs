@@ -11,6 +11,33 @@ namespace JalroTor
     /// </summary>
     public class Win32API
     {
+        #region Constants
+        /// <summary>
+        /// System metrics indices
+        /// </summary>
+        public const int SM_CYHSCROLL = 3;
+        public const int SM_CYMENU = 15;
+        public const int SM_CYVSCROLL = 20;
+        public const int SM_CXMAXTRACK = 59;
+        public const int SM_CYMAXTRACK = 60;
+
+        /// <summary>
+        /// Window messages
+        /// </summary>
+        public const int WM_PAINT = 0x000F;
+        public const int WM_ERASEBKGND = 0x0014;
+        public const int WM_MEASUREITEM = 0x002C;
+        public const int WM_HSCROLL = 0x0114;
+        public const int WM_VSCROLL = 0x0115;
+        public const int WM_MOUSEWHEEL = 0x020A;
+
+        /// <summary>
+        /// Scroll bar requests
+        /// </summary>
+        public const int SB_LINEUP = 0;
+        public const int SB_LINEDOWN = 1;
+        #endregion
+
         #region Imports
         /// <summary>
         /// Decrements instance counter.

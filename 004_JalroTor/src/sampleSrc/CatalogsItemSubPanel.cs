@@ -4,8 +4,6 @@ using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.Logging;
-using SvgRasterizer;
 
 namespace JalroTor
 {

@@ -208,7 +208,7 @@ namespace JalroTor
                 // Check the protected state and enable Overlay icon accordingly.
                 if (aHistoryData.IsProtected == true)
                 {
-                    m_list.Items[m_list.Items.Count - 1].EnableOverlayIcon(OverlayIconType.Protected);
+                    m_list.Items[m_list.Items.Count - 1].EnableOverlayIcon(OverlayIcon.EProtected);
                 }
             }
             return returnValue;
@@ -381,7 +381,7 @@ namespace JalroTor
                 // Check the protected state and enable Overlay icon accordingly.
                 if (aHistoryData.IsProtected == true)
                 {
-                    aReplacedItem.EnableOverlayIcon(OverlayIconType.Protected);
+                    aReplacedItem.EnableOverlayIcon(OverlayIcon.EProtected);
                 }
                 returnValue = AldavoError.NO_ERROR;
             }

@@ -203,7 +203,7 @@ namespace JalroTor
         private void VirtualNode_DisclaimerAcceptedEvent(object sender, object data)
         {
             CatalogNode itemSelected = (CatalogNode)m_tag;
-            Catalog c = itemSelected.Catalog;
+            Catalog20 c = itemSelected.Catalog;
             c.DisclaimerShown = true;
 
             this.HandleExpand(this);
@@ -992,7 +992,7 @@ namespace JalroTor
 
         private bool ShowDisclaimer(CatalogNode node)
         {
-            Catalog cat = node.Catalog;
+            Catalog20 cat = node.Catalog;
 
             return cat.DisclaimerShown;
         }
@@ -1564,54 +1564,8 @@ namespace JalroTor
 
     #region ' Events '
 
-    public delegate void VirtualSizeChanged(
-        object sender,
-        int virtualWidth,
-        int virtualHeight);
-
-    public delegate void VirtualMouseEnter(
-        int virtualCursorX,
-        int virtualCursorY);
-
-    public delegate void VirtualMouseLeave(
-        int virtualCursorX,
-        int virtualCursorY);
-
-    public delegate void VirtualMouseMove(
-        int virtualCursorX,
-        int virtualCursorY);
-
-    public delegate void VirtualMouseDown(
-        int virtualCursorX,
-        int virtualCursorY);
-
-    public delegate void VirtualMouseUp(
-        int virtualCursorX,
-        int virtualCursorY);
-
-    public delegate void Command(object sender, CommandItem cmdItem);
-
-    public delegate void ShowDisclaimer(object sender, object data);
-
-    public delegate void DisclaimerAccepted(object sender, object data);
-
-    public delegate void CheckStatusChanged(bool checkState, int itemBottom);
-
-    public delegate void VirtualPositionChanged(
-        int virtualX,
-        int virtualY);
-
-    public delegate void ObjectStateChanged(ObjectState state, Rectangle rcUpdate);
-
-    public delegate void NodeExpanded(int addExpandedHeight);
-
-    public delegate void NodeCollapsed(int extractCollapsedHeight);
-
-    public delegate void NodeExpanding(VirtualNode expandingnode);
-
     /// <summary>
     /// Called before collapsing actual collapsing is done
     /// </summary>
-    public delegate void NodeCollapsing(VirtualNode nodeCollapsing);
     #endregion ' Events '
 }

@@ -138,14 +138,14 @@ namespace JalroTor
                 Catalog20 childCatalog = new Catalog20(catalog.Namespace);
                 childCatalog.UriAddress = entityRef.Uri;
                 childCatalog.Session = catalog.Session;
-                childCatalog.Id = entityRef.Key;
+                childCatalog.Id = child.Key;
 
                 CommandItem browseCatalogIndexCmd =
                     new CommandItem(ECommandNumber.EBrowseCatalogIndex);
                 browseCatalogIndexCmd.Object = childCatalog;
                 browseCatalogIndexCmd.Object2 = parentingNode;
                 ulong progressId = m_skinOptions.MainForm.EnqueueCommand(browseCatalogIndexCmd);
-                m_commandsInProgess.Add(progressId, entityRef.Key);
+                m_commandsInProgess.Add(progressId, child.Key);
 
                 // move to next sibling
                 child = (CatalogNode)child.NextSibling;

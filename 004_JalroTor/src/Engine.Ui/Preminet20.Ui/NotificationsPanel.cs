@@ -16,6 +16,7 @@ namespace JalroTor
     public class NotificationsPanel : SkinPanel
     {
         private NotificationsListView m_notificationsListView = null;
+        private MainForm g_parent;
 
         public NotificationsPanel(MainForm parent)
             : base(parent)

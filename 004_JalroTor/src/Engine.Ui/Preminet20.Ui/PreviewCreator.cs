@@ -82,7 +82,7 @@ namespace JalroTor
                                                          urlEncoded,
                                                          this.m_parent.EngineInstance,
                                                          this.m_parent.Settings,
-                                                         Folders.GetTempFolder(this.m_parent.Settings)+@"\");
+                                                         Folders.GetTempFolder(this.m_parent.Settings)+System.IO.Path.DirectorySeparatorChar);
                                                      
                 download.DontResolveFileName = true; 
 
@@ -228,7 +228,7 @@ namespace JalroTor
             try
             {
                 SkinLoading.ZipDeviceReader zipDeviceReader = new SkinLoading.ZipDeviceReader();
-                string deviceFile = Folders.GetDevicesFolder() + @"\" + m_parent.ActiveDevice.DeviceModel + "_device.zip";
+                string deviceFile = System.IO.Path.Combine(Folders.GetDevicesFolder(), m_parent.ActiveDevice.DeviceModel + "_device.zip");
                 bool useDefault = (0 == zipDeviceReader.OpenArchive(deviceFile, null));
                 if(useDefault)
                 {

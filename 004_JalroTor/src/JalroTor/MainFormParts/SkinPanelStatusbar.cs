@@ -1,4 +1,5 @@
 using Aldavo.Common;
+using SkinningMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {
@@ -35,6 +36,7 @@ namespace JalroTor
                     {
                         SkinRenderer.RenderClient(this, ref m);
                         m = new System.Windows.Forms.Message();
+                        m.HWnd = Handle;
                         m.Msg = 0x000F;     // WM_PAINT
                     }
                     else

@@ -9,6 +9,7 @@ using Common;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes;
+using UIMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {
@@ -853,7 +854,7 @@ namespace JalroTor
         /// <param name="e">Event arguments.</param>
         private void m_subHelpTopics_Click( object sender, EventArgs e )
         {
-            string helpFile = Folders.GetHelpFolder() + "\\Download_For_PC_" + m_parent.Settings.Language + ".chm";
+            string helpFile = System.IO.Path.Combine(Folders.GetHelpFolder(), "Download_For_PC_" + m_parent.Settings.Language + ".chm");
             System.Windows.Forms.Help.ShowHelp( m_parent, helpFile );
         }
 

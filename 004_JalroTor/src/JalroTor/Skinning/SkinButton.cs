@@ -5,8 +5,7 @@ using System.Drawing;
 using Aldavo.Common;
 using common = global::Common;
 using Aldavo.Common.DataTypes.Preminet20;
-using Aldavo.Parsers;
-using AldavoXmlParser;
+using SkinMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {

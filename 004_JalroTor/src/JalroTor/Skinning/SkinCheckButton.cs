@@ -3,8 +3,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Aldavo.Common;
-using Aldavo.Parsers;
-using AldavoXmlParser;
+using SkinMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {

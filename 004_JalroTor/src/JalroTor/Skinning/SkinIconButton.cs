@@ -2,8 +2,7 @@ using System.Windows.Forms;
 using System.Windows;
 
 using Aldavo.Common;
-using Aldavo.Parsers;
-using AldavoXmlParser;
+using SkinMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {

@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 using Aldavo.Common;
-using Aldavo.Parsers;
-using AldavoXmlParser;
 
 
 namespace JalroTor

@@ -8,8 +8,8 @@ using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
-using Aldavo.Common.Events;
 using Aldavo.Common.Queueing;
+using Uri = System.Uri;
 
 namespace JalroTor
 {
@@ -26,6 +26,8 @@ namespace JalroTor
         private SkinPanel m_parent;
         
         private CatalogNode m_node;
+
+        protected BigSkinPanelHeader ProgramHeader;
         
         
         //Skin buttons

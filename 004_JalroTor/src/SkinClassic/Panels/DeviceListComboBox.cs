@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
-using Aldavo.Common.Debugging;
 using Aldavo.Common.Queueing;
 using Common;
 
@@ -29,7 +28,7 @@ namespace JalroTor
             this.SkinOptions.LeftMarginal = 31;
             this.SkinOptions.RightMarginal = 31;
             this.SkinOptions.TopMarginal = 17;
-            this.DrawMode = DrawMode.OwnerDrawVariable;
+            this.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawVariable;
             this.m_icons = new Dictionary<int, Bitmap>();
 
             Bitmap icon = SkinOptions.MainForm.SkinLoader.GetBitmap("PNG10004");

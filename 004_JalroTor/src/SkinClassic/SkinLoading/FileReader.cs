@@ -123,7 +123,7 @@ namespace JalroTor.SkinLoading
                 settings.IgnoreProcessingInstructions = true;
                 settings.IgnoreWhitespace = true;
                 
-                FileStream fs = new FileStream(m_archivePath + "\\colors.xml", FileMode.Open);
+                FileStream fs = new FileStream(Path.Combine(m_archivePath, "colors.xml"), FileMode.Open);
                 
                 using(XmlReader reader = XmlReader.Create(fs, settings))
                 {
@@ -145,7 +145,7 @@ namespace JalroTor.SkinLoading
 
         public Bitmap GetBitmap(string resourceID)
         {
-            return new Bitmap(m_archivePath + "\\" + resourceID + ".png");
+            return new Bitmap(Path.Combine(m_archivePath, resourceID + ".png"));
         }
     }
 }

@@ -306,7 +306,7 @@ namespace JalroTor
 
                 if (ECommandNumber.EShowHome == cmd)
 				{
-                    Device dev = m_skinOptions.MainForm.ActiveDevice;
+                    IDevice dev = m_skinOptions.MainForm.ActiveDevice;
 					if ( dev.IsConnected && dev.IsCatalogsCompatible )
 					{
 						SetCopyButtonsOn( );

@@ -9,7 +9,6 @@ using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes;
 using Engine.EngineServices;
 using Common;
-using Engine.EngineServices.Configuration;
 using System.Drawing.Imaging;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
@@ -18,8 +17,6 @@ using System.Web;
 
 namespace JalroTor      
 {      
-    public delegate void ShowItems(object sender, CatalogNode catalogNode);
-    public delegate void ShowSubscriptionPanel(object sender, CatalogNode catalogNode);
 
     public class CatalogsItemSubPanelList : SkinObjectGroup
     {
@@ -471,7 +468,7 @@ namespace JalroTor
                     {
                         // Try to load icon from cached files
                         mainForm = SkinOptions.MainForm;
-                        path = Folders.GetIconDownloadsFolder(mainForm.Settings, mainForm.ActiveDevice) + "\\";
+                        path = Folders.GetIconDownloadsFolder(mainForm.Settings, mainForm.ActiveDevice) + Path.DirectorySeparatorChar;
 
                         file = HttpUtility.UrlEncode(entity.Icon.Uri + "_" + entity.Icon.Id);
 

@@ -4,11 +4,7 @@ using System.Windows.Forms;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.UiICS;
-using Aldavo.Common.UpdateCalculator;
-using Aldavo.Common.Utils;
 using Common;
-using SvgRasterizer;
 using System.Web;
 using System.Windows;
 

@@ -5,14 +5,9 @@ using System.Windows.Forms;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.UiICS;
-using Aldavo.Common.UpdateCalculator;
-using Aldavo.Common.Utils;
 using Common;
 using Aldavo.Common.DataTypes.PurchaseSync;
 using JalroTor;
-using JalroTor.View;
-using SvgRasterizer;
 
 namespace JalroTor
 {

@@ -13,7 +13,6 @@ using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.DataTypes.PurchaseSync;
-using Aldavo.Common.Logging;
 using Aldavo.Common.Queueing;
 using JalroTor.ManualsPanel;
 using JalroTor.SkinLoading;
@@ -563,7 +562,7 @@ namespace JalroTor
             m_currentSkinName = "Skins";
             this.SetStyle(ControlStyles.ResizeRedraw, true);
 
-            m_skinPath = m_settings.ApplicationFolder + "\\Skins\\";
+            m_skinPath = Path.Combine(m_settings.ApplicationFolder, "Skins") + Path.DirectorySeparatorChar;
 
             //initialize menu
             InitializeMenu();
@@ -583,7 +582,7 @@ namespace JalroTor
 
             HelpProvider helpProvider = new HelpProvider();
             helpProvider.SetShowHelp(this, true);
-            string helpFilePath = Folders.GetHelpFolder() + "\\Download_For_PC_" + Settings.Language + ".chm";
+            string helpFilePath = Path.Combine(Folders.GetHelpFolder(), "Download_For_PC_" + Settings.Language + ".chm");
             helpProvider.HelpNamespace = helpFilePath;
             helpProvider.SetHelpNavigator(this, HelpNavigator.TableOfContents);
 
@@ -813,7 +812,7 @@ namespace JalroTor
                     string encodedClientUrl = HttpUtility.UrlEncode(action.UpdateDetails.Uri + "_" + action.UpdateDetails.Id);
 
                     LocalizationProvider lp = Lang;
-                    FileDownload fileDownload = new FileDownload(action.UpdateDetails.Uri, encodedClientUrl, this.EngineInstance, this.Settings, Folders.GetTempFolder(Settings) + "\\");
+                    FileDownload fileDownload = new FileDownload(action.UpdateDetails.Uri, encodedClientUrl, this.EngineInstance, this.Settings, Folders.GetTempFolder(Settings) + Path.DirectorySeparatorChar);
                     fileDownload.Name = String.Format(Lang.GetString("ClientName.PC.WithVersion"), action.UpdateDetails.Version);
 
                     if (action.Force)
@@ -1207,7 +1206,7 @@ namespace JalroTor
         /// <param name="themeUri">PC Client Uri to download new theme.</param>
         public void TriggerThemeDownloading(string themeUri)
         {
-            string themeFolder = Folders.GetThemesFolder(Settings) + "\\";
+            string themeFolder = Folders.GetThemesFolder(Settings) + Path.DirectorySeparatorChar;
             string fileName = Path.GetFileName(themeUri);
 
             string filePath = themeFolder + fileName;
@@ -1241,7 +1240,7 @@ namespace JalroTor
             string fileDirectory = Path.GetDirectoryName(fileName);
 
             // Rename theme model_theme.zip
-            renamedFilePath = fileDirectory + "\\" + ActiveDevice.DeviceModel + "_theme.zip";
+            renamedFilePath = Path.Combine(fileDirectory, ActiveDevice.DeviceModel + "_theme.zip");
 
             if(isRenamed = !string.Equals(renamedFilePath, fileName))
             {
@@ -1301,7 +1300,7 @@ namespace JalroTor
 
             try
             {
-                pathToUnzipTo = Path.GetDirectoryName(pathToZip) + "\\" + Path.GetFileNameWithoutExtension(pathToZip);
+                pathToUnzipTo = Path.Combine(Path.GetDirectoryName(pathToZip), Path.GetFileNameWithoutExtension(pathToZip));
                 if (!Directory.Exists(pathToUnzipTo))
                 {
                     Directory.CreateDirectory(pathToUnzipTo);
@@ -1457,7 +1456,7 @@ namespace JalroTor
                 for (int i = 0; i < ph.DownloadedPCFiles.Count; ++i)
                 {
                     FileTransferInfo fti = new FileTransferInfo();
-                    fti.Direction = EFileTransferDirection.EDeviceToPC;
+                    fti.Direction = EFileTransferDirection.EPCToDevice;
                     fti.SourceFile = ph.DownloadedPCFiles[i];
                     fti.UserData = ph.Key;
                     fti.Dependency = false;
@@ -1533,7 +1532,7 @@ namespace JalroTor
                 foreach (string file in ph.DownloadedDependencies)
                 {
                     FileTransferInfo fti = new FileTransferInfo();
-                    fti.Direction = EFileTransferDirection.EDeviceToPC;
+                    fti.Direction = EFileTransferDirection.EPCToDevice;
                     fti.SourceFile = file;
                     fti.UserData = ph.Key;
                     fti.Dependency = true;
@@ -1552,7 +1551,7 @@ namespace JalroTor
                 foreach (string file in ph.DownloadedPCFiles)
                 {
                     fti = new FileTransferInfo();
-                    fti.Direction = EFileTransferDirection.EDeviceToPC;
+                    fti.Direction = EFileTransferDirection.EPCToDevice;
                     fti.SourceFile = file;
                     fti.UserData = ph.Key;
                     fti.Dependency = false;
@@ -1602,7 +1601,7 @@ namespace JalroTor
                             fti.DirectMobileClientUpdate = true;
                         }
 
-                        fti.Direction = EFileTransferDirection.EDeviceToPC;
+                        fti.Direction = EFileTransferDirection.EPCToDevice;
                         fti.SourceFile = fileContent.Filename;
                         fti.UserData = dl.UserData;
                         fti.ContentType = ph.ContentType;

@@ -19,7 +19,12 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
 
         // Names used by the engine (002)
         Firmware = MobileClient,
-        OwlSoftware = PCClient
+        OwlSoftware = PCClient,
+
+        // Names used by the UI (004)
+        EMobileClientUpdate = MobileClient,
+        SpecialContentNokiaClient = MobileClient,
+        MOSS = MobileClient
     }
 
     public enum EContentFilter
@@ -36,7 +41,20 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
         MUSIC = MobileContent,
         PCContentOnly = PCContent,
         CONTENT = PCContent,
-        ServicesContent = ServiceContent
+        ServicesContent = ServiceContent,
+
+        // Names used by the UI (004)
+        EMobileClient = MobileContent,
+        EMobileContent = MobileContent,
+        ECF_S1 = MobileContent,
+        EMobilePC = MobileContent,      // mobile content kept on the PC
+        CopyToDevice = MobileContent,
+        EPCClient = PCContent,
+        PC = PCContent,
+        EFilterPc = NotDefined,
+        EContentFilterInDevice = PCContent, // PCFolderListViewManager: the PC tab's items
+        LaunchFromPC = PCContent,
+        EServices = ServiceContent
     }
 
     public enum EUpdateType
@@ -72,7 +90,22 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
         UNINSTALLED = RemoveInstallationDetail,
         DEPENDENCY_DOWNLOADED = AddDependency,
         DOWNLOADED_FILE_RENAMED = AddMultipleFile,
-        DEVICE_UPDATE = NotificationFlagCleared
+        DEVICE_UPDATE = NotificationFlagCleared,
+
+        // Names used by the UI (004)
+        EAddNewDownloadFile = AddDownloadFile,
+        ERemoveDownloadFile = RemoveDownloadFile,
+        Removed = RemoveDownloadFile,
+        EAddNewInstallationDetail = AddInstallationDetail,
+        ERemoveInstallationDetail = RemoveInstallationDetail,
+        EDownloadFileRemoved = FileRemovedFromDevice,
+        EAddDependency = AddDependency,
+        ENotificationFlagCleared = NotificationFlagCleared,
+        NoAction = NotificationFlagCleared,
+        EInitialAdd = InitialAdd,
+        ERenameDownloadFile = RenameDownloadFile,
+        EAddNewMultipleFile = AddMultipleFile,
+        EDownloadAgainFailed = DownloadAgainFailed
     }
 
     public enum EHistoryStatus

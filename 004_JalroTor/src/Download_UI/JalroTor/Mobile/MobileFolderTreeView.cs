@@ -1026,7 +1026,7 @@ namespace JalroTor
                 else
                 {
                     string confString = string.Format(localizer.GetString("MessageBox.DeleteDevice.One"), 
-                                                                            Path.GetFileName(list[0].FileName));
+                                                                            System.IO.Path.GetFileName(list[0].FileName));
                     dlg.SetText(confString);
                 }
 

@@ -118,7 +118,7 @@ namespace JalroTor
             return err;
         }
 
-        protected override string[] HistoryDataToArray(Common.DataTypes.PurchaseSync.HistoryData aHistoryData)
+        protected override string[] HistoryDataToArray(Aldavo.Common.DataTypes.PurchaseSync.HistoryData aHistoryData)
         {
             string[] arrayItems = aHistoryData.ToArray();
             arrayItems[1] = m_locProvider.GetString(arrayItems[1]);

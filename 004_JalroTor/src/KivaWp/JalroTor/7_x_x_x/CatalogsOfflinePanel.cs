@@ -10,8 +10,6 @@ using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
 
 using Common;
-using Preminet.Queueing;
-using Preminet.HttpAccess;
 
 namespace JalroTor
 {

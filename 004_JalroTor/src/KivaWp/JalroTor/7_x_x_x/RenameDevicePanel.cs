@@ -7,12 +7,8 @@ using Microsoft;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.DataTypes.Configuration10;
-using Aldavo.Common.DataTypes.Queueing;
-using Aldavo.Common.DataTypes.DeviceCommunication10;
 using Common;
-using Preminet.Queueing;
 using System.Resources;
-using Aldavo.Common.DataTypes.Downloadqueueing10;
 using System.Drawing.Imaging;
 
 namespace JalroTor.DialogContent

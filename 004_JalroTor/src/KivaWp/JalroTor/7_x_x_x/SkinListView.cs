@@ -3,8 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Security.Permissions;
 using Aldavo.Common;
-using Preminet.Queueing;
 using Aldavo.Common.DataTypes.Preminet20;
+using SkinningMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using Aldavo.Common;
 using System.Security.Permissions;
+using SkinningMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {
@@ -90,6 +91,7 @@ namespace JalroTor
 						SkinRenderer.RenderClient(this, ref m);
 
 						m = new Message();
+						m.HWnd = Handle;
 						m.Msg = SkinRenderer.WM_PAINT;
 					}
                     else

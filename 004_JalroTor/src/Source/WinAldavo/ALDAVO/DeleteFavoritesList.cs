@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using Common;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.Device;
-using Aldavo.Common.Cache; 
 using Aldavo.Common.DataTypes;
 
 

@@ -6,11 +6,8 @@ using System.Text;
 using Common;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
-using Aldavo.Common.Device;
 using System.Windows.Forms;
-using Aldavo.Common.Settings;
 using Aldavo.Common.DataTypes.PurchaseSync;
-using Aldavo.Common.Registry;
 
 #pragma warning disable 1591 // XML-kommentarer saknas
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 namespace JalroTor
 {
-    public delegate void SeparatorPositionChanged(int x, int y, string key);
 
     public class SkinListViewSeparator : SkinPanel
     {

@@ -12,10 +12,7 @@ using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
-using Aldavo.Common.LocalStorage.Preminet20;
-using Aldavo.Common.DataTypes.Silk20;
 
-using Aldavo.Preminet;
 using System.Security.Cryptography.X509Certificates;
 
 using JalroTor;

@@ -476,7 +476,7 @@ namespace JalroTor
                     SortEvent -= new Sort(SkinItem_SortEvent);
 
                     // Dispose the SkinControl 
-                    while (Controls.Count > 0)
+                    while (disposing && Controls.Count > 0)
                     {
                         Controls[0].Dispose();
                     }

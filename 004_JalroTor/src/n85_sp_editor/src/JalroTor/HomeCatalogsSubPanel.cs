@@ -4,7 +4,6 @@ namespace JalroTor
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
 
-	using SvgRasterizer;
 
 	using Aldavo.Common;
 

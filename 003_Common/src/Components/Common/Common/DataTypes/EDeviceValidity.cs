@@ -14,7 +14,11 @@ namespace Aldavo.Common.DataTypes
         // Names used by ServerComm (005)
         Valid = Compatible,
         Invalid = Incompatible,
-        INVALID = Incompatible
+        INVALID = Incompatible,
+
+        // Names used by the UI (004)
+        EActivated = NeedToConfirm,
+        EDeviceIncompatible = Incompatible
     };
     #endregion
 }

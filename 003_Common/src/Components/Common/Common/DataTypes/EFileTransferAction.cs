@@ -10,6 +10,13 @@ namespace Aldavo.Common.DataTypes
         SetWallPaper = 2,                       /** Set wallpaper. **/
         SetRingTone = 3,                        /** Set ringtone. **/
         SetTheme = 4,                           /** Set theme. **/
-        FileInstall = Install
+        FileInstall = Install,
+
+        // Names used by the UI (004)
+        SaveToDevice = Install,
+        EInstall = Install,
+        SetAsWallpaper = SetWallPaper,
+        SetAsRingtone = SetRingTone,
+        SetAsTheme = SetTheme
     }
 }

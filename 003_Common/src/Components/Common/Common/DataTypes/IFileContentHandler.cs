@@ -16,7 +16,22 @@ namespace Aldavo.Common
         EGame,
         EScreensaver,
         EStream,
-        EImage
+        EImage,
+
+        // Names used by the UI (004)
+        Ringtone = ERingtone,
+        ContentTypeAudio = ERingtone,
+        Wallpaper = EWallpaper,
+        ContentTypeImageJpg = EWallpaper,
+        EContentTypeAbstractImage = EWallpaper,
+        Audio = EMusic,
+        ContentTypeAudioMp3 = EMusic,
+        ContentTypeApplication = EApplication,
+        ContentTypeVideo = EVideo,
+        ContentTypeGame = EGame,
+        Image = EImage,
+        ContentTypeImage = EImage,
+        EContentTypeImage = EImage
     };
 
     public interface IFileContentHandler

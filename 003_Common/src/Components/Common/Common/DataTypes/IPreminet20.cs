@@ -102,7 +102,11 @@ namespace Aldavo.Common.DataTypes.Preminet20
         Content = content,
         Subscription = subscription,
         PartOfSubscription = partOfSubscription,
-        Upgrade = upgrade
+        Upgrade = upgrade,
+
+        // Names used by the UI (004): an option that is not bought (free is a separate flag of the option)
+        Info = unknown,
+        Free = unknown
     }
     /// <summary>
     /// Enum for entity.

@@ -22,7 +22,16 @@ namespace Aldavo.Common.DataTypes
         Modal = MessageBox,
         NOTIFICATION = Panel,
         General = Panel,
-        YESNO = YesNoMessageBox
+        YESNO = YesNoMessageBox,
+
+        // Names used by the UI (004)
+        NOTIFICATION_FORUM_NONE = 0,
+        ENotificationsList = Panel,
+        NOTIFICATION_FORUM_DOWNLOADS = Panel,
+        EErrorMessageBox = MessageBox,
+        NOTIFICATION_FORUM_ERROR = MessageBox,
+        EConfirmationDlg = YesNoMessageBox,
+        EMessageDlg = MessageBoxWithAction
     }
 
     /// <summary>
@@ -38,6 +47,14 @@ namespace Aldavo.Common.DataTypes
 
         // Names used by ServerComm (005)
         INFORMATIONAL = Information,
-        WARNING = Warning
+        WARNING = Warning,
+
+        // Names used by the UI (004)
+        EInformation = Information,
+        NOTIFICATION_INFORMATIVE = Information,
+        Message = Information,
+        ECheckUpdates = Notification,
+        ETaskbar = Notification,
+        NOTIFICATION_ERROR = Error
     }
 }

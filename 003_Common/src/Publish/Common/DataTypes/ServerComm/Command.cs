@@ -19,7 +19,13 @@ namespace Common
         Started,
         Interrupted,
         RenameFailure,
-        DownloadCompleted = OK
+        DownloadCompleted = OK,
+
+        // Names used by the UI (004)
+        EStatusCompleted = OK,
+        EStatusCancelled = Cancelled,
+        EStatusFailed = Failed,
+        EStatusLostNetwork = Interrupted
     }
 
 }

@@ -4,7 +4,6 @@ using System.Resources;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes.Configuration10;
-using Preminet.Queueing;
 using Aldavo.Common.DataTypes.Preminet20;
 using Common;
 

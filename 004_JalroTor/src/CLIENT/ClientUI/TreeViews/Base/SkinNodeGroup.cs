@@ -17,14 +17,6 @@ using SVGRasterizer;
 
 namespace JalroTor
 {
-    public delegate void Expanded(CatalogNode nodeExpanded, SkinNodeGroup nodeGroup);
-    public delegate void Expanding(VirtualNode nodeExpanding);
-    public delegate void Collapsed(VirtualNode nodeCollapsed);
-    public delegate void LeafSelected(VirtualNode nodeSelected);
-    public delegate void BrowsingFailed();
-    public delegate void TreeConstructComplete(SkinNodeGroup tree);
-    public delegate void ShowDisclaimer(Object sender, object data);
-    public delegate void FavoritesBrowingStarted(SkinNodeGroup sender);
 
     public abstract class SkinNodeGroup : SkinPanel
     {
@@ -1611,7 +1603,7 @@ namespace JalroTor
                     string folderSeparator = "_";
                     string fileName = ((LocalEntity)dataEntity).Icon.Uri + folderSeparator + ((LocalEntity)dataEntity).Icon.Id;
                     fileName = System.Web.HttpUtility.UrlEncode(fileName);
-                    string downloadPath = (Folders.GetIconDownloadsFolder(SkinOptions.MainForm.Settings, SkinOptions.MainForm.ActiveDevice) + "\\");
+                    string downloadPath = (Folders.GetIconDownloadsFolder(SkinOptions.MainForm.Settings, SkinOptions.MainForm.ActiveDevice) + System.IO.Path.DirectorySeparatorChar);
 
                     if (File.Exists(downloadPath + fileName) == true)
                     {
@@ -1630,7 +1622,7 @@ namespace JalroTor
 
                         FileDownload download = new FileDownload(((LocalEntity)dataEntity).Icon.Uri,
                             fileName, mainForm.EngineInstance, mainForm.Settings,
-                            Folders.GetIconDownloadsFolder(mainForm.Settings, mainForm.ActiveDevice) + "\\");
+                            Folders.GetIconDownloadsFolder(mainForm.Settings, mainForm.ActiveDevice) + System.IO.Path.DirectorySeparatorChar);
                         if (((LocalEntity)dataEntity).Icon.Uri.EndsWith(".svg") == true)
                         {
                             download.AllowConversion = true;

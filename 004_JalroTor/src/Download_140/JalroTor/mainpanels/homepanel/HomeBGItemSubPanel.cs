@@ -26,6 +26,7 @@ namespace JalroTor
         private SkinButton m_donwloadButton;
 
         private SkinTextPanel m_backLink;
+        private BigSkinPanelHeader m_navigateBar;
         private SkinTextPanel m_returnLink;
 
         private SkinProgressBar m_progress;

@@ -6,7 +6,6 @@ using JalroTor.Utils;
 using System.Collections.Generic;
 using Common;
 using Aldavo.Common;
-using Aldavo.Common.Config;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.Queueing;
@@ -26,7 +25,6 @@ namespace JalroTor
         /// Notification when memory card is taken into or out of use or absent
         /// Argument is true when the memory card is present
         /// </summary>
-        public delegate void ExternalMemorybarState(bool isPresent);
 
         public event ExternalMemorybarState ExternalMemorybarStateEvent;
         private DeviceListComboBox m_deviceList;    //!< device drop down list
@@ -445,7 +443,7 @@ namespace JalroTor
 
         public void TriggerDeviceImageDownload(string deviceImageUri)
         {
-            string ue_dir_devices = global::Common.Folders.GetDevicesFolder() + "\\";
+            string ue_dir_devices = global::Common.Folders.GetDevicesFolder() + Path.DirectorySeparatorChar;
             string fileName = Path.GetFileName(deviceImageUri);
             string localFileName = ue_dir_devices + fileName;
 
@@ -482,7 +480,7 @@ namespace JalroTor
            // rename device image to <model>_device.zip
             string newFileName = String.Empty;
             string directory = System.IO.Path.GetDirectoryName(fileName);
-            newFileName = directory + "\\" + m_skinOptions.MainForm.ActiveDevice.DeviceModel + "_device.zip";
+            newFileName = System.IO.Path.Combine(directory, m_skinOptions.MainForm.ActiveDevice.DeviceModel + "_device.zip");
 
             if (bHadToRename = !String.Equals(newFileName, fileName))
             {
@@ -544,7 +542,7 @@ namespace JalroTor
             // try read device image from extractive device file
 
 
-                    Common.DataTypes.IDevice device = (Common.DataTypes.IDevice)m_deviceList.SelectedItem;
+                    Aldavo.Common.DataTypes.IDevice device = (Aldavo.Common.DataTypes.IDevice)m_deviceList.SelectedItem;
                     
                     if ((img = ReadDeviceImageFromArchive(fileName)) == null)
                     {

@@ -21,6 +21,8 @@ namespace JalroTor
 			try 
 			{
 				m_mainForm = new MainForm(m_engine, m_settings);
+				// the window takes the engine's events (Invoke) once its handle exists
+				IntPtr handle = m_mainForm.Handle;
 				m_startEvent.Set();
                             
                     Application.Run(m_mainForm);

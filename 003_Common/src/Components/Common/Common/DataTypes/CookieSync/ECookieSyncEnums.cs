@@ -11,7 +11,12 @@ namespace Common.DataTypes.CookieSync
         IE = BOTH,
         Firefox = LANDING_VIEW,
         Miniview = MINI_VIEW,
-        None = NONE
+        None = NONE,
+
+        // Names used by the UI (004): the Home mini view, the My Nokia page, both
+        eDownloadsMiniView = MINI_VIEW,
+        eDownloads = LANDING_VIEW,
+        eBoth = BOTH
     };
 
     public enum ECookieSource
@@ -23,7 +28,11 @@ namespace Common.DataTypes.CookieSync
         // Names used by the engine (002)
         Preminet = COOKIE_SOURCE_CDB,
         IE = COOKIE_SOURCE_MINI_VIEW,
-        Firefox = COOKIE_SOURCE_LANDING_VIEW
+        Firefox = COOKIE_SOURCE_LANDING_VIEW,
+
+        // Names used by the UI (004)
+        ECookieSourcePreminet = COOKIE_SOURCE_MINI_VIEW,
+        ECS_MyNokia = COOKIE_SOURCE_LANDING_VIEW
     }
 	
 }

@@ -5,7 +5,6 @@ using JalroTor;
 using Common;
 
 using Aldavo.Common;
-using Aldavo.Common.DataTypes.PanelItems20;
 
 namespace JalroTor
 {

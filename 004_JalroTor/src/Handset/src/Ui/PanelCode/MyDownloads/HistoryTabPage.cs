@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using JalroTor;
 using Common;
+using Aldavo.Common;
 
 namespace JalroTor
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using JalroTor;
 using Common;
-using Aldavo.Common.DataTypes.PanelItems10;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes.PurchaseSync;
 

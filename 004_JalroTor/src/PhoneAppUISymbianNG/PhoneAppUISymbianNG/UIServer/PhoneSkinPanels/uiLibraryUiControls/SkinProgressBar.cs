@@ -9,6 +9,7 @@ using Common;
 using JalroTor.Utils;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
+using SkinningMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {
@@ -459,6 +460,7 @@ namespace JalroTor
                     {
                         SkinRenderer.RenderClient( this, ref m );
                         m = new Message();
+                        m.HWnd = Handle;
                         m.Msg = 0x000F; // WM_PAINT
                     }
                     else

@@ -5,9 +5,6 @@ using Aldavo.Common.DataTypes;
 using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.DataTypes.Configuration10;
-using Aldavo.Common.DataTypes.Common10;
-using Aldavo.Common.Tracing;
-using Aldavo.Common.Command;
 
 namespace JalroTor
 {

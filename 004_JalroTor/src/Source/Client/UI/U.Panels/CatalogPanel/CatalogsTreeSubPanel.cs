@@ -8,11 +8,8 @@ using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes.Preminet20;
 using Common;
 using Aldavo.Common.DataTypes.Configuration10;
-using Aldavo.Common.Command;
-using Aldavo.Common.DataTypes.Common10;
-using Aldavo.Common.Tracing;
 using System.Security.Permissions;
-using Rss = Aldavo.Common.DataTypes.ISC.ReadSerializableContainer;
+using ESkinningMode = JalroTor.SKINNINGMODE;
 
 namespace JalroTor
 {
@@ -380,6 +377,7 @@ namespace JalroTor
                         SkinRenderer.RenderClient(this, ref m);  // draw child panels fist
                         
                         m = new Message();
+                        m.HWnd = Handle;
                         m.Msg = Win32API.WM_PAINT;
                     }
                     else

@@ -3,11 +3,7 @@ using System.Windows.Forms;
 using Aldavo.Common;
 using Aldavo.Common.Queueing;
 using Aldavo.Common.DataTypes.Preminet20;
-using Aldavo.Common.DataTypes.Common10;
 using Aldavo.Common.DataTypes.Configuration10;
-using Aldavo.Common.DataTypes.CAdmin10;
-using Aldavo.Common.Tracing;
-using Aldavo.Common.Command;
 
 namespace JalroTor.ManualsPanel
 {

@@ -139,7 +139,7 @@ namespace JalroTor
         public void UpdatePCListInTransfer(List<BaseFileTransferInfo> bfti)
         {
             foreach (BaseFileTransferInfo bfInfo in bfti) {
-                AddFileToList(bfInfo.TargetLocation + "\\" + bfInfo.Filename);
+                AddFileToList(Path.Combine(bfInfo.TargetLocation, bfInfo.Filename));
             }
             Recalculate();
             m_list.Invalidate(true);
@@ -213,7 +213,7 @@ namespace JalroTor
             if (copy) {
                 try {
                     foreach (string s in paths) {
-                        string importFolderPath = Folders.GetImportedFolder(m_skinOptions.MainForm.Settings, m_skinOptions.MainForm.ActiveDevice) + "\\" + Path.GetFileName(s);
+                        string importFolderPath = Path.Combine(Folders.GetImportedFolder(m_skinOptions.MainForm.Settings, m_skinOptions.MainForm.ActiveDevice), Path.GetFileName(s));
                         if (!File.Exists(importFolderPath)) {
                             // Copy Path to target folder ...
                             File.Copy(s, importFolderPath);

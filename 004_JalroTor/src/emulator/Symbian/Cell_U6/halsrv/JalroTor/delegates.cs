@@ -16,7 +16,7 @@ namespace JalroTor
     public delegate void VirtualMouseDown(int vCursorX, int vCursorY);
     public delegate void VirtualMouseUp(int vCursorX, int vCursorY);
     public delegate void ObjectStateChanged(ObjectState state, Rectangle rcUpdate);
-    public delegate void Expanded(Common.DataTypes.Preminet20.CatalogNode nodeExpanded, SkinNodeGroup nodeGroup);
+    public delegate void Expanded(Aldavo.Common.DataTypes.Preminet20.CatalogNode nodeExpanded, SkinNodeGroup nodeGroup);
     public delegate void Expanding(VirtualNode nodeExpanding);
     public delegate void Collapsing(VirtualNode nodeCollapsing);
     public delegate void Collapsed(VirtualNode nodeCollapsed);

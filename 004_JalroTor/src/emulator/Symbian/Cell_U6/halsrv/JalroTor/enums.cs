@@ -42,7 +42,9 @@ namespace JalroTor
         EDecline,
         EFavorites,
         EPurchaseOption,
-        ECustomPurchase
+        ECustomPurchase,
+        ELock,
+        ESettings
     }
 
     internal enum UpdateTypes
@@ -134,7 +136,19 @@ namespace JalroTor
     {
         EWindows,
         EThemed,
-        ESkinned
+        ESkinned,
+
+        // Other spellings of the same modes
+        EDefault = EWindows,
+        COMPONENTS_DISABLED = EWindows,
+        STANDARD = EWindows,
+        EDisabled = EWindows,
+        ENone = EWindows,
+        ENotSkinned = EWindows,
+        Windows = EWindows,
+        ENoCaret = ESkinned,
+        EFull = ESkinned,
+        ERendering = ESkinned
     }
 
     public enum OverlayIcon
@@ -203,7 +217,31 @@ namespace JalroTor
         ESelectPayment,
         EShowDisclaimer,
         EConfirmation,
-        EReceipt
+        EReceipt,
+        ESelectPaymentInfo = EPurchaseOptions
+    }
+
+    public enum PreminetCommands_e : ulong
+    {
+        CMD_CATALOG_BROWSE = (ulong)global::Aldavo.Common.Queueing.ECommandNumber.SCBrowseCatalogChildNodes
+    }
+
+    /// <summary>
+    /// A download's end status as its listeners get it (the uint of Common.EDownloadStatus).
+    /// </summary>
+    public enum EFileDownloadStatus
+    {
+        EFinished = (int)global::Common.EDownloadStatus.OK,
+        ENetworkError = (int)global::Common.EDownloadStatus.Failed,
+        EClientError = (int)global::Common.EDownloadStatus.PostProcessFailed
+    }
+
+    /// <summary>
+    /// Indexes of a catalog panel's controls (SkinNodeGroup's list of controls).
+    /// </summary>
+    public static class ECatalogPanelControl
+    {
+        public const int CheckBox = 0;
     }
 
     

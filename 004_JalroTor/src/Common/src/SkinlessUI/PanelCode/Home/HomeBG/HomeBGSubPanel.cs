@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Aldavo.Common;
 using Aldavo.Common.DataTypes.Preminet20;
-using Aldavo.Common.DataTypes.Client20;
 using Aldavo.Common.DataTypes.Configuration10;
 
 using Common;
@@ -177,7 +176,7 @@ namespace JalroTor
                 {
                     back = ((LocalEntity)entity).Name + " > " + back;
                 }
-                iter = iter.ParentNode;
+                iter = (CatalogNode)iter.ParentNode;
                 if (iter.IsRoot)
                 {
                     break;
@@ -222,7 +221,7 @@ namespace JalroTor
 
         private void TriggerCatalogBrowse(ICatalogBrowse catalog)
         {
-            CommandItem cmd = new CommandItem(Common.Queueing.ECommandNumber.ECatalogBrowse);
+            CommandItem cmd = new CommandItem(Aldavo.Common.Queueing.ECommandNumber.ECatalogBrowse);
 
             cmd.Object = catalog;
 
@@ -247,7 +246,7 @@ namespace JalroTor
 
             switch (cmdItem.CommandNumber)
             {
-                case Common.Queueing.ECommandNumber.ECatalogBrowse:
+                case Aldavo.Common.Queueing.ECommandNumber.ECatalogBrowse:
                     {
                         CatalogNode root = catalog.GetRootNode();
                         CatalogNode firstChild = (CatalogNode)root.FirstChild;
