@@ -47,7 +47,12 @@ namespace JalroTor.Tests.Engine
         {
         }
 
-        public EngineHarness(bool startUI, params string[] phones)
+        public EngineHarness(bool startUI, params string[] phones) : this(startUI, null, phones)
+        {
+        }
+
+        /// <param name="preparePhones">changes the copied phones (the phones folder) before the start</param>
+        public EngineHarness(bool startUI, Action<string> preparePhones, params string[] phones)
         {
             Settings = new Settings(Folder.Path);
             Settings.PhonesFolder = System.IO.Path.Combine(Folder.Path, "Phones");
@@ -55,6 +60,8 @@ namespace JalroTor.Tests.Engine
             Settings.MasterUri = Store.BaseUri + "config";
             foreach (string phone in phones)
                 SamplePhones.Copy(phone, Settings.PhonesFolder);
+            if (preparePhones != null)
+                preparePhones(Settings.PhonesFolder);
             Environment.SetEnvironmentVariable("JALROTOR_COOKIE_JAR", System.IO.Path.Combine(Folder.Path, "InternetCookies.txt"));
             // the program has one ServerComm a process; its HTTP manager's shutdown flag is static, so it is cleared
             // for each start here
@@ -132,12 +139,17 @@ namespace JalroTor.Tests.Engine
 
         public void Dispose()
         {
-            // a main window left open by a failed test is closed without asking
-            List<MainForm> forms = new List<MainForm>();
+            // dialogs and a main window left open by a failed test are closed without asking
+            List<System.Windows.Forms.Form> forms = new List<System.Windows.Forms.Form>();
             foreach (System.Windows.Forms.Form open in System.Windows.Forms.Application.OpenForms)
-                if (open is MainForm) forms.Add((MainForm)open);
-            foreach (MainForm form in forms)
-                form.Invoke((System.Windows.Forms.MethodInvoker)delegate { form.DirectShutdown = form.ShutdownEnabled = true; form.Close(); });
+                forms.Insert(open is MainForm ? forms.Count : 0, open);
+            foreach (System.Windows.Forms.Form form in forms)
+                form.Invoke((System.Windows.Forms.MethodInvoker)delegate
+                {
+                    if (form is MainForm)
+                        ((MainForm)form).DirectShutdown = ((MainForm)form).ShutdownEnabled = true;
+                    form.Close();
+                });
             JalroTor.Program.Shutdown(Modules);
             Store.Dispose();
             Folder.Dispose();

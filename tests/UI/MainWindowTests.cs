@@ -16,24 +16,12 @@ namespace JalroTor.Tests.UI
     /// </summary>
     public class MainWindowTests
     {
-        private static MainForm WaitForMainForm()
-        {
-            for (int i = 0; i < 200; i++)
-            {
-                foreach (Form form in Application.OpenForms)
-                    if (form is MainForm)
-                        return (MainForm)form;
-                Thread.Sleep(50);
-            }
-            throw new Xunit.Sdk.XunitException("the main window did not open");
-        }
-
         [Fact]
         public void MainWindowOpensWithTheClassicSkinShowsEachScreenAndClosing_EndsTheProgram()
         {
             using (EngineHarness harness = new EngineHarness(true, "Nokia6300"))
             {
-                MainForm form = WaitForMainForm();
+                MainForm form = Screen.WaitFor<MainForm>();
                 // the start's device list reply lets the window close
                 EngineHarness.WaitFor(harness.Ui, ECommandNumber.ECmdRecentDevicesSaveStatus);
 

@@ -157,6 +157,7 @@ namespace Aldavo.Protocol.Configuration10
                             if (catalog != null)
                             {
                                 pcClientConfig.PCConfigurationCatalogs.Add(catalog.Id, catalog);
+                                pcClientConfig.PCConfigurationCatalogs[config.Value.Id] = catalog;
                             }
                         }
                         break;

@@ -1,0 +1,106 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace JalroTor.Tests.UI
+{
+    /// <summary>
+    /// What a user does on the screen, done on the UI's thread: open windows, clicks on menu items and skinned buttons.
+    /// </summary>
+    public static class Screen
+    {
+        /// <summary>
+        /// Waits for an open window of a type (the main window, a dialog).
+        /// </summary>
+        public static T WaitFor<T>() where T : Form
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                T form = Find<T>();
+                if (form != null)
+                    return form;
+                Thread.Sleep(50);
+            }
+            throw new Xunit.Sdk.XunitException("no " + typeof(T).Name + " opened");
+        }
+
+        public static T Find<T>() where T : Form
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is T && form.Visible)
+                    return (T)form;
+            return null;
+        }
+
+        public static void On(Control control, Action action)
+        {
+            control.Invoke((MethodInvoker)delegate { action(); });
+        }
+
+        public static TResult On<TResult>(Control control, Func<TResult> read)
+        {
+            return (TResult)control.Invoke(read);
+        }
+
+        /// <summary>
+        /// Clicks a menu item (Menu › Item) without waiting: a dialog it opens runs its own loop.
+        /// </summary>
+        public static void Menu(MainForm form, string menu, string item)
+        {
+            form.BeginInvoke((MethodInvoker)delegate
+            {
+                ((ToolStripMenuItem)form.MainMenuStrip.Items[menu]).DropDownItems[item].PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// A left click on a skinned control (its mouse down and up), without waiting.
+        /// </summary>
+        public static void Click(Control control)
+        {
+            control.BeginInvoke((MethodInvoker)delegate
+            {
+                MouseEventArgs args = new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0);
+                Raise(control, "OnMouseDown", args);
+                Raise(control, "OnMouseUp", args);
+            });
+        }
+
+        private static void Raise(Control control, string handler, MouseEventArgs args)
+        {
+            control.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+                   .Invoke(control, new object[] { args });
+        }
+
+        /// <summary>
+        /// The first control of a type inside a control, depth first.
+        /// </summary>
+        public static T Child<T>(Control parent, Func<T, bool> match = null) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T && (match == null || match((T)child)))
+                    return (T)child;
+                T found = Child(child, match);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Waits until a condition read on the UI's thread holds.
+        /// </summary>
+        public static void Until(Control control, Func<bool> condition, string what)
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                if (On(control, condition))
+                    return;
+                Thread.Sleep(50);
+            }
+            throw new Xunit.Sdk.XunitException("not seen: " + what);
+        }
+    }
+}
