@@ -345,13 +345,13 @@ namespace JalroTor
 			this.m_mainForm.Settings.Delay = true;
 			string updatedurl;
 			if (eTarget == CookieSync.ETargetBrowser.eDownloads   || eTarget == CookieSync.ETargetBrowser.eBoth  )
-					if (m_ClientConf.PCClientConfigurations.TryGetValue("myNokiaMainView", out updatedurl)) 
+					if (m_ClientConf.PCClientConfigurations.TryGetValue("myNokiaLandingView", out updatedurl)) 
 					{
 							this.m_mainForm.Settings.MyNokia = updatedurl;
 							this.m_mainForm.MyNokiaPanel.NavigateToMYNokia();	
 					}
 			if (eTarget == CookieSync.ETargetBrowser.eDownloadsMiniView || eTarget == CookieSync.ETargetBrowser.eBoth )
-					if (m_ClientConf.PCClientConfigurations.TryGetValue("myNokiaLandingView", out updatedurl)) 
+					if (m_ClientConf.PCClientConfigurations.TryGetValue("myNokiaMainView", out updatedurl)) 
 					{
 							this.m_mainForm.Settings.MyNokiaMiniview = updatedurl;
 							this.m_mainForm.HomePanel.Navigate(updatedurl);
