@@ -1,4 +1,9 @@
+using System;
 using System.Threading;
+using System.Windows.Forms;
+using Aldavo.Common;
+using Aldavo.Common.DataTypes;
+using Common;
 using Aldavo.Common.Queueing;
 using JalroTor.Tests.Engine;
 using Xunit;
@@ -23,6 +28,45 @@ namespace JalroTor.Tests.UI
                 Thread.Sleep(500);
                 Assert.EndsWith("web/landing.html", harness.Settings.MyNokia);
                 Assert.EndsWith("web/main.html", harness.Settings.MyNokiaMiniview);
+            }
+        }
+
+        [Fact]
+        public void StatusShowsOnlineAfterTheCatalogsAndOfflineWithoutTheServer()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK);
+                Screen.Until(form, () => form.StatusPanel.IsOnline(), "the status bar online");
+                Screen.Until(form, () => !form.HomePanel.HomeOfflinePanel.Visible, "the Home offline panel gone once the trees are built");
+
+                // without the server, Refresh content leaves the status offline (after the "no connection" message)
+                harness.Store.Dispose();
+                Screen.Menu(form, "Tools", "RefreshContent");
+                MessageDlg message = Screen.WaitFor<MessageDlg>();
+                Screen.Click(Screen.Child<SkinButton>(message, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Until(form, () => !form.StatusPanel.IsOnline(), "the status bar offline");
+            }
+        }
+
+        [Fact]
+        public void RefreshContentClearsTheCacheAndFetchesThePhoneAndTheCatalogsAgain()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Screen.Until(form, () => !form.HomePanel.HomeOfflinePanel.Visible && form.DevicePanel.DeviceList.Enabled, "the first catalogs shown");
+                int catalogs = EngineHarness.Count(harness.Server, ECommandNumber.SCGetCatalogs, s => s.Object is IDevice);
+
+                Screen.Menu(form, "Tools", "RefreshContent");
+                EngineHarness.WaitFor(harness.Server, ECommandNumber.ClearCache);
+                EngineHarness.WaitFor(harness.Phone, ECommandNumber.GetDeviceInfo);
+                EngineHarness.WaitFor(harness.Server, ECommandNumber.SCGetCatalogs, s => s.Object is IDevice, catalogs + 1);
+                // the screens come back online as soon as the trees are built again (not after the 15 s timer)
+                DateTime asked = DateTime.Now;
+                Screen.Until(form, () => !form.HomePanel.HomeOfflinePanel.Visible && form.DevicePanel.DeviceList.Enabled, "the catalogs shown again");
+                Assert.True(DateTime.Now - asked < TimeSpan.FromSeconds(8));
             }
         }
     }

@@ -918,6 +918,7 @@ namespace JalroTor
 
         public void ResetTimer()
         {
+            m_bTreeConstructComplete = false;
             if (m_constructTimer == null)
             {
                 m_constructTimer = new Timer();
