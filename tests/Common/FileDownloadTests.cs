@@ -162,5 +162,18 @@ namespace JalroTor.Tests.Common
             Assert.Equal(EDownloadStatus.Cancelled, result.Status);
             Assert.False(File.Exists(Path.Combine(m_folder.Path, "video.mp4")));
         }
+
+        [Fact]
+        public void ACancelBeforeTheDownloadStartsIsKept()
+        {
+            string uri = m_server.Add("/files/clip.mp4", "video/mp4", new byte[1000]);
+            FileDownload download = Download(uri);
+            download.CancelOperation();
+
+            Result result = Run(download);
+
+            Assert.Equal(EDownloadStatus.Cancelled, result.Status);
+            Assert.False(File.Exists(Path.Combine(m_folder.Path, "clip.mp4")));
+        }
     }
 }

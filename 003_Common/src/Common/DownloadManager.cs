@@ -69,7 +69,6 @@ namespace Common
         /// </summary>
         public void RunDownload(Uri uri, object userData)
         {
-            m_cancelled = false;
             m_status = EDownloadStatus.Started;
             Thread thread = new Thread(delegate() { Download(uri, userData); });
             thread.IsBackground = true;
