@@ -470,7 +470,6 @@ namespace StoreServer
                 writer.WriteStartElement("preview");
                 writer.WriteAttributeString("uri", Url(item.Preview));
                 writer.WriteAttributeString("mime", MimeOf(Path.Combine(m_data, item.Preview)));
-                writer.WriteAttributeString("type", "screenshot");
                 writer.WriteEndElement();
             }
             writer.WriteStartElement("details");

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Common;
+using Aldavo.Common.DataTypes.Configuration10;
+using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.Queueing;
 using JalroTor.Tests.Engine;
 using Xunit;
@@ -67,6 +69,29 @@ namespace JalroTor.Tests.UI
                 DateTime asked = DateTime.Now;
                 Screen.Until(form, () => !form.HomePanel.HomeOfflinePanel.Visible && form.DevicePanel.DeviceList.Enabled, "the catalogs shown again");
                 Assert.True(DateTime.Now - asked < TimeSpan.FromSeconds(8));
+            }
+        }
+
+        [Fact]
+        public void AnImagePreviewOpensOverThePhonesPreviewPicture()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
+                int browsed = EngineHarness.Count(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes, s => s.Response);
+                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_personalise"]);
+                Catalog20 personalise = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
+                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("sunrise"), 1).Object;
+
+                // the preview button of an item row creates a PreviewCreator for its node
+                Type creator = typeof(MainForm).Assembly.GetType("JalroTor.PreviewCreator");
+                Screen.On(form, () => Activator.CreateInstance(creator, personalise.EntityRefs["sunrise"], form));
+                PreviewDlg preview = Screen.WaitFor<PreviewDlg>();
+                Assert.NotNull(Screen.On(preview, () => preview.ContentPreviewPanel.ContentImage.SkinOptions.Image));
+                Assert.NotNull(Screen.On(preview, () => preview.DevicePreviewPanel.DeviceImage.SkinOptions.Image));
+                Assert.Null(Screen.Find<MessageDlg>());
+                Screen.On(preview, () => preview.Close());
             }
         }
     }
