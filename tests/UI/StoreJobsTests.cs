@@ -94,5 +94,21 @@ namespace JalroTor.Tests.UI
                 Screen.On(preview, () => preview.Close());
             }
         }
+
+        [Fact]
+        public void TheSubscriptionsTabShowsTheSubscriptionReportOfTheServer()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCManageSubscriptions, s => s.Response && s.ErrorCode == AldavoError.OK);
+                Screen.Menu(form, "View", "MyDownloads");
+                MyDownloadsSubPanel downloads = form.MyDownloadsPanel.MyDownloadsSubPanel;
+                Screen.Click(Screen.On(form, () => Screen.Child<SkinCheckButton>(downloads, b => b.Text == "Subscriptions")));
+                Screen.Until(form, () => downloads.SubscriptionsTabPage.Visible && !downloads.HistoryTabPage.Visible, "the Subscriptions tab");
+                SubscriptionsListView list = Screen.On(form, () => Screen.Child<SubscriptionsListView>(downloads.SubscriptionsTabPage));
+                Screen.Until(form, () => list.ListViewItems.Count == 2, "a row for each subscription of the report");
+            }
+        }
     }
 }

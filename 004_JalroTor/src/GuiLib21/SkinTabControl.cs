@@ -14,6 +14,7 @@ namespace JalroTor
         private SkinCheckButton m_mobileTab;
         private SkinCheckButton m_pcTab;
         private SkinCheckButton m_downloadHistoryTab;
+        private SkinCheckButton m_subscriptionsTab;
         public event ActiveTabPageChanged activeTabPageChanged;
 
         public SkinTabControl(SkinTabControlHeader parent)
@@ -101,6 +102,12 @@ namespace JalroTor
             m_downloadHistoryTab.SkinOptions.FireSkinChanged();
 
             AddButton(m_downloadHistoryTab);
+
+            m_subscriptionsTab = new SkinCheckButton(this, "Subscriptions", x, y, 500, 25, ButtonId.EManageSubscriptionsTab);
+            m_subscriptionsTab.SkinOptions.SetFontColors(colorIds);
+            m_subscriptionsTab.SkinOptions.EnableMultistate(bitmapIds);
+            m_subscriptionsTab.SkinOptions.FireSkinChanged();
+            AddButton(m_subscriptionsTab);
 
             activeTabPageChanged += new ActiveTabPageChanged(SkinTabControl_activeTabPageChanged);
             m_skinOptions.MainForm.Lang.LanguageEvents += new LocalizationProvider.LanguageNotificationCallback(OnLanguageChange);

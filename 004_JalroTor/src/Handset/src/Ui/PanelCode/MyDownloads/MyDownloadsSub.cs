@@ -19,6 +19,7 @@ namespace JalroTor
         private MobileTabPage m_mobileTab = null;
         private PCTabPage m_pcTab = null;
         private HistoryTabPage m_historyTab = null;
+        private SubscriptionsTabPage m_subscriptionsTab = null;
 
         private ListViewUpdater m_historyTabUpdater = null;
         private ListViewUpdater m_mobileTabUpdater = null;
@@ -65,6 +66,9 @@ namespace JalroTor
                 case ButtonId.EDownloadHistoryTab:
                     if (m_historyTab != null)
                         m_historyTab.Visible = true;
+                    break;
+                case ButtonId.EManageSubscriptionsTab:
+                    m_subscriptionsTab.Visible = true;
                     break;
                 default:
                     if (m_mobileTab != null)
@@ -132,6 +136,10 @@ namespace JalroTor
             m_historyTab = new HistoryTabPage(this);
             m_historyTab.Initialize();
             this.Controls.Add(m_historyTab);
+
+            m_subscriptionsTab = new SubscriptionsTabPage(this);
+            m_subscriptionsTab.Initialize();
+            this.Controls.Add(m_subscriptionsTab);
 
             m_header.TabControl.activeTabPageChanged += new ActiveTabPageChanged(TabControl_activeTabPageChanged);
 
@@ -221,6 +229,10 @@ namespace JalroTor
                 {
                     m_historyTab.Recalculate();
                 }
+                if (m_subscriptionsTab != null)
+                {
+                    m_subscriptionsTab.Recalculate();
+                }
             }
 
             return err;
@@ -306,6 +318,8 @@ namespace JalroTor
 
             if (m_historyTab != null)
                 m_historyTab.Visible = false;
+            if (m_subscriptionsTab != null)
+                m_subscriptionsTab.Visible = false;
         }
 
 #endregion
@@ -315,6 +329,7 @@ namespace JalroTor
         public MobileTabPage MobileTabPage { get { return m_mobileTab; } }
         public PCTabPage PCTabPage { get { return m_pcTab; } }
         public HistoryTabPage HistoryTabPage { get { return m_historyTab; } }
+        public SubscriptionsTabPage SubscriptionsTabPage { get { return m_subscriptionsTab; } }
         public SkinTabControlHeader TabHeader { get { return this.m_header; } set { this.m_header = value; } }
 
         #endregion
