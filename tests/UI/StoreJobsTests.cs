@@ -110,5 +110,32 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => list.ListViewItems.Count == 2, "a row for each subscription of the report");
             }
         }
+
+        [Fact]
+        public void HistoryShowsThePurchaseHistoryAndManageOpensTheTabOfTheRow()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                MyDownloadsSubPanel downloads = form.MyDownloadsPanel.MyDownloadsSubPanel;
+                HistoryListView history = downloads.HistoryTabPage.HistoryListView;
+                VirtualItem row = null;
+                Screen.Until(form, () => (row = history.ListViewItems.Find(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == "Chime")) != null,
+                             "the phone's purchase in History");
+                Aldavo.Common.DataTypes.PurchaseSync.HistoryData chime = (Aldavo.Common.DataTypes.PurchaseSync.HistoryData)row.DataTag;
+
+                Screen.Menu(form, "View", "MyDownloads");
+                Screen.Click(Screen.On(form, () => Screen.Child<SkinCheckButton>(downloads, b => b.Text == form.Lang.GetString("MyDownloadsPanel.HistoryTab.Header"))));
+                Screen.Until(form, () => downloads.HistoryTabPage.Visible, "the History tab");
+                // the row's Manage button
+                CommandItem manage = new CommandItem(ECommandNumber.EManageCmd);
+                manage.Object = form.Lang.GetString("MyDownloadsPanel.Button.Manage");
+                manage.Object2 = chime.Key;
+                Screen.On(form, () => form.EnqueueCommand(manage));
+                Screen.Until(form, () => !downloads.HistoryTabPage.Visible
+                                         && (chime.ContentFilter == Aldavo.Common.DataTypes.PurchaseSync.EContentFilter.ECF_S1 ? downloads.MobileTabPage.Visible : downloads.PCTabPage.Visible),
+                             "the tab of the row's content");
+            }
+        }
     }
 }

@@ -396,6 +396,6 @@ namespace Aldavo.Common.Queueing
         EProgram = 85,
         EBUY = 86,
         SortowByColumn = 91,
-        ESetHistory = 92,
+        ESetHistory = Manage,
     };
 }

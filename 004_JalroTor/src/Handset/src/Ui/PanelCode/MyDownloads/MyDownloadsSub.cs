@@ -284,7 +284,11 @@ namespace JalroTor
             {
                 case Aldavo.Common.Queueing.ECommandNumber.ESetHistory:  // cmdNumber
                     {
-                        HistoryData historyData = (HistoryData)cmdItem.Object;
+                        // the Manage button carries its row's key (Object holds the button's label)
+                        VirtualItem row = m_historyTab.HistoryListView.ListViewItems.Find(item => ((HistoryData)item.DataTag).Key == (string)cmdItem.Object2);
+                        if (row == null)
+                            break;
+                        HistoryData historyData = (HistoryData)row.DataTag;
 
                         if (historyData.ContentFilter == EContentFilter.ECF_S1)
                         {
