@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Aldavo.Common;
@@ -135,6 +136,48 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => !downloads.HistoryTabPage.Visible
                                          && (chime.ContentFilter == Aldavo.Common.DataTypes.PurchaseSync.EContentFilter.ECF_S1 ? downloads.MobileTabPage.Visible : downloads.PCTabPage.Visible),
                              "the tab of the row's content");
+            }
+        }
+
+        [Fact]
+        public void AFavouriteIsAddedFromAFolderShownOpenedAndDeleted()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
+                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_games"]);
+                Catalog20 games = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
+                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("snake")).Object;
+                CatalogNode folder = (CatalogNode)games.GetRootNode().FirstChild;
+
+                // the favourites button of a folder row asks for the name, and the favourite is listed
+                CatalogsItemSubPanelList rows = Screen.On(form, () => Screen.Child<CatalogsItemSubPanelList>(form.CatalogsPanel));
+                form.BeginInvoke((MethodInvoker)delegate
+                {
+                    typeof(CatalogsItemSubPanelList).GetMethod("favoritesButton_SkinButtonClickedEvent", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(rows, new object[] { null, new CmdObject { Tag = folder }, null });
+                });
+                AddFavoriteDlg add = Screen.WaitFor<AddFavoriteDlg>();
+                Screen.Click(Screen.Child<SkinButton>(add, b => b.m_buttonId == ButtonId.EOk));
+                CatalogsMyFavouritesList favourites = Screen.On(form, () => Screen.Child<CatalogsMyFavouritesList>(form.CatalogsPanel));
+                SkinButton listed = null;
+                Screen.Until(form, () => (listed = Screen.Child<SkinButton>(favourites, b => b.Tag is CatalogNode)) != null, "the favourite listed");
+
+                // a click opens its folder: the item list shows its rows
+                Assert.Equal(0, Screen.On(form, () => rows.Controls.Count));
+                Screen.Click(listed);
+                Screen.Until(form, () => rows.Controls.Count > 0, "the favourite's folder in the item list");
+
+                // Tools > Delete Favorites: the checked favourite is deleted after the question
+                Screen.Menu(form, "Tools", "DeleteFavorites");
+                DeleteFavoritesDlg delete = Screen.WaitFor<DeleteFavoritesDlg>();
+                Screen.Until(delete, () => Screen.Child<SkinItem>(delete, item => item.Tag is IFavorite) != null, "the favourite in the dialog");
+                Screen.On(delete, () => Screen.Child<SkinItem>(delete, item => item.Tag is IFavorite).IsChecked = true);
+                Screen.Click(Screen.Child<SkinButton>(delete, b => b.m_buttonId == ButtonId.EDelete));
+                ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
+                Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Until(form, () => Screen.Child<SkinButton>(favourites, b => b.Tag is CatalogNode) == null, "the favourite gone from the list");
             }
         }
     }
