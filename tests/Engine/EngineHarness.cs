@@ -66,6 +66,8 @@ namespace JalroTor.Tests.Engine
             // the program has one ServerComm a process; its HTTP manager's shutdown flag is static, so it is cleared
             // for each start here
             typeof(Aldavo.ServerComm.HTTPManager.HTTPManager2).GetField("s_shutdown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            // and its favourites manager (one a process, which keeps each phone's favourites) starts empty
+            typeof(global::Engine.EngineServices.Favorites.FavoritesManager).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Modules = JalroTor.Program.StartModules(Settings);
             Engine = (global::Engine.Engine)Modules[0];
             Engine.UIEvent.AddListener((item, engine, settings) => Record(Ui, item));
