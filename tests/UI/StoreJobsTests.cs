@@ -180,5 +180,28 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => Screen.Child<SkinButton>(favourites, b => b.Tag is CatalogNode) == null, "the favourite gone from the list");
             }
         }
+
+        [Fact]
+        public void ItemDetailsShowThePurchaseOptionsAndSelectTheFirst()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
+                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_games"]);
+                Catalog20 games = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
+                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("chess")).Object;
+
+                // on Catalogs, once online, a click on an item's name opens its details
+                Screen.Menu(form, "View", "Catalogs");
+                Screen.Until(form, () => form.CatalogsPanel.Visible && form.IsOnline, "Catalogs online");
+                Screen.On(form, () => form.CatalogsPanel.GoToCatalogItemDetailView(games.EntityRefs["chess"]));
+                Control details = form.CatalogsPanel.CatalogsItemDetailSubPanel;
+                Assert.True(Screen.On(form, () => details.Visible));
+                Assert.NotNull(Screen.On(form, () => Screen.Child<Control>(details, c => c.GetType().Name == "SkinRadioButton" && c.Text.Contains("2.50"))));
+                CatalogsItemSubPanelList rows = Screen.On(form, () => Screen.Child<CatalogsItemSubPanelList>(form.CatalogsPanel));
+                Assert.Equal("po-chess", Screen.On(form, () => rows.SelectedPurchase.Id));
+            }
+        }
     }
 }
