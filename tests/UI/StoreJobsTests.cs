@@ -203,5 +203,26 @@ namespace JalroTor.Tests.UI
                 Assert.Equal("po-chess", Screen.On(form, () => rows.SelectedPurchase.Id));
             }
         }
+
+        [Fact]
+        public void ANoticeWithAnActionAppearsInTheNotificationsPanel()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                EngineHarness.WaitFor(harness.Ui, ECommandNumber.ECmdRecentDevicesSaveStatus);
+                NotificationsListView list = Screen.On(form, () => Screen.Child<NotificationsListView>(form));
+                int before = Screen.On(form, () => list.ItemCount);
+
+                NotificationMessage notice = new NotificationMessage();
+                notice.Name = "Nokia Download!";
+                notice.Description = "Sunrise was saved on the PC.";
+                notice.MessageType = NotificationMessageType.EInformation;
+                notice.NotificationForum = NotificationForum.Panel;
+                notice.CommandItem = new CommandItem(ECommandNumber.EManageCmd);
+                harness.Send(ECommandNumber.ENotifyUser, notice);
+                Screen.Until(form, () => list.ItemCount > before, "the notice in the Notifications panel");
+            }
+        }
     }
 }
