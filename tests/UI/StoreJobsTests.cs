@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -222,6 +223,38 @@ namespace JalroTor.Tests.UI
                 notice.CommandItem = new CommandItem(ECommandNumber.EManageCmd);
                 harness.Send(ECommandNumber.ENotifyUser, notice);
                 Screen.Until(form, () => list.ItemCount > before, "the notice in the Notifications panel");
+            }
+        }
+
+        [Fact]
+        public void AFreeItemIsDownloadedAndCopiedToThePhone()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
+                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_personalise"]);
+                Catalog20 personalise = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
+                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("sunrise")).Object;
+                Screen.Until(form, () => form.IsOnline, "online");
+
+                // the Download button of a free item; each question is answered yes (copy to the phone, where, set as)
+                Screen.On(form, () => form.StartDownload(personalise.EntityRefs["sunrise"]));
+                string phone = Path.Combine(harness.Settings.PhonesFolder, "NokiaN95");
+                Func<bool> copied = () => Directory.GetFiles(phone, "sunrise.png", SearchOption.AllDirectories).Length > 0;
+                for (int i = 0; i < 300 && !copied(); i++)
+                {
+                    ConfirmationDlg question = Screen.Find<ConfirmationDlg>();
+                    if (question != null)
+                    {
+                        Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));
+                        Screen.Until(form, () => !question.Visible, "the question answered");
+                    }
+                    Thread.Sleep(50);
+                }
+                Assert.True(copied(), "sunrise.png on the phone");
+                Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains("sunrise.png</wallpaper>"), "sunrise.png the phone's wallpaper");
+                Assert.True(File.Exists(Path.Combine(Folders.GetDownloadsFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "sunrise.png")));
             }
         }
     }
