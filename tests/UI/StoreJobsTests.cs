@@ -19,6 +19,16 @@ namespace JalroTor.Tests.UI
     /// </summary>
     public class StoreJobsTests
     {
+        /// <summary>
+        /// A store catalog as the UI browses it once the configuration has come (the catalog that holds an item).
+        /// </summary>
+        private static Catalog20 Browse(EngineHarness harness, string catalog, string item)
+        {
+            ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
+            harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs[catalog]);
+            return (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
+                s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey(item)).Object;
+        }
         [Fact]
         public void MyNokiaTakesTheLandingViewAndHomeTheMainViewOfTheConfiguration()
         {
@@ -80,11 +90,7 @@ namespace JalroTor.Tests.UI
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
             {
                 MainForm form = Screen.WaitFor<MainForm>();
-                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
-                int browsed = EngineHarness.Count(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes, s => s.Response);
-                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_personalise"]);
-                Catalog20 personalise = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
-                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("sunrise"), 1).Object;
+                Catalog20 personalise = Browse(harness, "store.example_personalise", "sunrise");
 
                 // the preview button of an item row creates a PreviewCreator for its node
                 Type creator = typeof(MainForm).Assembly.GetType("JalroTor.PreviewCreator");
@@ -146,10 +152,7 @@ namespace JalroTor.Tests.UI
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
             {
                 MainForm form = Screen.WaitFor<MainForm>();
-                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
-                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_games"]);
-                Catalog20 games = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
-                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("snake")).Object;
+                Catalog20 games = Browse(harness, "store.example_games", "snake");
                 CatalogNode folder = (CatalogNode)games.GetRootNode().FirstChild;
 
                 // the favourites button of a folder row asks for the name, and the favourite is listed
@@ -188,17 +191,14 @@ namespace JalroTor.Tests.UI
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
             {
                 MainForm form = Screen.WaitFor<MainForm>();
-                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
-                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_games"]);
-                Catalog20 games = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
-                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("chess")).Object;
+                Catalog20 games = Browse(harness, "store.example_games", "chess");
 
                 // on Catalogs, once online, a click on an item's name opens its details
                 Screen.Menu(form, "View", "Catalogs");
                 Screen.Until(form, () => form.CatalogsPanel.Visible && form.IsOnline, "Catalogs online");
-                Screen.On(form, () => form.CatalogsPanel.GoToCatalogItemDetailView(games.EntityRefs["chess"]));
                 Control details = form.CatalogsPanel.CatalogsItemDetailSubPanel;
-                Assert.True(Screen.On(form, () => details.Visible));
+                // (the trees may still be finishing and show their own panels: the click is made again then)
+                Screen.Until(form, () => { form.CatalogsPanel.GoToCatalogItemDetailView(games.EntityRefs["chess"]); return details.Visible; }, "the details");
                 Assert.NotNull(Screen.On(form, () => Screen.Child<Control>(details, c => c.GetType().Name == "SkinRadioButton" && c.Text.Contains("2.50"))));
                 CatalogsItemSubPanelList rows = Screen.On(form, () => Screen.Child<CatalogsItemSubPanelList>(form.CatalogsPanel));
                 Assert.Equal("po-chess", Screen.On(form, () => rows.SelectedPurchase.Id));
@@ -211,7 +211,8 @@ namespace JalroTor.Tests.UI
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
             {
                 MainForm form = Screen.WaitFor<MainForm>();
-                EngineHarness.WaitFor(harness.Ui, ECommandNumber.ECmdRecentDevicesSaveStatus);
+                // once the phone is active and the screens online (a phone change clears the list)
+                Screen.Until(form, () => form.IsOnline, "online");
                 NotificationsListView list = Screen.On(form, () => Screen.Child<NotificationsListView>(form));
                 int before = Screen.On(form, () => list.ItemCount);
 
@@ -232,10 +233,7 @@ namespace JalroTor.Tests.UI
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
             {
                 MainForm form = Screen.WaitFor<MainForm>();
-                ConfigurationResponse configuration = (ConfigurationResponse)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK).Object;
-                harness.Send(ECommandNumber.SCBrowseCatalogChildNodes, configuration.ClientConfiguration.Catalogs["store.example_personalise"]);
-                Catalog20 personalise = (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
-                    s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey("sunrise")).Object;
+                Catalog20 personalise = Browse(harness, "store.example_personalise", "sunrise");
                 Screen.Until(form, () => form.IsOnline, "online");
 
                 // the Download button of a free item; each question is answered yes (copy to the phone, where, set as)

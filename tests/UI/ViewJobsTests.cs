@@ -84,7 +84,10 @@ namespace JalroTor.Tests.UI
                 // the Engine writes them (SaveSettings); the next start reads them back
                 global::Common.Settings next = null;
                 for (int i = 0; i < 100 && (next == null || next.ServerTimeOut != 240000); i++, Thread.Sleep(50))
-                    next = new global::Common.Settings(harness.Folder.Path);
+                {
+                    try { next = new global::Common.Settings(harness.Folder.Path); }
+                    catch (Exception) { } // read while the Engine writes it
+                }
                 Assert.Equal("proxy.example:3128", next.ProxyAddress);
                 Assert.Equal(240000, next.ServerTimeOut);
             }
