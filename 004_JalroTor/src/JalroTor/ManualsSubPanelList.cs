@@ -82,6 +82,7 @@ namespace JalroTor
         private void MainForm_ActiveDeviceChangingEvent(object sender, IDevice activeDevice)
         {
             ClearList();
+            m_catalogGuides.Clear();
             LoadManuals(activeDevice);
         }
 
@@ -96,11 +97,11 @@ namespace JalroTor
             {
                 m_manualsFolder = Folders.GetGuidesAndManualsFolder(mainForm.Settings, device);
 
-                ManualHistory history = m_history = new ManualHistory();
-                history.LoadFromFile(Path.Combine(m_manualsFolder, ManualHistoryFileName));
+                m_history = new ManualHistory();
+                m_history.LoadFromFile(Path.Combine(m_manualsFolder, ManualHistoryFileName));
 
                 int i = 0;
-                foreach (KeyValuePair<string, ManualEntry> pair in history.Manuals)
+                foreach (KeyValuePair<string, ManualEntry> pair in m_history.Manuals)
                 {
                     AddObject(CreateItem(pair.Value, i++));
                 }
