@@ -51,9 +51,15 @@ namespace JalroTor.Tests.UI
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
             {
                 MainForm form = Screen.WaitFor<MainForm>();
+                // the Home offline panel's header after each start-up step
+                BigSkinPanelHeader header = Screen.On(form, () => Screen.Child<BigSkinPanelHeader>(form.HomePanel.HomeOfflinePanel));
+                System.Collections.Generic.List<string> steps = new System.Collections.Generic.List<string>();
+                Screen.On(form, () => form.UICommandReceivedEvent += item => { if (steps.Count == 0 || steps[steps.Count - 1] != header.Text) steps.Add(header.Text); });
                 EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCGetCatalogs, s => s.Response && s.ErrorCode == AldavoError.OK);
                 Screen.Until(form, () => form.StatusPanel.IsOnline(), "the status bar online");
                 Screen.Until(form, () => !form.HomePanel.HomeOfflinePanel.Visible, "the Home offline panel gone once the trees are built");
+                Assert.Equal(new[] { form.Lang.GetString("HomePanel.Offline.ConnectingServer"), form.Lang.GetString("HomePanel.Offline.ContactingCatalogs") },
+                             steps.GetRange(steps.Count - 2, 2));
 
                 // without the server, Refresh content leaves the status offline (after the "no connection" message)
                 harness.Store.Dispose();
@@ -253,6 +259,50 @@ namespace JalroTor.Tests.UI
                 Assert.True(copied(), "sunrise.png on the phone");
                 Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains("sunrise.png</wallpaper>"), "sunrise.png the phone's wallpaper");
                 Assert.True(File.Exists(Path.Combine(Folders.GetDownloadsFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "sunrise.png")));
+            }
+        }
+
+        [Fact]
+        public void TheDownloadsPanelShowsATransfersProgressAndCancelStopsIt()
+        {
+            // a server that sends the first tenth of a file and then waits
+            System.Net.Sockets.TcpListener slow = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            slow.Start();
+            ManualResetEvent done = new ManualResetEvent(false);
+            new Thread(() =>
+            {
+                using (System.Net.Sockets.TcpClient client = slow.AcceptTcpClient())
+                {
+                    Stream stream = client.GetStream();
+                    stream.Read(new byte[4096], 0, 4096);
+                    byte[] header = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/octet-stream\r\nContent-Length: 1000000\r\n\r\n");
+                    stream.Write(header, 0, header.Length);
+                    stream.Write(new byte[100000], 0, 100000);
+                    done.WaitOne(20000);
+                }
+            }) { IsBackground = true }.Start();
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Screen.Until(form, () => form.IsOnline, "online");
+                FileDownload download = new FileDownload("http://127.0.0.1:" + ((System.Net.IPEndPoint)slow.LocalEndpoint).Port + "/big.bin", "big",
+                                                         harness.Engine, harness.Settings, Folders.GetTempFolder(harness.Settings) + Path.DirectorySeparatorChar);
+                download.Name = "Big";
+                harness.Send(ECommandNumber.EHandleFileDownload, download);
+
+                // its row shows the progress; its cancel button asks, and yes stops the transfer and drops the row
+                DownloadsItemList list = Screen.On(form, () => Screen.Child<DownloadsItemList>(form));
+                SkinItem row = null;
+                Screen.Until(form, () => (row = Screen.Child<SkinItem>(list, i => i.Name == download.Identifier)) != null, "the transfer's row");
+                SkinProgressBar bar = Screen.On(form, () => Screen.Child<SkinProgressBar>(row));
+                FieldInfo progress = typeof(SkinProgressBar).GetField("m_prevProgress", BindingFlags.Instance | BindingFlags.NonPublic);
+                Screen.Until(form, () => (int)progress.GetValue(bar) == 10, "a tenth done");
+                Screen.Click(Screen.On(form, () => Screen.Child<SkinIconButton>(row)));
+                ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
+                Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Until(form, () => Screen.Child<SkinItem>(list, i => i.Name == download.Identifier) == null, "the row gone");
+                Screen.Until(form, () => download.DownloadStatus == EDownloadStatus.Cancelled, "the transfer cancelled");
+                done.Set();
             }
         }
     }
