@@ -295,8 +295,7 @@ namespace JalroTor.Tests.UI
                 SkinItem row = null;
                 Screen.Until(form, () => (row = Screen.Child<SkinItem>(list, i => i.Name == download.Identifier)) != null, "the transfer's row");
                 SkinProgressBar bar = Screen.On(form, () => Screen.Child<SkinProgressBar>(row));
-                FieldInfo progress = typeof(SkinProgressBar).GetField("m_prevProgress", BindingFlags.Instance | BindingFlags.NonPublic);
-                Screen.Until(form, () => (int)progress.GetValue(bar) == 10, "a tenth done");
+                Screen.Until(form, () => bar.PrevProgress == 10, "a tenth done");
                 Screen.Click(Screen.On(form, () => Screen.Child<SkinIconButton>(row)));
                 ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
                 Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));

@@ -109,8 +109,8 @@ namespace JalroTor
         private bool m_bIsGradientUsed;
         private bool m_bIgnoreSkinChange;
         private bool m_bSizeSetAllowedInFireSkin = true;
-        private bool m_bHorScalingAllowed;
-        private bool m_bVerScalingAllowed;
+        private bool m_bHorScalingAllowed = true;
+        private bool m_bVerScalingAllowed = true;
 
         #endregion
 
