@@ -345,6 +345,47 @@ namespace JalroTor
             {
                 m_stateBitmaps = loader.GetBitmaps(m_stateIds);
             }
+
+            // An object without a size of its own takes the size of its bitmap
+            Bitmap sizing = GetStateBitmap(ObjectState.ENormal) ?? GetIcon(ObjectState.ENormal);
+            if (sizing != null && m_virtualWidth == 0 && m_virtualHeight == 0)
+            {
+                m_virtualWidth = sizing.Width;
+                m_virtualHeight = sizing.Height;
+            }
+        }
+
+        /// <summary>
+        /// Bitmap, icon and font colour of a state (that of the normal state when the state has none)
+        /// </summary>
+        public Bitmap GetStateBitmap(ObjectState state)
+        {
+            return ByState(m_stateBitmaps, state);
+        }
+
+        public Bitmap GetIcon(ObjectState state)
+        {
+            return ByState(m_icons, state);
+        }
+
+        public Color GetFontColor(ObjectState state)
+        {
+            return m_fontColors == null || m_fontColors.Length == 0 ? Color.Empty
+                 : m_fontColors[(int)state < m_fontColors.Length ? (int)state : 0];
+        }
+
+        public ObjectState ObjectState
+        {
+            get { return m_objectState; }
+        }
+
+        private static Bitmap ByState(Bitmap[] bitmaps, ObjectState state)
+        {
+            if (bitmaps == null || bitmaps.Length == 0)
+            {
+                return null;
+            }
+            return bitmaps[(int)state < bitmaps.Length ? (int)state : 0] ?? bitmaps[0];
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using Aldavo.Common;
+using Aldavo.Common.DataTypes.Preminet20;
 
 namespace JalroTor
 {
@@ -112,6 +113,14 @@ namespace JalroTor
                 {
                     PaintBackground(g, control, client);
                     PaintContent(g, control, client);
+                    if (control is SkinNodeGroup)
+                    {
+                        PaintNodes(g, (SkinNodeGroup)control);
+                    }
+                    else if (control is SkinObjectGroupNew)
+                    {
+                        PaintItems(g, (SkinObjectGroupNew)control);
+                    }
                 }
 
                 using (Graphics g = control.CreateGraphics())
@@ -735,6 +744,161 @@ namespace JalroTor
             using (SolidBrush brush = new SolidBrush(color))
             {
                 g.DrawString(text, font, brush, rect, format);
+            }
+        }
+
+        #endregion
+        #region Virtual rows
+
+        /// <summary>
+        /// Lays the nodes of a tree out from the top, each expanded node's
+        /// children below it and indented by their left marginal, and paints
+        /// the rows in view.
+        /// </summary>
+        private static void PaintNodes(Graphics g, SkinNodeGroup tree)
+        {
+            if (tree.RootNode == null)
+            {
+                return;
+            }
+            int y = 0;
+            foreach (VirtualNode node in tree.RootNode.ChildNodes)
+            {
+                y = PaintNode(g, tree, node, 0, y);
+            }
+        }
+
+        /// <returns>the virtual y below the node and its expanded children</returns>
+        private static int PaintNode(Graphics g, SkinNodeGroup tree, VirtualNode node, int x, int y)
+        {
+            if (!node.IsVisible || node.VirtualControls == null)
+            {
+                return y;
+            }
+            node.VirtualX = x + node.SkinObject.LeftMarginal;
+            node.VirtualY = y;
+
+            int rowHeight = 0;
+            foreach (VirtualControl control in node.VirtualControls)
+            {
+                rowHeight = System.Math.Max(rowHeight, control.TopMarginal + control.VirtualHeight);
+            }
+
+            Rectangle row = new Rectangle(-tree.VirtualX, y - tree.VirtualY, tree.ClientRectangle.Width + tree.VirtualX, rowHeight);
+            if (row.Bottom > 0 && row.Top < tree.ClientRectangle.Height)
+            {
+                if (node.SkinObject.IsSolidColorUsed)
+                {
+                    FillColor(g, node.SkinObject.BackColor, row);
+                }
+                for (int i = 0; i < node.VirtualControls.Count && i < tree.SkinControls.Count; i++)
+                {
+                    VirtualControl control = node.VirtualControls[i];
+                    Rectangle rect = new Rectangle(row.X + node.VirtualX + tree.SkinControls[i].PositionX + control.LeftMarginal,
+                                                   row.Y + control.TopMarginal, control.VirtualWidth, control.VirtualHeight);
+                    Bitmap icon = control.Type == VirtualType.EIconButton && node.ImageKey != null ? tree.GetIcon(node.ImageKey) : null;
+                    if (control.Type == VirtualType.EOther)
+                    {
+                        rect.Width = System.Math.Max(rect.Width, tree.ClientRectangle.Width - rect.X);
+                    }
+                    PaintVirtualControl(g, tree.SkinControls[i], control, rect, NodeText(node), icon);
+                }
+            }
+
+            y += rowHeight;
+            if (node.IsExpanded)
+            {
+                foreach (VirtualNode child in node.ChildNodes)
+                {
+                    y = PaintNode(g, tree, child, node.VirtualX, y);
+                }
+            }
+            return y;
+        }
+
+        /// <summary>
+        /// The text of a node, else the name of its catalog entity
+        /// </summary>
+        private static string NodeText(VirtualNode node)
+        {
+            CatalogNode catalogNode = node.Tag as CatalogNode;
+            if (node.Text != null || catalogNode == null || !(catalogNode.GetEntity() is LocalEntity))
+            {
+                return node.Text;
+            }
+            return ((LocalEntity)catalogNode.GetEntity()).Name;
+        }
+
+        /// <summary>
+        /// Paints the rows of a list in view, each from the list's row template
+        /// </summary>
+        private static void PaintItems(Graphics g, SkinObjectGroupNew list)
+        {
+            SkinItemNew template = list.Item;
+            if (template == null || list.Items == null)
+            {
+                return;
+            }
+            foreach (VirtualItem item in list.Items)
+            {
+                Rectangle row = new Rectangle(-list.VirtualX, item.PositionY - list.VirtualY,
+                                              System.Math.Max(item.VirtualWidth, list.ClientRectangle.Width), item.VirtualHeight);
+                if (row.Bottom <= 0 || row.Top >= list.ClientRectangle.Height)
+                {
+                    continue;
+                }
+                FillColor(g, item.IsSelected ? template.MainForm.SkinLoader.GetColor("COLOR1002") : item.Backcolor, row);
+                for (int i = 0; i < item.Controls.Count && i < template.Controls.Count; i++)
+                {
+                    SkinControl skinControl = template.Controls[i];
+                    Rectangle rect = new Rectangle(row.X + skinControl.PositionX + skinControl.SkinObject.LeftMarginal,
+                                                   row.Y + skinControl.SkinObject.TopMarginal, skinControl.VirtualWidth, skinControl.VirtualHeight);
+                    PaintVirtualControl(g, skinControl, item.Controls[i], rect, item.Controls[i].Text, null);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Paints a control of a row: the bitmap and icon of its state from
+        /// each of its skin objects, then the row's image (fitted into the
+        /// control) and the text of the objects that render text.
+        /// </summary>
+        private static void PaintVirtualControl(Graphics g, SkinControl template, VirtualControl control, Rectangle rect, string text, Bitmap image)
+        {
+            if (!control.IsVisible || rect.Width <= 0 || rect.Height <= 0)
+            {
+                return;
+            }
+            ObjectState state = control.IsChecked ? ObjectState.EPushed : control.State;
+            foreach (SkinObjectNew skin in template.Objects)
+            {
+                Bitmap bitmap = skin.GetStateBitmap(state);
+                if (bitmap != null)
+                {
+                    DrawPart(g, bitmap, new Rectangle(rect.Location, bitmap.Size), 1.0f);
+                }
+                Bitmap icon = control.IsOverlayIcon ? null : skin.GetIcon(state);
+                if (icon != null)
+                {
+                    DrawPart(g, icon, new Rectangle(rect.X + (rect.Width - icon.Width) / 2, rect.Y + (rect.Height - icon.Height) / 2, icon.Width, icon.Height), 1.0f);
+                }
+                if (skin.IsTextRendered && !string.IsNullOrEmpty(text))
+                {
+                    using (StringFormat format = new StringFormat(StringFormatFlags.NoWrap))
+                    {
+                        format.Alignment = skin.TextHorizontalAlignement;
+                        format.LineAlignment = skin.TextVerticalAlignement;
+                        format.Trimming = StringTrimming.EllipsisCharacter;
+                        Color color = skin.GetFontColor(state);
+                        DrawText(g, text, skin.UsedFont, color.IsEmpty ? Color.Black : color, rect, format);
+                    }
+                }
+            }
+            if (image != null)
+            {
+                float scale = System.Math.Min(1.0f, System.Math.Min((float)rect.Width / image.Width, (float)rect.Height / image.Height));
+                Size size = new Size((int)(image.Width * scale), (int)(image.Height * scale));
+                DrawPart(g, image, new Rectangle(rect.X + (rect.Width - size.Width) / 2, rect.Y + (rect.Height - size.Height) / 2, size.Width, size.Height), 1.0f);
             }
         }
 
