@@ -206,6 +206,7 @@ namespace JalroTor.Tests.UI
                 // (the trees may still be finishing and show their own panels: the click is made again then)
                 Screen.Until(form, () => { form.CatalogsPanel.GoToCatalogItemDetailView(games.EntityRefs["chess"]); return details.Visible; }, "the details");
                 Assert.NotNull(Screen.On(form, () => Screen.Child<Control>(details, c => c.GetType().Name == "SkinRadioButton" && c.Text.Contains("2.50"))));
+                Assert.NotNull(Screen.On(form, () => Screen.Child<SkinTextPanel>(details, c => c.Text.Contains("Content type: application/java-archive") && c.Text.Contains("Version: 2.1"))));
                 CatalogsItemSubPanelList rows = Screen.On(form, () => Screen.Child<CatalogsItemSubPanelList>(form.CatalogsPanel));
                 Assert.Equal("po-chess", Screen.On(form, () => rows.SelectedPurchase.Id));
             }

@@ -131,8 +131,8 @@ namespace JalroTor
                 DataEntity entity = (DataEntity)node.GetEntity();
 
                 string text = m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ProductName") + entity.Name + Environment.NewLine +
-                       m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ContentType") + Environment.NewLine +
-                       m_skinOptions.MainForm.Lang.GetString("MyDownloadsPanel.ItemDetail.Version") + Environment.NewLine;
+                       m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ContentType") + entity.DownloadableContent.Mime + Environment.NewLine +
+                       m_skinOptions.MainForm.Lang.GetString("MyDownloadsPanel.ItemDetail.Version") + entity.DownloadableContent.Version + Environment.NewLine;
 
                 m_parent.PanelHeader.Text = entity.Name;
                 m_info.Text = text;
