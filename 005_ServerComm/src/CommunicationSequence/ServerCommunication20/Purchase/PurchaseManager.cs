@@ -355,6 +355,10 @@ namespace Aldavo.ServerComm.PurchaseManager
                     m_engine.EnqueueCommand(cmdItemMB);
                 }
             }
+            else if (state.ResultData != null)
+            {
+                cmdItem.Object = state.ResultData;
+            }
 
             //notify that processing is complete or cancelled
             cmdItem.FireCommandExecutedEvent(null);
