@@ -305,5 +305,45 @@ namespace JalroTor.Tests.UI
                 done.Set();
             }
         }
+
+        [Fact]
+        public void AnSmsPaymentGoesThroughThePhoneAndBillingsRefusalShowsWithItsReason()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Catalog20 games = Browse(harness, "store.example_games", "chess");
+                Screen.Menu(form, "View", "Catalogs");
+                Screen.Until(form, () => form.CatalogsPanel.Visible && form.IsOnline, "Catalogs online");
+                SkinButton buy = null;
+                Screen.Until(form, () => { form.CatalogsPanel.GoToCatalogItemDetailView(games.EntityRefs["chess"]);
+                                           return (buy = Screen.Child<SkinButton>(form.CatalogsPanel, b => b.Visible && b.Text == "Buy")) != null; }, "the details' Buy");
+
+                // Buy on the paid item offers its payment methods; SMS is chosen, then confirmed
+                Screen.Click(buy);
+                CatalogsPurchaseSubPanel purchase = form.CatalogsPanel.CatalogsPurchaseSubPanel;
+                SkinButton sms = null;
+                Screen.Until(form, () => (sms = Screen.Child<SkinButton>(purchase, b => b.m_buttonId == ButtonId.ESMSPurchase && b.Enabled)) != null
+                                         && Screen.Child<SkinButton>(purchase, b => b.m_buttonId == ButtonId.ECreditCardPurchase && b.Enabled) != null, "SMS and credit card offered");
+                Screen.Click(sms);
+                Screen.Until(form, () => purchase.ButtonNext.Enabled, "Next");
+                Screen.Click(purchase.ButtonNext);
+                Screen.Until(form, () => purchase.CatalogsPurchasePaymentPanel.CurrentPanel == PanelId.EConfirmation, "the confirmation");
+                Screen.Click(purchase.ButtonNext);
+
+                // the phone sends the SMS; billing (the stand-in) answers unpaid, and its reason is shown, not "Purchase complete"
+                string sent = Path.Combine(harness.Settings.PhonesFolder, "NokiaN95", "sms");
+                Screen.Until(form, () => Directory.Exists(sent) && Directory.GetFiles(sent).Length == 1, "the SMS sent by the phone");
+                MessageDlg message = Screen.WaitFor<MessageDlg>();
+                Assert.Contains("The payment for Chess was not received.", Screen.On(message, () => Screen.Child<SkinTextPanel>(message).Text));
+                Screen.Click(Screen.Child<SkinButton>(message, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Until(form, () => purchase.CatalogsPurchasePaymentPanel.CurrentPanel == PanelId.EReceipt, "the receipt");
+                Assert.NotEqual("Purchase complete", Screen.On(form, () => purchase.CatalogsPurchasePaymentPanel.PanelHeader.Text));
+                // and the refused purchase is not recorded
+                Thread.Sleep(1000);
+                HistoryListView history = form.MyDownloadsPanel.MyDownloadsSubPanel.HistoryTabPage.HistoryListView;
+                Assert.Null(Screen.On(form, () => history.ListViewItems.Find(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == "Chess")));
+            }
+        }
     }
 }

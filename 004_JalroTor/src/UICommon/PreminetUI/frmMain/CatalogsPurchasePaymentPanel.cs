@@ -164,11 +164,11 @@ namespace JalroTor
                 case "direct":
                     cmdItem.CommandNumber = ECommandNumber.EOMADownloadDescriptorProcess;
                     cmdItem.Object        = m_paymentInterface;
+                    cmdItem.CommandExecutedEvent += new CommandItem.CommandExecutedEventHandler(OnPurchaseCommandExecutedEvent);
                     break;
             }
 
 			this.m_paymentInterface.PaymentMethod = this.m_selectedPaymentMethod;
-            cmdItem.CommandExecutedEvent += new CommandItem.CommandExecutedEventHandler(OnPurchaseCommandExecutedEvent);
             m_skinOptions.MainForm.EnqueueCommand(cmdItem);
         }
 
@@ -988,6 +988,7 @@ namespace JalroTor
 				CommandItem cmdItem = new CommandItem();
 				cmdItem.CommandNumber = ECommandNumber.EOMADownloadDescriptorProcess;
 				cmdItem.Object = m_paymentInterface;
+				cmdItem.CommandExecutedEvent += new CommandItem.CommandExecutedEventHandler(OnPurchaseCommandExecutedEvent);
 
 				// Maintain UI object model identical to XML's
 			    m_paymentInterface.PaymentMethod = m_selectedPaymentMethod;
