@@ -156,6 +156,7 @@ namespace JalroTor
                 purchaseCommand.Object = node;
                 purchaseCommand.Object2 = GetPurchaseEntity(itemEntity, "0");
                 m_skinOptions.MainForm.EnqueueCommand(purchaseCommand);
+                CatalogsPurchaseSubPanel.GoToFirstPanel(node, false);
             }
             
             return AldavoError.NoError;
