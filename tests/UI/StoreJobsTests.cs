@@ -260,6 +260,8 @@ namespace JalroTor.Tests.UI
                 Assert.True(copied(), "sunrise.png on the phone");
                 Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains("sunrise.png</wallpaper>"), "sunrise.png the phone's wallpaper");
                 Assert.True(File.Exists(Path.Combine(Folders.GetDownloadsFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "sunrise.png")));
+                HistoryListView history = form.MyDownloadsPanel.MyDownloadsSubPanel.HistoryTabPage.HistoryListView;
+                Screen.Until(form, () => history.ListViewItems.Exists(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == "Sunrise"), "Sunrise recorded in History");
             }
         }
 
