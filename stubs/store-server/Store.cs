@@ -27,7 +27,7 @@ namespace StoreServer
     /// </summary>
     public class StoreFolder
     {
-        public string Id, Name, Description, Icon, Role;
+        public string Id, Name, Description, Icon, Role, Disclaimer;
         public readonly List<StoreFolder> Folders = new List<StoreFolder>();
         public readonly List<StoreItem> Items = new List<StoreItem>();
         public readonly List<StoreFolder> Searches = new List<StoreFolder>();
@@ -99,7 +99,7 @@ namespace StoreServer
             StoreFolder folder = new StoreFolder
             {
                 Id = element.GetAttribute("id"), Name = element.GetAttribute("name"), Description = element.GetAttribute("description"),
-                Icon = element.GetAttribute("icon"), Role = element.GetAttribute("role")
+                Icon = element.GetAttribute("icon"), Role = element.GetAttribute("role"), Disclaimer = element.GetAttribute("disclaimer")
             };
             foreach (XmlElement child in element.ChildNodes.OfType())
             {

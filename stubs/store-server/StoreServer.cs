@@ -415,6 +415,13 @@ namespace StoreServer
             writer.WriteElementString("name", folder.Name);
             writer.WriteElementString("description", folder.Description);
             Icon(writer, folder.Id, folder.Icon);
+            if (!String.IsNullOrEmpty(folder.Disclaimer))
+            {
+                writer.WriteStartElement("disclaimer");
+                writer.WriteElementString("title", folder.Name);
+                writer.WriteElementString("bodyText", folder.Disclaimer);
+                writer.WriteEndElement();
+            }
             writer.WriteEndElement();
         }
 

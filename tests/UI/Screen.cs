@@ -55,13 +55,13 @@ namespace JalroTor.Tests.UI
         }
 
         /// <summary>
-        /// A left click on a skinned control (its mouse down and up), without waiting.
+        /// A left click on a skinned control (its mouse down and up), at x, y in it, without waiting.
         /// </summary>
-        public static void Click(Control control)
+        public static void Click(Control control, int x = 1, int y = 1)
         {
             control.BeginInvoke((MethodInvoker)delegate
             {
-                MouseEventArgs args = new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0);
+                MouseEventArgs args = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
                 Raise(control, "OnMouseDown", args);
                 Raise(control, "OnMouseUp", args);
             });

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -29,6 +30,88 @@ namespace JalroTor.Tests.UI
             return (Catalog20)EngineHarness.WaitFor(harness.Ui, ECommandNumber.SCBrowseCatalogChildNodes,
                 s => s.Response && s.Object is Catalog20 && ((Catalog20)s.Object).EntityRefs.ContainsKey(item)).Object;
         }
+        /// <summary>
+        /// The root node of a catalog tree showing a catalog entity of that name.
+        /// </summary>
+        private static VirtualNode Node(SkinNodeGroup tree, string name)
+        {
+            return tree.RootNode.ChildNodes.Find(n => n.Tag is CatalogNode && Name((CatalogNode)n.Tag) == name);
+        }
+
+        private static string Name(CatalogNode node)
+        {
+            return node.GetEntity() is LocalEntity ? ((LocalEntity)node.GetEntity()).Name : null;
+        }
+
+        /// <summary>
+        /// A click on the text of a tree's row, where the tree has drawn it.
+        /// </summary>
+        private static void ClickNode(SkinNodeGroup tree, VirtualNode node)
+        {
+            SkinControl text = tree.SkinControls.Find(c => c.Type == VirtualType.EOther);
+            Screen.Click(tree, node.VirtualX + text.PositionX + text.SkinObject.LeftMarginal + 10, node.VirtualY - tree.VirtualY + text.SkinObject.TopMarginal + 5);
+        }
+
+        /// <summary>
+        /// The row button of a catalog entity in an item list.
+        /// </summary>
+        private static SkinButton Row(Control rows, string name)
+        {
+            return Screen.Child<SkinButton>(rows, b => b.m_buttonId == ButtonId.EImage && b.Tag is CatalogNode && Name((CatalogNode)b.Tag) == name);
+        }
+
+        [Fact]
+        public void HomeExtrasListTheExtrasCatalogWithItsIconsAndAnItemOpensItsDetails()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                SkinNodeGroup tree = form.HomePanel.HomeBGSubPanel.HomeBGSubPanelTree;
+                VirtualNode player = null;
+                Screen.Until(form, () => { tree.Refresh(); player = Node(tree, "Music player"); return player != null && player.VirtualY > 0; }, "the Extras in the tree");
+                // its SVG icon, rasterized, in place of the default icon
+                Screen.Until(form, () => { Bitmap icon = tree.GetIcon(player.ImageKey); return icon != null && icon.GetPixel(icon.Width - 2, 1).ToArgb() == Color.FromArgb(0x70, 0x30, 0xc0).ToArgb(); },
+                             "the music player's SVG icon");
+                ClickNode(tree, player);
+                Screen.Until(form, () => form.HomePanel.HomeItemDetailPanel.Visible, "the item's details");
+            }
+        }
+
+        [Fact]
+        public void ACatalogOpensAfterItsDisclaimerAndItsListWalksIntoAFolderAndBack()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Screen.Menu(form, "View", "Catalogs");
+                Screen.Until(form, () => form.CatalogsPanel.Visible && form.IsOnline, "Catalogs online");
+                SkinNodeGroup tree = form.CatalogsPanel.CatalogsTreeSubPanel.CatalogsTreeView;
+                VirtualNode personalise = null;
+                Screen.Until(form, () => { tree.Refresh(); personalise = Node(tree, "Personalise"); return personalise != null && Node(tree, "Games") != null && Node(tree, "Games").VirtualY != personalise.VirtualY; },
+                             "the catalogs in the tree");
+
+                // its disclaimer first: Decline leaves the catalog closed, Accept opens it
+                CatalogsDisclaimerPanel disclaimer = form.CatalogsPanel.CatalogsDisclaimerPanel;
+                ClickNode(tree, personalise);
+                Screen.Until(form, () => disclaimer.Visible && Screen.Child<RichTextBox>(disclaimer, t => t.Text.Contains("own use")) != null, "the disclaimer");
+                Screen.Click(disclaimer.DeclineButton);
+                Screen.Until(form, () => !disclaimer.Visible, "declined");
+                Assert.False(((CatalogNode)personalise.Tag).Catalog.DisclaimerShown);
+                ClickNode(tree, personalise);
+                Screen.Until(form, () => disclaimer.Visible, "the disclaimer again");
+                Screen.Click(disclaimer.AcceptButton);
+                Control rows = form.CatalogsPanel.CatalogsItemSubPanel.CatalogsItemSubPanelList;
+                SkinButton ringtones = null;
+                Screen.Until(form, () => (ringtones = Row(rows, "Ringtones")) != null && Row(rows, "Sunrise") != null, "the catalog's rows, its folder among them");
+
+                // a folder row opens the folder; the back link goes back
+                Screen.Click(ringtones);
+                Screen.Until(form, () => Row(rows, "Bells") != null && Row(rows, "Ringtones") == null, "the folder's items");
+                Screen.Click(Screen.On(form, () => Screen.Child<SkinTextPanel>(form.CatalogsPanel.CatalogsItemSubPanel, t => t.Text == form.Lang.GetString("CatalogsBrowsing.BackLink"))));
+                Screen.Until(form, () => Row(rows, "Bells") == null && Row(rows, "Ringtones") != null, "back in the catalog");
+            }
+        }
+
         [Fact]
         public void MyNokiaTakesTheLandingViewAndHomeTheMainViewOfTheConfiguration()
         {
