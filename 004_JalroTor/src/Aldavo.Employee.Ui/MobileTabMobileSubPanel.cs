@@ -56,8 +56,7 @@ namespace JalroTor
             m_skinOptions.SetMarginals(0, 0, 0, 0);
             // Create header.
 
-            m_header = new ThinSkinPanelHeader(this, "Mobile");
-            m_panelHeader = m_header;
+            m_panelHeader = m_header = new ThinSkinPanelHeader(this, "Mobile");
             m_header.SkinOptions.SetFontColors(new String[] { "COLOR3000", "COLOR3000", "COLOR3000" });
 
             m_header.SkinOptions.EnableColors("COLOR11003", "COLOR11002", "COLOR11003");

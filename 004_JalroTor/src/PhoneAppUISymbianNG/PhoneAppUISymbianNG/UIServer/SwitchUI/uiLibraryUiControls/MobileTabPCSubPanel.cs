@@ -127,8 +127,7 @@ namespace JalroTor
             m_skinOptions.SetMarginals(0, 0, 0, 0);
             m_skinOptions.IsFocused = true;
 
-            m_header = new ThinSkinPanelHeader(this, "PC");
-            m_panelHeader = m_header;
+            m_panelHeader = m_header = new ThinSkinPanelHeader(this, "PC");
             m_header.SkinOptions.SetFontColors("COLOR3000", "COLOR3000", "COLOR3000");
             m_header.SkinOptions.EnableColors("COLOR11003", "COLOR11002", "COLOR11003");
             m_header.SkinOptions.EnableFilling("PNG9000", "PNG9001", "PNG9002");

@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Common;
+using System.Windows.Forms;
+using Aldavo.Common.Queueing;
+using JalroTor.Tests.Engine;
+using Xunit;
+
+namespace JalroTor.Tests.UI
+{
+    /// <summary>
+    /// The Mobile and PC tabs of My Downloads, from the program's start, with the phone stand-in.
+    /// </summary>
+    public class MyDownloadsTabsTests
+    {
+        /// <summary>
+        /// The node of a tree with a text (a file, a folder, an application), depth first.
+        /// </summary>
+        private static VirtualNode Node(VirtualNode node, string text)
+        {
+            foreach (VirtualNode child in node.ChildNodes)
+            {
+                VirtualNode found = child.Text == text ? child : Node(child, text);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Answers the question that opens with OK.
+        /// </summary>
+        private static void Yes(MainForm form)
+        {
+            ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
+            Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));
+            Screen.Until(form, () => !question.Visible, "the question answered");
+        }
+
+        [Fact]
+        public void TheMobileTabListsThePhoneCopiesToThePCSetsDeletesUninstallsAndRefreshes()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Screen.Menu(form, "View", "MyDownloads");
+                MobileTabPage mobile = form.MyDownloadsPanel.MyDownloadsSubPanel.MobileTabPage;
+                MobileFolderTreeView tree = mobile.MobileTabMobileSubPanel.MobileFolderTreeView;
+                MobilePCFolderListView pc = mobile.MobileTabPCSubPanel.MobilePCFolderListView;
+                string phone = Path.Combine(harness.Settings.PhonesFolder, "NokiaN95");
+                Func<string, bool> listed = name => Node(tree.RootNode, name) != null;
+                // (listed twice at the start: for the phone module's activation and for the tree's own request)
+                EngineHarness.WaitFor(harness.Ui, ECommandNumber.CmdGetDeviceFileList, s => s.Response, 2);
+                Screen.Until(form, () => listed("Sunset.png") && listed("Chime.mid") && listed("Maps"), "the phone's files and applications");
+                Action<string> check = name => Screen.On(form, () => { tree.ClearCheckedNodes(); Node(tree.RootNode, name).IsChecked = true; });
+                Func<ButtonId, SkinIconButton> button = id => Screen.On(form, () => Screen.Child<SkinIconButton>(mobile, b => b.m_buttonId == id));
+                // (without waiting: an item may open a question)
+                Action<string> menu = item => form.BeginInvoke((MethodInvoker)delegate
+                {
+                    typeof(MobileFolderTreeView).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0) });
+                    tree.ContextMenuStrip.Items[item].PerformClick();
+                });
+
+                // Copy to PC (the phone's side focused): the file lands in the Transferred folder and in the PC list
+                Screen.On(form, () => mobile.MobileTabMobileSubPanel.FirePanelFocusedEvent());
+                check("Sunset.png");
+                Screen.Until(form, () => button(ButtonId.ECopyToPC).SkinOptions.ObjectState == ObjectState.ENormal, "Copy to PC enabled");
+                Screen.Click(button(ButtonId.ECopyToPC));
+                string copied = Path.Combine(Folders.GetTransferredFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "Sunset.png");
+                Screen.Until(form, () => File.Exists(copied) && pc.ListViewItems.Exists(i => i.AbsolutePath[0] == copied), "Sunset.png copied to the PC and listed");
+
+                // Set as Wallpaper, Set as Ringtone
+                check("Sunset.png");
+                menu("Set as Wallpaper");
+                Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(@"<wallpaper>C:\Data\Images\Sunset.png<"), "the wallpaper set");
+                check("Chime.mid");
+                menu("Set as Ringtone");
+                Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(@"<ringtone>E:\Sounds\Digital\Chime.mid<"), "the ringtone set");
+
+                // Delete (the button): after the question the file goes from the phone and the tree
+                check("Chime.mid");
+                Screen.Click(button(ButtonId.EDelete));
+                Yes(form);
+                Screen.Until(form, () => !File.Exists(Path.Combine(phone, "E", "Sounds", "Digital", "Chime.mid")) && !listed("Chime.mid"), "Chime.mid deleted");
+
+                // Uninstall/Remove (the menu): the application goes
+                check("Maps");
+                menu("Uninstall/Remove");
+                Yes(form);
+                // the Engine tells the UI that it is uninstalling: "complete the uninstallation on the phone"
+                MessageDlg message = Screen.WaitFor<MessageDlg>();
+                Screen.Click(Screen.Child<SkinButton>(message, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Until(form, () => !listed("Maps"), "Maps uninstalled");
+                Assert.DoesNotContain("Maps", File.ReadAllText(Path.Combine(phone, "applications.xml")));
+
+                // Refresh: a file put on the phone shows
+                File.Copy(Path.Combine(phone, "C", "Data", "Images", "Sunset.png"), Path.Combine(phone, "C", "Data", "Images", "Dawn.png"));
+                menu("Refresh");
+                Screen.Until(form, () => listed("Dawn.png"), "the new file after Refresh");
+            }
+        }
+    }
+}
