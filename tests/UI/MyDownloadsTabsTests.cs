@@ -101,5 +101,74 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => listed("Dawn.png"), "the new file after Refresh");
             }
         }
+
+        /// <summary>
+        /// A click on a control of a list row: its check box, or a button (without waiting: it may open a question).
+        /// </summary>
+        private static void Press(MainForm form, VirtualItem row, Predicate<VirtualControl> control)
+        {
+            form.BeginInvoke((MethodInvoker)delegate
+            {
+                typeof(VirtualItem).GetMethod("HandleControlClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(row, new object[] { row.Controls.Find(control) });
+            });
+        }
+
+        [Fact]
+        public void ThePCListsImportDeleteAndCopyToThePhone()
+        {
+            // a file downloaded to the PC before the start, in the phone's Downloaded folder
+            string downloaded = null;
+            Action<string> download = phones =>
+            {
+                downloaded = Path.Combine(Path.GetDirectoryName(phones), "356938035643809", "Downloaded", "Setup.exe");
+                Directory.CreateDirectory(Path.GetDirectoryName(downloaded));
+                File.WriteAllText(downloaded, "a PC program");
+            };
+            using (EngineHarness harness = new EngineHarness(true, download, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                MyDownloadsSubPanel downloads = form.MyDownloadsPanel.MyDownloadsSubPanel;
+                PCFolderListView pcTab = downloads.PCTabPage.PCFolderListView;
+                MobileTabPage mobile = downloads.MobileTabPage;
+                MobilePCFolderListView pc = mobile.MobileTabPCSubPanel.MobilePCFolderListView;
+                string phone = Path.Combine(harness.Settings.PhonesFolder, "NokiaN95");
+                Func<ButtonId, SkinIconButton> button = id => Screen.On(form, () => Screen.Child<SkinIconButton>(mobile, b => b.m_buttonId == id));
+
+                // the PC tab lists the downloaded file; its row's Delete deletes it after the question
+                Screen.Menu(form, "View", "MyDownloads");
+                Screen.Click(Screen.On(form, () => Screen.Child<SkinCheckButton>(downloads, b => b.m_buttonId == ButtonId.EPCTab)));
+                Screen.Until(form, () => downloads.PCTabPage.Visible, "the PC tab");
+                VirtualItem row = null;
+                Screen.Until(form, () => (row = pcTab.ListViewItems.Find(i => (string)i.DataTag == downloaded)) != null, "the downloaded file in the PC tab");
+                Press(form, row, c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.DeleteContentFromPC);
+                Yes(form);
+                Screen.Until(form, () => !File.Exists(downloaded) && !pcTab.ListViewItems.Contains(row), "the file deleted");
+
+                // Import file on the Mobile tab's PC list (after its file dialog): copied to the Imported folder and listed
+                Screen.Click(Screen.On(form, () => Screen.Child<SkinCheckButton>(downloads, b => b.m_buttonId == ButtonId.EMobileTab)));
+                string picture = Path.Combine(harness.Folder.Path, "Lake.png");
+                File.Copy(Path.Combine(phone, "C", "Data", "Images", "Sunset.png"), picture);
+                Screen.On(form, () => pc.ImportFile(new[] { picture }, true));
+                string imported = Path.Combine(Folders.GetImportedFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "Lake.png");
+                Assert.True(File.Exists(imported));
+                Screen.Until(form, () => (row = pc.ListViewItems.Find(i => i.AbsolutePath[0] == imported)) != null, "the imported file listed");
+
+                // Copy to phone (the PC side focused): to the memory card, and set as wallpaper
+                Screen.On(form, () => mobile.MobileTabPCSubPanel.FirePanelFocusedEvent());
+                Press(form, row, c => c.Type == VirtualType.ECheckbox);
+                Screen.Until(form, () => button(ButtonId.ECopyToMobile).SkinOptions.ObjectState == ObjectState.ENormal, "Copy to phone enabled");
+                Screen.Click(button(ButtonId.ECopyToMobile));
+                Yes(form);
+                Yes(form);
+                Screen.Until(form, () => File.Exists(Path.Combine(phone, "E", "Images", "Lake.png")), "Lake.png on the memory card");
+                MobileFolderTreeView tree = mobile.MobileTabMobileSubPanel.MobileFolderTreeView;
+                Screen.Until(form, () => Node(tree.RootNode, "Lake.png") != null, "Lake.png in the phone's tree");
+
+                // Delete (the button, the row still checked): the file goes from the PC and the list
+                Screen.Click(button(ButtonId.EDelete));
+                Yes(form);
+                Screen.Until(form, () => !File.Exists(imported) && !pc.ListViewItems.Contains(row), "the imported file deleted");
+            }
+        }
     }
 }

@@ -40,6 +40,7 @@ namespace JalroTor
             try
             {
                 m_fileNames.Clear();
+                m_fileNames.AddRange(Directory.GetFiles(new PCContentInformation(m_skinOptions.MainForm.Settings, m_skinOptions.MainForm.ActiveDevice).DownloadedFolder()));
 
                 foreach (string file in m_fileNames)
                 {
