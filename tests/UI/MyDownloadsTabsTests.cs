@@ -55,9 +55,14 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => listed("Sunset.png") && listed("Chime.mid") && listed("Maps"), "the phone's files and applications");
                 Action<string> check = name => Screen.On(form, () => { tree.ClearCheckedNodes(); Node(tree.RootNode, name).IsChecked = true; });
                 Func<ButtonId, SkinIconButton> button = id => Screen.On(form, () => Screen.Child<SkinIconButton>(mobile, b => b.m_buttonId == id));
-                // (without waiting: an item may open a question)
-                Action<string> menu = item => form.BeginInvoke((MethodInvoker)delegate
+                // (checked and clicked at once, as the tree may list the phone again in between; without waiting: an item may open a question)
+                Action<string, string> menu = (name, item) => form.BeginInvoke((MethodInvoker)delegate
                 {
+                    if (name != null)
+                    {
+                        tree.ClearCheckedNodes();
+                        Node(tree.RootNode, name).IsChecked = true;
+                    }
                     typeof(MobileFolderTreeView).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
                         .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0) });
                     tree.ContextMenuStrip.Items[item].PerformClick();
@@ -72,11 +77,9 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => File.Exists(copied) && pc.ListViewItems.Exists(i => i.AbsolutePath[0] == copied), "Sunset.png copied to the PC and listed");
 
                 // Set as Wallpaper, Set as Ringtone
-                check("Sunset.png");
-                menu("Set as Wallpaper");
+                menu("Sunset.png", "Set as Wallpaper");
                 Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(@"<wallpaper>C:\Data\Images\Sunset.png<"), "the wallpaper set");
-                check("Chime.mid");
-                menu("Set as Ringtone");
+                menu("Chime.mid", "Set as Ringtone");
                 Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(@"<ringtone>E:\Sounds\Digital\Chime.mid<"), "the ringtone set");
 
                 // Delete (the button): after the question the file goes from the phone and the tree
@@ -86,8 +89,7 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => !File.Exists(Path.Combine(phone, "E", "Sounds", "Digital", "Chime.mid")) && !listed("Chime.mid"), "Chime.mid deleted");
 
                 // Uninstall/Remove (the menu): the application goes
-                check("Maps");
-                menu("Uninstall/Remove");
+                menu("Maps", "Uninstall/Remove");
                 Yes(form);
                 // the Engine tells the UI that it is uninstalling: "complete the uninstallation on the phone"
                 MessageDlg message = Screen.WaitFor<MessageDlg>();
@@ -97,7 +99,7 @@ namespace JalroTor.Tests.UI
 
                 // Refresh: a file put on the phone shows
                 File.Copy(Path.Combine(phone, "C", "Data", "Images", "Sunset.png"), Path.Combine(phone, "C", "Data", "Images", "Dawn.png"));
-                menu("Refresh");
+                menu(null, "Refresh");
                 Screen.Until(form, () => listed("Dawn.png"), "the new file after Refresh");
             }
         }
