@@ -603,7 +603,7 @@ namespace JalroTor
             {
 				// if device is not catalogs compatible, it overrides any connection state
 				// because we can't connect anyway.
-				if(!device.IsCatalogsCompatible)
+				if(device != null && !device.IsCatalogsCompatible)
 					connected = false;
                 m_deviceImage.SetImageState(connected);
                 m_deviceImage.Visible = visible;                
@@ -624,7 +624,7 @@ namespace JalroTor
                 m_deviceImage.Update();
             }
 			// Show disabled tree and Get Connected button if device not supported
-            if (!device.IsCatalogsCompatible)
+            if (device != null && !device.IsCatalogsCompatible)
             {
                     SkinOptions.MainForm.SetPanelsHidden(true);
             }
