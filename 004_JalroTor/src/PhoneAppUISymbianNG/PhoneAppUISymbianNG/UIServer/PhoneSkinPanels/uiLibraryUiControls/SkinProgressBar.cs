@@ -658,7 +658,7 @@ namespace JalroTor
             m_skinOptions.IsFilled = true;
             m_borderColor = Color.Black;
             m_progress = new Rectangle( 0, 0, 0, 0 );
-            m_type = SkinProgressBarType.EVertical;
+            m_type = SkinProgressBarType.EHorizontal;
             m_skinOptions.DrawMode = DrawMode.ETile;
             m_skinOptions.SizeSetAllowedInFireSkin = false;
             Visible = false;
