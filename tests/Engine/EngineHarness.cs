@@ -51,8 +51,13 @@ namespace JalroTor.Tests.Engine
         {
         }
 
+        public EngineHarness(bool startUI, Action<string> preparePhones, params string[] phones) : this(startUI, preparePhones, false, phones)
+        {
+        }
+
         /// <param name="preparePhones">changes the copied phones (the phones folder) before the start</param>
-        public EngineHarness(bool startUI, Action<string> preparePhones, params string[] phones)
+        /// <param name="firstStart">the UI starts as on the program's first start, with the first-time disclaimer</param>
+        public EngineHarness(bool startUI, Action<string> preparePhones, bool firstStart, params string[] phones)
         {
             Settings = new Settings(Folder.Path);
             Settings.PhonesFolder = System.IO.Path.Combine(Folder.Path, "Phones");
@@ -75,12 +80,14 @@ namespace JalroTor.Tests.Engine
             Engine.PhoneCommEvent.AddListener((item, engine, settings) => Record(Phone, item));
             if (startUI)
             {
-                Settings.FirstTimeDisclaimer = false;
+                Settings.FirstTimeDisclaimer = firstStart;
                 UI = JalroTor.Program.StartUI(Engine, Settings);
             }
             Send(ECommandNumber.AllCreated);
             Send(ECommandNumber.UIInitialized);
-            WaitFor(Ui, ECommandNumber.EnumeratingDevicesDoneNtf);
+            // the disclaimer holds the Engine until it is answered
+            if (!firstStart)
+                WaitFor(Ui, ECommandNumber.EnumeratingDevicesDoneNtf);
         }
 
         private static void Record(List<Seen> seen, CommandItem item)
