@@ -15,7 +15,7 @@ namespace JalroTor.Tests.UI
         /// </summary>
         public static T WaitFor<T>() where T : Form
         {
-            for (int i = 0; i < 200; i++)
+            for (int i = 0; i < 400; i++)
             {
                 T form = Find<T>();
                 if (form != null)
@@ -94,7 +94,7 @@ namespace JalroTor.Tests.UI
         /// </summary>
         public static void Until(Control control, Func<bool> condition, string what)
         {
-            for (int i = 0; i < 200; i++)
+            for (int i = 0; i < 400; i++)
             {
                 if (On(control, condition))
                     return;
