@@ -104,7 +104,7 @@ namespace JalroTor
         {
             if (m_skinObject.SkinningMode != SKINNINGMODE.EDefault)
             {
-                RectangleF Rectangle = e.Graphics.ClipBounds;
+                RectangleF Rectangle = new RectangleF(PointF.Empty, e.Item.Size); // Mono paints every item through one unclipped Graphics
                 SolidBrush Brush = new SolidBrush(e.Item.BackColor);
 
                 e.Graphics.FillRectangle(Brush, Rectangle);
@@ -164,6 +164,7 @@ namespace JalroTor
 
             Rectangle.Offset(-2, 0);
             Rectangle.Width += 4;
+            Rectangle.Height = e.Item.Height; // Mono paints every item through one unclipped Graphics
             SolidBrush Brush = new SolidBrush(e.Item.BackColor);
 
             e.Graphics.FillRectangle(Brush, Rectangle);
