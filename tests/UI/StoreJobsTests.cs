@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -109,7 +110,20 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => Row(rows, "Bells") != null && Row(rows, "Ringtones") == null, "the folder's items");
                 Screen.Click(Screen.On(form, () => Screen.Child<SkinTextPanel>(form.CatalogsPanel.CatalogsItemSubPanel, t => t.Text == form.Lang.GetString("CatalogsBrowsing.BackLink"))));
                 Screen.Until(form, () => Row(rows, "Bells") == null && Row(rows, "Ringtones") != null, "back in the catalog");
+        }
+
             }
+
+        /// <summary>
+        /// The button of a row of the Notifications panel used, as a click on it does.
+        /// </summary>
+        private static void ClickNotice(NotificationsListView list, VirtualItem row)
+        {
+            list.BeginInvoke((MethodInvoker)delegate
+            {
+                typeof(VirtualItem).GetMethod("HandleControlClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(row, new object[] { row.Controls.Find(c => c.Type == VirtualType.EButton) });
+            });
         }
 
         [Fact]
@@ -311,9 +325,13 @@ namespace JalroTor.Tests.UI
                 notice.Description = "Sunrise was saved on the PC.";
                 notice.MessageType = NotificationMessageType.EInformation;
                 notice.NotificationForum = NotificationForum.Panel;
-                notice.CommandItem = new CommandItem(ECommandNumber.EManageCmd);
+                notice.CommandItem = new CommandItem(ECommandNumber.SCManageSubscriptions);
                 harness.Send(ECommandNumber.ENotifyUser, notice);
                 Screen.Until(form, () => list.ItemCount > before, "the notice in the Notifications panel");
+
+                // its button runs its command
+                ClickNotice(list, Screen.On(form, () => list.Items.Find(row => row.Tag == notice)));
+                EngineHarness.WaitFor(harness.Server, ECommandNumber.SCManageSubscriptions, s => s.Item == notice.CommandItem);
             }
         }
 
@@ -428,6 +446,140 @@ namespace JalroTor.Tests.UI
                 Thread.Sleep(1000);
                 HistoryListView history = form.MyDownloadsPanel.MyDownloadsSubPanel.HistoryTabPage.HistoryListView;
                 Assert.Null(Screen.On(form, () => history.ListViewItems.Find(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == "Chess")));
+            }
+        }
+
+        [Fact]
+        public void ADownloadNoticeOfTheEngineAsksToCopyTheItemOrOpensMyDownloads()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Catalog20 personalise = Browse(harness, "store.example_personalise", "sunrise");
+                Screen.Until(form, () => form.IsOnline, "online");
+                NotificationsListView list = Screen.On(form, () => Screen.Child<NotificationsListView>(form));
+
+                // a free item downloaded to the PC and not copied to the phone: the engine posts a notice of it
+                Screen.On(form, () => form.StartDownload(personalise.EntityRefs["sunrise"]));
+                ConfirmationDlg copy = Screen.WaitFor<ConfirmationDlg>();
+                Screen.Click(Screen.Child<SkinButton>(copy, b => b.m_buttonId == ButtonId.ECancel));
+                VirtualItem download = null;
+                Screen.Until(form, () => (download = list.Items.Find(row => ((NotificationMessage)row.Tag).CommandItem.CommandNumber == ECommandNumber.ECommandNumber_GetDownloadNotifications)) != null,
+                             "the download notice");
+                Assert.Equal("1 new item on the PC", Screen.On(form, () => ((NotificationMessage)download.Tag).Name));
+
+                // its button asks to copy it now; no: My Downloads › Mobile
+                ClickNotice(list, download);
+                ConfirmationDlg now = Screen.WaitFor<ConfirmationDlg>();
+                Screen.Click(Screen.Child<SkinButton>(now, b => b.m_buttonId == ButtonId.ECancel));
+                Screen.Until(form, () => form.MyDownloadsPanel.Visible && form.MyDownloadsPanel.MyDownloadsSubPanel.MobileTabPage.Visible, "My Downloads › Mobile");
+            }
+        }
+
+        [Fact]
+        public void AnOlderMobileClientOnThePhoneIsOfferedInTheNotificationsPanelAndDownloaded()
+        {
+            Action<string> older = phones =>
+            {
+                string xml = Path.Combine(phones, "NokiaN95", "phone.xml");
+                File.WriteAllText(xml, File.ReadAllText(xml).Replace("<mobileClientVersion>1.0.0<", "<mobileClientVersion>0.9.0<"));
+            };
+            using (EngineHarness harness = new EngineHarness(true, older, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Screen.Until(form, () => form.IsOnline, "online");
+                NotificationsListView list = Screen.On(form, () => Screen.Child<NotificationsListView>(form));
+
+                // the server's "client/update" action for a newer version: a notice whose button downloads the client
+                VirtualItem update = null;
+                Screen.Until(form, () => (update = list.Items.Find(row => ((NotificationMessage)row.Tag).Name == "Client update")) != null, "the client update notice");
+                ClickNotice(list, update);
+                string downloads = Folders.GetDownloadsFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice));
+                Screen.Until(form, () => Directory.GetFiles(downloads, "MobileClient*").Length > 0, "the mobile client downloaded");
+            }
+        }
+
+        [Fact]
+        public void TheFavouritesKeptForThePhoneAreListedWhenItIsActivated()
+        {
+            // a favourite saved by an earlier run, in the phone's folder (by its serial number)
+            Action<string> saved = phones =>
+            {
+                Dictionary<string, IFavorite> favourites = new Dictionary<string, IFavorite>();
+                favourites["action"] = new global::Engine.EngineServices.Favorites.Favorite { UserTitle = "Action", FolderID = "games-action", CatalogNamespace = "store.example" };
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(phones), "356938035643809")).FullName;
+                using (FileStream file = File.Create(Path.Combine(folder, "favorites.bin")))
+                    new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, favourites);
+            };
+            using (EngineHarness harness = new EngineHarness(true, saved, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                CatalogsMyFavouritesList favourites = Screen.On(form, () => Screen.Child<CatalogsMyFavouritesList>(form.CatalogsPanel));
+                Screen.Until(form, () => Screen.Child<SkinButton>(favourites, b => b.Tag is CatalogNode) != null, "the kept favourite listed");
+            }
+        }
+
+        [Fact]
+        public void HistoryClearsTheNoticeOfARowAndDownloadsItAgainButNotThePhonesPurchases()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                Catalog20 personalise = Browse(harness, "store.example_personalise", "sunrise");
+                Screen.Until(form, () => form.IsOnline, "online");
+                HistoryListView history = form.MyDownloadsPanel.MyDownloadsSubPanel.HistoryTabPage.HistoryListView;
+                Func<string, Aldavo.Common.DataTypes.PurchaseSync.HistoryData?> row = name =>
+                {
+                    VirtualItem item = history.ListViewItems.Find(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == name);
+                    return item == null ? null : (Aldavo.Common.DataTypes.PurchaseSync.HistoryData?)item.DataTag;
+                };
+                // a purchase read from the phone was made with the phone: no Download again
+                Screen.Until(form, () => row("Chime") != null, "the phone's purchase");
+                Assert.False(Screen.On(form, () => row("Chime").Value.DownloadAgainButton));
+
+                // a free item downloaded to the PC and not copied: a row with a notice, which Remove clears
+                Screen.On(form, () => form.StartDownload(personalise.EntityRefs["sunrise"]));
+                ConfirmationDlg copy = Screen.WaitFor<ConfirmationDlg>();
+                Screen.Click(Screen.Child<SkinButton>(copy, b => b.m_buttonId == ButtonId.ECancel));
+                Func<bool> notice = () => history.NotificationItems.Exists(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == "Sunrise");
+                Screen.Until(form, () => row("Sunrise") != null && notice(), "the notice of the download");
+                string key = Screen.On(form, () => row("Sunrise").Value.Key);
+                CommandItem remove = new CommandItem(ECommandNumber.EClearNotificationFlagCmd);
+                remove.Object2 = key;
+                Screen.On(form, () => form.EnqueueCommand(remove));
+                Screen.Until(form, () => !notice(), "the notice cleared");
+
+                // its file deleted on the PC: Download again fetches it again
+                string file = Path.Combine(Folders.GetDownloadsFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "sunrise.png");
+                File.Delete(file);
+                Screen.Until(form, () => row("Sunrise").Value.DownloadAgainButton, "Download again offered");
+                CommandItem again = new CommandItem(ECommandNumber.EDownloadAgainCmd);
+                again.Object2 = key;
+                Screen.On(form, () => form.EnqueueCommand(again));
+                Screen.Until(form, () => File.Exists(file), "the item downloaded again");
+            }
+        }
+
+        [Fact]
+        public void ACookieOfTheMiniViewGoesToTheServerTheBrowsersAndTheCookieJar()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                // the configuration's shared cookies applied: the server's locale is in the cookie jar
+                string jar = Environment.GetEnvironmentVariable("JALROTOR_COOKIE_JAR");
+                Screen.Until(form, () => File.Exists(jar) && File.ReadAllText(jar).Contains("\tlocale\ten-GB"), "the server's cookie in the cookie jar");
+                int browsers = EngineHarness.Count(harness.Ui, ECommandNumber.UpdateBrowsers);
+
+                // what the mini view's Navigated handler sends for the cookies of its page (Mono's WebBrowser shows none)
+                CommandItem logged = new CommandItem(ECommandNumber.LogHttpCookie);
+                logged.Object = new global::Common.DataTypes.CookieSync.ALDAVOHttpCookie { ESource = global::Common.DataTypes.CookieSync.ECookieSource.ECookieSourcePreminet,
+                                                                                   CookieString = "locale=fi-FI", SourceUrl = "http://127.0.0.1" };
+                Screen.On(form, () => form.EnqueueCommand(logged));
+                EngineHarness.WaitFor(harness.Server, ECommandNumber.UpdatePreminetCookies,
+                                      s => { CookieOperation locale; return s.Object is Dictionary<string, CookieOperation> && ((Dictionary<string, CookieOperation>)s.Object).TryGetValue("locale", out locale) && locale.Values.ContainsValue("fi-FI"); });
+                EngineHarness.WaitFor(harness.Ui, ECommandNumber.UpdateBrowsers, null, browsers + 1);
+                Screen.Until(form, () => File.ReadAllText(jar).Contains("\tlocale\tfi-FI"), "the cookie in the cookie jar");
             }
         }
     }

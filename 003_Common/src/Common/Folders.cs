@@ -90,9 +90,12 @@ namespace Common
             return Ensure(Path.Combine(settings.UserFolder, "Temp"));
         }
 
+        /// <summary>
+        /// Downloaded themes (model_theme.zip), where SkinReaderFactory reads them: the skins folder of the program.
+        /// </summary>
         public static string GetThemesFolder(ISettings settings)
         {
-            return Ensure(Path.Combine(settings.UserFolder, "Themes"));
+            return Ensure(Path.Combine(settings.ApplicationFolder, "skins"));
         }
     }
 }

@@ -777,6 +777,7 @@ namespace JalroTor
 
                     msg.Name                = lp.GetString("Notification.ClientUpdate");
                     msg.MessageType         = NotificationMessageType.NOTIFICATION_INFORMATIVE;
+                    msg.NotificationForum   = NotificationForum.ENotificationsList;
 
                     msg.CommandItem             = new CommandItem(ECommandNumber.EDownloadClientUpdateAndReconnectCmd);
                     msg.CommandItem.Object      = action;
@@ -829,6 +830,7 @@ namespace JalroTor
 
                         msg.Name                            = lp.GetString("Notification.SoftwareUpdate");
                         msg.MessageType                     = NotificationMessageType.NOTIFICATION_INFORMATIVE;
+                        msg.NotificationForum               = NotificationForum.ENotificationsList;
 
                         msg.CommandItem                     = new CommandItem(ECommandNumber.EDownloadAndReconnectCmd);
                         fileDownload.AddProgressCompletedListener(OnPCClientUpdateDownloadCompleted);
@@ -891,6 +893,10 @@ namespace JalroTor
             CommandItem cmdSetActiveDevice = new CommandItem(ECommandNumber.ESetActiveDevice);
             cmdSetActiveDevice.Object = device;
             EngineInstance.EnqueueCommand(cmdSetActiveDevice);
+
+            CommandItem cmdGetFavorites = new CommandItem(ECommandNumber.EGetFavorites);
+            cmdGetFavorites.Object = device;
+            EngineInstance.EnqueueCommand(cmdGetFavorites);
         }
 
         private void NavigateBlankDoc()

@@ -156,6 +156,18 @@ namespace Engine.EngineServices.PurchaseSync
             command.Object = hd;
 
             m_engine.EnqueueCommand(command);
+
+            // an item newly downloaded on the PC goes to the notifications list
+            if (hd.NotificationFlag)
+            {
+                NotificationMessage notice = new NotificationMessage();
+                notice.NotificationForum = NotificationForum.Panel;
+                notice.CommandItem = new CommandItem(ECommandNumber.ECommandNumber_GetDownloadNotifications);
+                notice.CommandItem.Object = hd;
+                CommandItem notify = new CommandItem(ECommandNumber.AddNewItemNotification);
+                notify.Object = notice;
+                m_engine.EnqueueCommand(notify);
+            }
         }
 
         public Dictionary<EContentFilter, List<HistoryData>> GetHistoryData()
