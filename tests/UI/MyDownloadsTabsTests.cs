@@ -77,10 +77,20 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => File.Exists(copied) && pc.ListViewItems.Exists(i => i.AbsolutePath[0] == copied), "Sunset.png copied to the PC and listed");
 
                 // Set as Wallpaper, Set as Ringtone
-                menu("Sunset.png", "Set as Wallpaper");
-                Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(@"<wallpaper>C:\Data\Images\Sunset.png<"), "the wallpaper set");
-                menu("Chime.mid", "Set as Ringtone");
-                Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(@"<ringtone>E:\Sounds\Digital\Chime.mid<"), "the ringtone set");
+                // (a phone still busy with the copy may refuse it: the item is used again then)
+                Action<string, string, string> setAs = (name, item, set) =>
+                {
+                    Func<bool> done = () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(set);
+                    for (int i = 0; i < 3 && !done(); i++)
+                    {
+                        menu(name, item);
+                        for (int j = 0; j < 140 && !done(); j++)
+                            System.Threading.Thread.Sleep(50);
+                    }
+                    Assert.True(done(), item);
+                };
+                setAs("Sunset.png", "Set as Wallpaper", @"<wallpaper>C:\Data\Images\Sunset.png<");
+                setAs("Chime.mid", "Set as Ringtone", @"<ringtone>E:\Sounds\Digital\Chime.mid<");
 
                 // Delete (the button): after the question the file goes from the phone and the tree
                 check("Chime.mid");

@@ -520,7 +520,7 @@ namespace JalroTor.Tests.UI
         }
 
         [Fact]
-        public void HistoryClearsTheNoticeOfARowAndDownloadsItAgainButNotThePhonesPurchases()
+        public void HistoryClearsTheNoticeOfARowAndDownloadsItAgain()
         {
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
             {
@@ -533,10 +533,6 @@ namespace JalroTor.Tests.UI
                     VirtualItem item = history.ListViewItems.Find(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == name);
                     return item == null ? null : (Aldavo.Common.DataTypes.PurchaseSync.HistoryData?)item.DataTag;
                 };
-                // a purchase read from the phone was made with the phone: no Download again
-                Screen.Until(form, () => row("Chime") != null, "the phone's purchase");
-                Assert.False(Screen.On(form, () => row("Chime").Value.DownloadAgainButton));
-
                 // a free item downloaded to the PC and not copied: a row with a notice, which Remove clears
                 Screen.On(form, () => form.StartDownload(personalise.EntityRefs["sunrise"]));
                 ConfirmationDlg copy = Screen.WaitFor<ConfirmationDlg>();

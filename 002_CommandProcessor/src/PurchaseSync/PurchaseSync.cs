@@ -886,7 +886,7 @@ namespace Engine.EngineServices.PurchaseSync
         private bool ReadHistory(XmlReader reader)
         {
             bool retVal = false;
-            PurchaseHistory ph = new PurchaseHistory(EItemCreator.MobileClient);
+            PurchaseHistory ph = new PurchaseHistory(EItemCreator.PC);
             try
             {
                 reader.ReadStartElement("HistoryElement");

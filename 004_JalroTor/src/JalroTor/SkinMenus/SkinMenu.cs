@@ -36,6 +36,8 @@ namespace JalroTor
             this.Anchor = ( AnchorStyles.Top | AnchorStyles.Left );
             this.BackgroundImageLayout = ImageLayout.Stretch;
             this.Renderer = new SkinToolStripRenderer( m_parent );
+            foreach ( ToolStripMenuItem item in this.Items )
+                item.DropDown.Renderer = this.Renderer;     // Mono's drop-downs do not take their owner's renderer
             this.ResumeLayout( false );
             this.PerformLayout();
 
