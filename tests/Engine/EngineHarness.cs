@@ -42,6 +42,13 @@ namespace JalroTor.Tests.Engine
         /// </summary>
         public JalroTor.UI UI;
 
+        static EngineHarness()
+        {
+            // the tests start a UI (a message loop on its own thread) again and again in one process: Mono's X input
+            // method is not safe for that (a crash in XFilterEvent while another UI thread creates a text box's context)
+            Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
+        }
+
         /// <param name="phones">the sample phones (folders of stubs/phone/samples) connected at the start</param>
         public EngineHarness(params string[] phones) : this(false, phones)
         {
@@ -160,6 +167,9 @@ namespace JalroTor.Tests.Engine
                     form.Close();
                 });
             JalroTor.Program.Shutdown(Modules);
+            // the UI's thread ends before the next start's (two message loops at once crash Mono's X input method)
+            if (UI != null)
+                System.Threading.Tasks.Task.Run(() => UI.Join()).Wait(20000);
             Store.Dispose();
             Folder.Dispose();
         }

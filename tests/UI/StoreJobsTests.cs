@@ -500,6 +500,33 @@ namespace JalroTor.Tests.UI
         }
 
         [Fact]
+        public void APhoneOfAModelWithATheme_GetsTheThemeFromTheServerAndItsSkinFromIt()
+        {
+            // a phone of the model for which the server has a theme (the stand-in's RM-320, "Nokia7500")
+            Action<string> themed = phones =>
+            {
+                string xml = Path.Combine(phones, "Nokia6300", "phone.xml");
+                File.WriteAllText(xml, File.ReadAllText(xml).Replace("RM-217", "RM-320").Replace("<deviceModel>Nokia6300<", "<deviceModel>Nokia7500<"));
+            };
+            string theme = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "skins", "Nokia7500_theme.zip");
+            File.Delete(theme);
+            try
+            {
+                using (EngineHarness harness = new EngineHarness(true, themed, "Nokia6300"))
+                {
+                    MainForm form = Screen.WaitFor<MainForm>();
+                    // the theme has the NSeries colours, the phone's skin would otherwise be Classic
+                    Color themeColor = SkinLoading.SkinReaderFactory.GetReader(harness.Settings, "NokiaN95", null).GetColor("COLOR1000");
+                    Screen.Until(form, () => File.Exists(theme) && form.SkinLoader.GetColor("COLOR1000") == themeColor, "the theme downloaded and the phone's skin read from it");
+                }
+            }
+            finally
+            {
+                File.Delete(theme);
+            }
+        }
+
+        [Fact]
         public void TheFavouritesKeptForThePhoneAreListedWhenItIsActivated()
         {
             // a favourite saved by an earlier run, in the phone's folder (by its serial number)

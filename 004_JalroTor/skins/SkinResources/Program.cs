@@ -1,9 +1,14 @@
 // SkinResources: build-time tool (run under mono by SkinResources.targets) that writes the placeholder
 // resources the program reads at run time: the skins Classic and NSeries (blank bitmaps and "R,G,B"
-// colour strings under every ID the UI asks for, read by DllReader) and MainForm's $this.Icon.
-// Usage: SkinResources.exe <Classic|NSeries|MainForm> <output .resources file>
+// colour strings under every ID the UI asks for, read by DllReader), MainForm's $this.Icon, and a device theme
+// (a zip of the same bitmaps as PNG files and the NSeries colours in colors.xml, read by ZipSkinReader).
+// Usage: SkinResources.exe <Classic|NSeries|MainForm|Theme> <output .resources or .zip file>
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.IO.Compression;
 using System.Resources;
 
 namespace SkinResources
@@ -63,8 +68,35 @@ namespace SkinResources
         {
             if (args.Length != 2)
             {
-                Console.Error.WriteLine("Usage: SkinResources.exe <Classic|NSeries|MainForm> <output .resources file>");
+                Console.Error.WriteLine("Usage: SkinResources.exe <Classic|NSeries|MainForm|Theme> <output .resources or .zip file>");
                 return 1;
+            }
+
+            if (args[0] == "Theme")
+            {
+                using (ZipArchive zip = new ZipArchive(File.Create(args[1]), ZipArchiveMode.Create))
+                {
+                    foreach (KeyValuePair<string, Size> bitmap in Bitmaps())
+                    {
+                        MemoryStream png = new MemoryStream();
+                        Blank(bitmap.Value).Save(png, ImageFormat.Png);
+                        using (Stream entry = zip.CreateEntry(bitmap.Key + ".png").Open())
+                        {
+                            png.WriteTo(entry);
+                        }
+                    }
+                    using (StreamWriter colors = new StreamWriter(zip.CreateEntry("colors.xml").Open()))
+                    {
+                        colors.Write("<colors>");
+                        foreach (string[] color in m_colors)
+                        {
+                            string[] rgb = color[2].Split(',');
+                            colors.Write("<color name=\"{0}\" red=\"{1}\" green=\"{2}\" blue=\"{3}\" />", color[0], rgb[0], rgb[1], rgb[2]);
+                        }
+                        colors.Write("</colors>");
+                    }
+                }
+                return 0;
             }
 
             using (ResourceWriter writer = new ResourceWriter(args[1]))
@@ -77,16 +109,10 @@ namespace SkinResources
                 {
                     int column = args[0] == "NSeries" ? 2 : 1;
 
-                    foreach (int[] range in m_bitmapRanges)
+                    foreach (KeyValuePair<string, Size> bitmap in Bitmaps())
                     {
-                        for (int id = range[0]; id <= range[1]; id++)
-                        {
-                            writer.AddResource("PNG" + id, Blank(BitmapSize(id)));
-                        }
+                        writer.AddResource(bitmap.Key, Blank(bitmap.Value));
                     }
-                    writer.AddResource("CatalogsNotSupportedFileFormatIcon", Blank(new Size(32, 32)));
-                    writer.AddResource("default_preview", Blank(new Size(120, 160)));
-                    writer.AddResource("PGSubPanelHeader", Blank(new Size(200, 24)));
 
                     foreach (string[] color in m_colors)
                     {
@@ -95,6 +121,23 @@ namespace SkinResources
                 }
             }
             return 0;
+        }
+
+        /// <summary>
+        /// Every bitmap the UI asks for, by name, with its size.
+        /// </summary>
+        private static IEnumerable<KeyValuePair<string, Size>> Bitmaps()
+        {
+            foreach (int[] range in m_bitmapRanges)
+            {
+                for (int id = range[0]; id <= range[1]; id++)
+                {
+                    yield return new KeyValuePair<string, Size>("PNG" + id, BitmapSize(id));
+                }
+            }
+            yield return new KeyValuePair<string, Size>("CatalogsNotSupportedFileFormatIcon", new Size(32, 32));
+            yield return new KeyValuePair<string, Size>("default_preview", new Size(120, 160));
+            yield return new KeyValuePair<string, Size>("PGSubPanelHeader", new Size(200, 24));
         }
 
         private static Bitmap Blank(Size size)
