@@ -1101,7 +1101,10 @@ namespace JalroTor
             return m_icon;
         }
 
-        private static int StateIndex(ObjectState state, int count)
+        /// <summary>
+        /// Index of a state among count per-state entries: a missing state takes the pushed one, else the normal one
+        /// </summary>
+        internal static int StateIndex(ObjectState state, int count)
         {
             int index = (int)state;
             if (index >= count)

@@ -356,7 +356,7 @@ namespace JalroTor
         }
 
         /// <summary>
-        /// Bitmap, icon and font colour of a state (that of the normal state when the state has none)
+        /// Bitmap, icon and font colour of a state (chosen as SkinObject chooses them)
         /// </summary>
         public Bitmap GetStateBitmap(ObjectState state)
         {
@@ -371,7 +371,7 @@ namespace JalroTor
         public Color GetFontColor(ObjectState state)
         {
             return m_fontColors == null || m_fontColors.Length == 0 ? Color.Empty
-                 : m_fontColors[(int)state < m_fontColors.Length ? (int)state : 0];
+                 : m_fontColors[SkinObject.StateIndex(state, m_fontColors.Length)];
         }
 
         public ObjectState ObjectState
@@ -385,7 +385,7 @@ namespace JalroTor
             {
                 return null;
             }
-            return bitmaps[(int)state < bitmaps.Length ? (int)state : 0] ?? bitmaps[0];
+            return bitmaps[SkinObject.StateIndex(state, bitmaps.Length)] ?? bitmaps[0];
         }
 
         /// <summary>

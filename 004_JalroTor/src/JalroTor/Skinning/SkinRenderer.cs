@@ -839,6 +839,7 @@ namespace JalroTor
             {
                 return;
             }
+            Color selected = template.MainForm.SkinLoader.GetColor("COLOR1002");
             foreach (VirtualItem item in list.Items)
             {
                 Rectangle row = new Rectangle(-list.VirtualX, item.PositionY - list.VirtualY,
@@ -847,7 +848,7 @@ namespace JalroTor
                 {
                     continue;
                 }
-                FillColor(g, item.IsSelected ? template.MainForm.SkinLoader.GetColor("COLOR1002") : item.Backcolor, row);
+                FillColor(g, item.IsSelected ? selected : item.Backcolor, row);
                 for (int i = 0; i < item.Controls.Count && i < template.Controls.Count; i++)
                 {
                     SkinControl skinControl = template.Controls[i];
