@@ -266,7 +266,10 @@ namespace JalroTor
 			{
 				try
 				{
-					DisposeControlCollection();
+					if (disposing)
+					{
+						DisposeControlCollection();
+					}
 					Controls.Clear();
 					m_disposed = true;
 				}
