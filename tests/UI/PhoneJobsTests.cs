@@ -186,6 +186,15 @@ namespace JalroTor.Tests.UI
                 IDevice n95 = Screen.On(form, () => form.DevicePanel.DeviceList.Items.Cast<IDevice>().First(d => d.DeviceModel == "NokiaN95"));
                 Directory.Delete(Path.Combine(harness.Settings.PhonesFolder, SamplePhones.NokiaN95), true);
                 Screen.Until(form, () => !n95.IsConnected, "the N95 disconnected");
+                // the lists the deletion's device notices ask for come first (each reply also refills the dialog's list,
+                // selecting its first phone again)
+                int replies;
+                do
+                {
+                    replies = EngineHarness.Count(harness.Ui, ECommandNumber.ECmdListReadableDevices, s => s.Response);
+                    System.Threading.Thread.Sleep(1000);
+                }
+                while (EngineHarness.Count(harness.Ui, ECommandNumber.ECmdListReadableDevices, s => s.Response) != replies);
                 Screen.Menu(form, "Tools", "DeletePhone");
                 dialog = Screen.WaitFor<RemoveDeviceDlg>();
                 phones = dialog.RemoveDevicePanel.DeviceList;
