@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using Common;
 using Aldavo.Common;
+using Aldavo.Common.DataTypes;
 using Aldavo.Common.Queueing;
 using System.Windows.Forms;
 using Aldavo.Common.DataTypes.PurchaseSync;
@@ -286,6 +287,17 @@ namespace JalroTor
             if (cmdItem.CommandNumber == ECommandNumber.DeleteContentFromPC)
             {
                 DeleteFileFromPC(sender, cmdItem);
+            }
+            else if (cmdItem.CommandNumber == ECommandNumber.InstallToDevice)
+            {
+                // the row's file goes to the active phone, as the Mobile tab's PC list copies it
+                FileTransferManager manager = new FileTransferManager(m_skinOptions.MainForm);
+                FileTransferInfo fti = new FileTransferInfo();
+                fti.Direction = EFileTransferDirection.ETransferToMobileDevice;
+                fti.SourceFile = ((VirtualControl)sender).Parent.AbsolutePath[0];
+                manager.TransferLocation(fti);
+                manager.Add(fti);
+                manager.Send();
             }
             else
             {
