@@ -79,7 +79,7 @@ namespace SkinResources
                     foreach (KeyValuePair<string, Size> bitmap in Bitmaps())
                     {
                         MemoryStream png = new MemoryStream();
-                        Blank(bitmap.Value).Save(png, ImageFormat.Png);
+                        Placeholder(bitmap.Key, bitmap.Value).Save(png, ImageFormat.Png);
                         using (Stream entry = zip.CreateEntry(bitmap.Key + ".png").Open())
                         {
                             png.WriteTo(entry);
@@ -111,7 +111,7 @@ namespace SkinResources
 
                     foreach (KeyValuePair<string, Size> bitmap in Bitmaps())
                     {
-                        writer.AddResource(bitmap.Key, Blank(bitmap.Value));
+                        writer.AddResource(bitmap.Key, Placeholder(bitmap.Key, bitmap.Value));
                     }
 
                     foreach (string[] color in m_colors)
@@ -145,6 +145,40 @@ namespace SkinResources
             return new Bitmap(size.Width, size.Height);
         }
 
+        /// <summary>
+        /// A blank bitmap; those that a user must see to use them (check boxes, plus/minus signs, tabs, the
+        /// Mobile tab's copy and delete buttons) get a frame (the chosen tab's black, a dimmed button's light), a checked box
+        /// a filled square, a plus/minus sign its lines.
+        /// </summary>
+        private static Bitmap Placeholder(string name, Size size)
+        {
+            Bitmap bitmap = Blank(size);
+            int id;
+            if (!int.TryParse(name.Substring(3), out id) || !(In(id, 9026, 9029) || In(id, 9034, 9037) || In(id, 9090, 9091) || In(id, 7004, 7005)))
+            {
+                return bitmap;
+            }
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                int w = size.Width - 1;
+                int h = size.Height - 1;
+                g.DrawRectangle(id == 9029 ? Pens.LightGray : id == 7004 ? Pens.Black : Pens.Gray, 0, 0, w, h);
+                if (id == 9036 || id == 9037)
+                {
+                    g.FillRectangle(Brushes.Black, 3, 3, w - 5, h - 5);
+                }
+                if (id == 9090 || id == 9091)
+                {
+                    g.DrawLine(Pens.Black, 3, h / 2, w - 3, h / 2);
+                }
+                if (id == 9090)
+                {
+                    g.DrawLine(Pens.Black, w / 2, 3, w / 2, h - 3);
+                }
+            }
+            return bitmap;
+        }
+
         private static bool In(int id, int first, int last)
         {
             return id >= first && id <= last;
@@ -155,21 +189,28 @@ namespace SkinResources
         /// </summary>
         private static Size BitmapSize(int id)
         {
+            if (In(id, 7000, 7002))
+                return new Size(8, 34);     // tab control header, the tabs stand in it
+            if (id == 7003)
+                return new Size(8, 6);      // line below the tabs
+            if (In(id, 7004, 7005))
+                return new Size(130, 26);   // tabs
+            if (In(id, 9034, 9037) || In(id, 9090, 9091))
+                return new Size(12, 12);    // check boxes and plus/minus signs of tree and list rows
             if (In(id, 1006, 1021))
                 return new Size(20, 20);    // caption buttons
             if (id == 2000)
                 return new Size(200, 400);  // device panel background
             if (id == 2014)
                 return new Size(120, 200);  // device image
-            if (In(id, 2007, 2013) || In(id, 9034, 9037) || id == 9052 || id == 9054 || id == 9059 || In(id, 9061, 9062)
+            if (In(id, 2007, 2013) || id == 9052 || id == 9054 || id == 9059 || In(id, 9061, 9062)
                 || In(id, 9067, 9070) || id == 9077 || id >= 10000)
-                return new Size(16, 16);    // icons, check boxes, animation frames
+                return new Size(16, 16);    // icons, animation frames
             if (In(id, 3000, 3002))
                 return new Size(200, 24);   // navigation panel background, tiled top to bottom
             if (In(id, 3003, 3008))
                 return new Size(190, 43);   // navigation buttons, as wide as the navigation panel
-            if (In(id, 9026, 9033) || In(id, 9039, 9042) || In(id, 9055, 9057) || id == 9066
-                || In(id, 9090, 9091))
+            if (In(id, 9026, 9033) || In(id, 9039, 9042) || In(id, 9055, 9057) || id == 9066)
                 return new Size(24, 24);    // state images of buttons
             if (id == 4010 || id == 5000 || id == 5008)
                 return new Size(120, 90);   // pictures

@@ -482,6 +482,7 @@ namespace JalroTor
                 if (m_parentGroup.IsExpandingAllowed == true)
                 {
                     m_bIsExpanded = true;
+                    this.FireExpandedEvent(0);
                 }
 
                 m_parentGroup.LastExpanded = this;
@@ -579,6 +580,7 @@ namespace JalroTor
             m_bIsExpanded = true;
 
             ExpandPlusSign();
+            this.FireExpandedEvent(0);
         }
 
         public void Collapse()
@@ -843,6 +845,14 @@ namespace JalroTor
             if (NodeCollapsedEvent != null)
             {
                 NodeCollapsedEvent(height);
+            }
+        }
+
+        public void FireExpandedEvent(int height)
+        {
+            if (NodeExpandedEvent != null)
+            {
+                NodeExpandedEvent(height);
             }
         }
 

@@ -751,9 +751,9 @@ namespace JalroTor
         #region Virtual rows
 
         /// <summary>
-        /// Lays the nodes of a tree out from the top, each expanded node's
-        /// children below it and indented by their left marginal, and paints
-        /// the rows in view.
+        /// Lays the nodes of a tree out from the top, each row between its
+        /// node's top and bottom marginals, each expanded node's children
+        /// below it and indented, and paints the rows in view.
         /// </summary>
         private static void PaintNodes(Graphics g, SkinNodeGroup tree)
         {
@@ -768,6 +768,11 @@ namespace JalroTor
             }
         }
 
+        /// <summary>
+        /// How far a node's children stand right of it
+        /// </summary>
+        private const int NodeIndent = 16;
+
         /// <returns>the virtual y below the node and its expanded children</returns>
         private static int PaintNode(Graphics g, SkinNodeGroup tree, VirtualNode node, int x, int y)
         {
@@ -776,6 +781,7 @@ namespace JalroTor
                 return y;
             }
             node.VirtualX = x + node.SkinObject.LeftMarginal;
+            y += node.SkinObject.TopMarginal;
             node.VirtualY = y;
 
             int rowHeight = 0;
@@ -794,6 +800,10 @@ namespace JalroTor
                 for (int i = 0; i < node.VirtualControls.Count && i < tree.SkinControls.Count; i++)
                 {
                     VirtualControl control = node.VirtualControls[i];
+                    if (control.Type == VirtualType.ECheckbox)
+                    {
+                        control.IsChecked = node.IsChecked;
+                    }
                     Rectangle rect = new Rectangle(row.X + node.VirtualX + tree.SkinControls[i].PositionX + control.LeftMarginal,
                                                    row.Y + control.TopMarginal, control.VirtualWidth, control.VirtualHeight);
                     Bitmap icon = control.Type == VirtualType.EIconButton && node.ImageKey != null ? tree.GetIcon(node.ImageKey) : null;
@@ -805,13 +815,19 @@ namespace JalroTor
                 }
             }
 
-            y += rowHeight;
+            y += rowHeight + node.SkinObject.BottomMarginal;
             if (node.IsExpanded)
             {
                 foreach (VirtualNode child in node.ChildNodes)
                 {
-                    y = PaintNode(g, tree, child, node.VirtualX, y);
+                    y = PaintNode(g, tree, child, node.VirtualX + NodeIndent, y);
                 }
+            }
+            // the node takes the clicks on its row, to the tree's right edge, and on its expanded children's rows
+            node.VirtualHeight = y - node.VirtualY;
+            if (node.VirtualWidth != row.Right - row.X - node.VirtualX)
+            {
+                node.VirtualWidth = row.Right - row.X - node.VirtualX;
             }
             return y;
         }
@@ -870,7 +886,8 @@ namespace JalroTor
             {
                 return;
             }
-            ObjectState state = control.IsChecked ? ObjectState.EPushed : control.State;
+            // checked: pushed, or pushed and hovered (an expanded node's plus/minus sign)
+            ObjectState state = control.IsChecked && control.State != ObjectState.EPushedHover ? ObjectState.EPushed : control.State;
             foreach (SkinObjectNew skin in template.Objects)
             {
                 Bitmap bitmap = skin.GetStateBitmap(state);

@@ -825,6 +825,7 @@ namespace JalroTor
                         currentNode.AddChildNode(virtualNode);
                     }
                 }
+                currentNode.ExpandNode();
             }
             return err;
         }
