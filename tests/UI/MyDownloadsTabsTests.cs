@@ -1,6 +1,6 @@
 using System;
+using System.Drawing;
 using System.IO;
-using System.Reflection;
 using Common;
 using System.Windows.Forms;
 using Aldavo.Common.Queueing;
@@ -38,6 +38,18 @@ namespace JalroTor.Tests.UI
             Screen.Until(form, () => !question.Visible, "the question answered");
         }
 
+        /// <summary>
+        /// The middle of a node's control (its check box, its text) where the tree paints it.
+        /// </summary>
+        private static Point At(SkinNodeGroup tree, VirtualNode node, VirtualType type)
+        {
+            tree.Refresh();
+            int i = node.VirtualControls.FindIndex(c => c.Type == type);
+            VirtualControl control = node.VirtualControls[i];
+            return new Point(node.VirtualX + tree.SkinControls[i].PositionX + control.LeftMarginal + Math.Min(control.VirtualWidth / 2, 5) - tree.VirtualX,
+                             node.VirtualY + control.TopMarginal + control.VirtualHeight / 2 - tree.VirtualY);
+        }
+
         [Fact]
         public void TheMobileTabListsThePhoneCopiesToThePCSetsDeletesUninstallsAndRefreshes()
         {
@@ -53,26 +65,33 @@ namespace JalroTor.Tests.UI
                 // (listed twice at the start: for the phone module's activation and for the tree's own request)
                 EngineHarness.WaitFor(harness.Ui, ECommandNumber.CmdGetDeviceFileList, s => s.Response, 2);
                 Screen.Until(form, () => listed("Sunset.png") && listed("Chime.mid") && listed("Maps"), "the phone's files and applications");
-                Action<string> check = name => Screen.On(form, () => { tree.ClearCheckedNodes(); Node(tree.RootNode, name).IsChecked = true; });
+                // a click on a row's check box ticks it, on a folder's text opens or closes it
+                Action<string> tick = name => Screen.Press(tree, At(tree, Node(tree.RootNode, name), VirtualType.ECheckbox));
+                Action<string> folder = name => Screen.ClickAt(tree, () => At(tree, Node(tree.RootNode, name), VirtualType.EOther));
                 Func<ButtonId, SkinIconButton> button = id => Screen.On(form, () => Screen.Child<SkinIconButton>(mobile, b => b.m_buttonId == id));
-                // (checked and clicked at once, as the tree may list the phone again in between; without waiting: an item may open a question)
+                Action<ButtonId> press = id => Screen.ClickAt(button(id), () => new Point(5, 5));
+                // (ticked, right-clicked and the menu's item clicked at once, as the tree may list the phone again in between;
+                // without waiting: an item may open a question)
                 Action<string, string> menu = (name, item) => form.BeginInvoke((MethodInvoker)delegate
                 {
-                    if (name != null)
-                    {
-                        tree.ClearCheckedNodes();
-                        Node(tree.RootNode, name).IsChecked = true;
-                    }
-                    typeof(MobileFolderTreeView).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0) });
+                    if (name != null && !Node(tree.RootNode, name).IsChecked)
+                        tick(name);
+                    Screen.Press(tree, new Point(tree.Width - 40, tree.Height / 2), MouseButtons.Right);
                     tree.ContextMenuStrip.Items[item].PerformClick();
                 });
 
+                // the files stand under their folders, which close and open by a click
+                Screen.Until(form, () => Node(tree.RootNode, "Sunset.png").IsVisible, "Sunset.png shown");
+                folder("Images");
+                Screen.Until(form, () => !Node(tree.RootNode, "Sunset.png").IsVisible && !Node(tree.RootNode, "Images").IsExpanded, "Images closed");
+                folder("Images");
+                Screen.Until(form, () => Node(tree.RootNode, "Sunset.png").IsVisible, "Images opened again");
+
                 // Copy to PC (the phone's side focused): the file lands in the Transferred folder and in the PC list
                 Screen.On(form, () => mobile.MobileTabMobileSubPanel.FirePanelFocusedEvent());
-                check("Sunset.png");
-                Screen.Until(form, () => button(ButtonId.ECopyToPC).SkinOptions.ObjectState == ObjectState.ENormal, "Copy to PC enabled");
-                Screen.Click(button(ButtonId.ECopyToPC));
+                Screen.On(form, () => tick("Sunset.png"));
+                Screen.Until(form, () => Node(tree.RootNode, "Sunset.png").IsChecked && button(ButtonId.ECopyToPC).SkinOptions.ObjectState == ObjectState.ENormal, "Sunset.png ticked, Copy to PC enabled");
+                press(ButtonId.ECopyToPC);
                 string copied = Path.Combine(Folders.GetTransferredFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "Sunset.png");
                 Screen.Until(form, () => File.Exists(copied) && pc.ListViewItems.Exists(i => i.AbsolutePath[0] == copied), "Sunset.png copied to the PC and listed");
 
@@ -93,8 +112,8 @@ namespace JalroTor.Tests.UI
                 setAs("Chime.mid", "Set as Ringtone", @"<ringtone>E:\Sounds\Digital\Chime.mid<");
 
                 // Delete (the button): after the question the file goes from the phone and the tree
-                check("Chime.mid");
-                Screen.Click(button(ButtonId.EDelete));
+                Screen.On(form, () => { if (!Node(tree.RootNode, "Chime.mid").IsChecked) tick("Chime.mid"); });
+                press(ButtonId.EDelete);
                 Yes(form);
                 Screen.Until(form, () => !File.Exists(Path.Combine(phone, "E", "Sounds", "Digital", "Chime.mid")) && !listed("Chime.mid"), "Chime.mid deleted");
 
@@ -115,26 +134,31 @@ namespace JalroTor.Tests.UI
         }
 
         /// <summary>
-        /// A click on a control of a list row: its check box, or a button (without waiting: it may open a question).
+        /// A click on a control of a list row where the list paints it: its check box, or a button (without waiting: it may open a question).
         /// </summary>
-        private static void Press(MainForm form, VirtualItem row, Predicate<VirtualControl> control)
+        private static void Press(MainForm form, SkinListViewNew view, VirtualItem row, Predicate<VirtualControl> control)
         {
-            form.BeginInvoke((MethodInvoker)delegate
+            SkinObjectGroupNew list = Screen.On(form, () => Screen.Child<SkinObjectGroupNew>(view));
+            Screen.ClickAt(list, () =>
             {
-                typeof(VirtualItem).GetMethod("HandleControlClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(row, new object[] { row.Controls.Find(control) });
+                list.Refresh();
+                SkinControl template = list.Item.Controls[row.Controls.FindIndex(control)];
+                return new Point(template.PositionX + template.SkinObject.LeftMarginal + Math.Min(template.VirtualWidth / 2, 5) - list.VirtualX,
+                                 row.PositionY + template.SkinObject.TopMarginal + template.VirtualHeight / 2 - list.VirtualY);
             });
         }
 
         [Fact]
         public void ThePCListsImportDeleteAndCopyToThePhone()
         {
-            // a file downloaded to the PC before the start, in the phone's Downloaded folder
+            // files downloaded to the PC before the start, in the phone's Downloaded folder
             string downloaded = null;
             Action<string> download = phones =>
             {
                 downloaded = Path.Combine(Path.GetDirectoryName(phones), "356938035643809", "Downloaded", "Setup.exe");
                 Directory.CreateDirectory(Path.GetDirectoryName(downloaded));
                 File.WriteAllText(downloaded, "a PC program");
+                File.WriteAllText(Path.Combine(Path.GetDirectoryName(downloaded), "Tetris.jar"), "a phone game");
             };
             using (EngineHarness harness = new EngineHarness(true, download, "NokiaN95"))
             {
@@ -145,19 +169,37 @@ namespace JalroTor.Tests.UI
                 MobilePCFolderListView pc = mobile.MobileTabPCSubPanel.MobilePCFolderListView;
                 string phone = Path.Combine(harness.Settings.PhonesFolder, "NokiaN95");
                 Func<ButtonId, SkinIconButton> button = id => Screen.On(form, () => Screen.Child<SkinIconButton>(mobile, b => b.m_buttonId == id));
+                // a click in the middle of a tab (where its text is) shows its page
+                Action<ButtonId, Control> tab = (id, page) =>
+                {
+                    SkinCheckButton tabButton = Screen.On(form, () => Screen.Child<SkinCheckButton>(downloads, b => b.m_buttonId == id));
+                    Screen.ClickAt(tabButton, () => new Point(tabButton.Width / 2, tabButton.Height / 2));
+                    Screen.Until(form, () => page.Visible, id.ToString());
+                };
 
-                // the PC tab lists the downloaded file; its row's Delete deletes it after the question
+                // the tabs: each shows its page
                 Screen.Menu(form, "View", "MyDownloads");
-                Screen.Click(Screen.On(form, () => Screen.Child<SkinCheckButton>(downloads, b => b.m_buttonId == ButtonId.EPCTab)));
-                Screen.Until(form, () => downloads.PCTabPage.Visible, "the PC tab");
+                tab(ButtonId.EDownloadHistoryTab, downloads.HistoryTabPage);
+                tab(ButtonId.EManageSubscriptionsTab, downloads.SubscriptionsTabPage);
+
+                // the PC tab lists the downloaded files: a phone application's Install sends it to the phone, which installs it
+                tab(ButtonId.EPCTab, downloads.PCTabPage);
                 VirtualItem row = null;
+                Screen.Until(form, () => (row = pcTab.ListViewItems.Find(i => ((string)i.DataTag).EndsWith("Tetris.jar"))) != null, "the downloaded application in the PC tab");
+                Press(form, pcTab, row, c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.InstallToDevice);
+                Yes(form); // to the memory card
+                MessageDlg message = Screen.WaitFor<MessageDlg>();
+                Screen.Click(Screen.Child<SkinButton>(message, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "applications.xml")).Contains("Tetris"), "Tetris installed on the phone");
+
+                // a row's Delete deletes its file after the question
                 Screen.Until(form, () => (row = pcTab.ListViewItems.Find(i => (string)i.DataTag == downloaded)) != null, "the downloaded file in the PC tab");
-                Press(form, row, c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.DeleteContentFromPC);
+                Press(form, pcTab, row, c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.DeleteContentFromPC);
                 Yes(form);
                 Screen.Until(form, () => !File.Exists(downloaded) && !pcTab.ListViewItems.Contains(row), "the file deleted");
 
                 // Import file on the Mobile tab's PC list (after its file dialog): copied to the Imported folder and listed
-                Screen.Click(Screen.On(form, () => Screen.Child<SkinCheckButton>(downloads, b => b.m_buttonId == ButtonId.EMobileTab)));
+                tab(ButtonId.EMobileTab, mobile);
                 string picture = Path.Combine(harness.Folder.Path, "Lake.png");
                 File.Copy(Path.Combine(phone, "C", "Data", "Images", "Sunset.png"), picture);
                 Screen.On(form, () => pc.ImportFile(new[] { picture }, true));
@@ -167,9 +209,9 @@ namespace JalroTor.Tests.UI
 
                 // Copy to phone (the PC side focused): to the memory card, and set as wallpaper
                 Screen.On(form, () => mobile.MobileTabPCSubPanel.FirePanelFocusedEvent());
-                Press(form, row, c => c.Type == VirtualType.ECheckbox);
+                Press(form, pc, row, c => c.Type == VirtualType.ECheckbox);
                 Screen.Until(form, () => button(ButtonId.ECopyToMobile).SkinOptions.ObjectState == ObjectState.ENormal, "Copy to phone enabled");
-                Screen.Click(button(ButtonId.ECopyToMobile));
+                Screen.ClickAt(button(ButtonId.ECopyToMobile), () => new Point(5, 5));
                 Yes(form);
                 Yes(form);
                 Screen.Until(form, () => File.Exists(Path.Combine(phone, "E", "Images", "Lake.png")), "Lake.png on the memory card");
@@ -177,7 +219,7 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => Node(tree.RootNode, "Lake.png") != null, "Lake.png in the phone's tree");
 
                 // Delete (the button, the row still checked): the file goes from the PC and the list
-                Screen.Click(button(ButtonId.EDelete));
+                Screen.ClickAt(button(ButtonId.EDelete), () => new Point(5, 5));
                 Yes(form);
                 Screen.Until(form, () => !File.Exists(imported) && !pc.ListViewItems.Contains(row), "the imported file deleted");
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -65,6 +66,33 @@ namespace JalroTor.Tests.UI
                 Raise(control, "OnMouseDown", args);
                 Raise(control, "OnMouseUp", args);
             });
+        }
+
+        /// <summary>
+        /// A click at a point of a control as a user makes it, without waiting (the point is read on the UI's thread).
+        /// </summary>
+        public static void ClickAt(Control control, Func<Point> at, MouseButtons button = MouseButtons.Left)
+        {
+            control.BeginInvoke((MethodInvoker)delegate { Press(control, at(), button); });
+        }
+
+        /// <summary>
+        /// A click at a point of a control, on the UI's thread: the visible control on top at that point of the window
+        /// takes it, through its window messages (the button's down and up).
+        /// </summary>
+        public static void Press(Control control, Point at, MouseButtons button = MouseButtons.Left)
+        {
+            Point point = control.PointToScreen(at);
+            Control target = control.FindForm();
+            for (Control child; (child = target.GetChildAtPoint(target.PointToClient(point), GetChildAtPointSkip.Invisible)) != null; )
+                target = child;
+            point = target.PointToClient(point);
+            IntPtr position = (IntPtr)((point.Y << 16) | (point.X & 0xFFFF));
+            int down = button == MouseButtons.Left ? 0x0201 : 0x0204; // WM_LBUTTONDOWN, WM_RBUTTONDOWN
+            Message message = Message.Create(target.Handle, down, (IntPtr)(button == MouseButtons.Left ? 1 : 2), position);
+            target.WindowTarget.OnMessage(ref message);
+            message = Message.Create(target.Handle, down + 1, IntPtr.Zero, position);
+            target.WindowTarget.OnMessage(ref message);
         }
 
         private static void Raise(Control control, string handler, MouseEventArgs args)
