@@ -155,7 +155,7 @@ namespace JalroTor.Tests.PhoneModule
                 Assert.Equal("image/png", image.MIMEType);
                 Assert.Equal(folders[0], image.Location);
                 Assert.Equal("Chime.mid", Assert.Single(files[1]).Name);
-                Assert.Null(files[2]);
+                Assert.Empty(files[2]);
 
                 ApplicationInfo maps = Assert.Single((List<ApplicationInfo>)Ask(engine, engine.Ui, ECommandNumber.GetDeviceApplicationList).Object);
                 Assert.Equal("0x2000AFDE", maps.Uid);

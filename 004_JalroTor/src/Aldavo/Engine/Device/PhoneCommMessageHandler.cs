@@ -318,7 +318,7 @@ namespace Aldavo.Engine.Device
                 }
                 catch (HandsetException)
                 {
-                    files[i] = null;
+                    // a folder that the phone lacks holds no files (a null list would leave the last phone's files in the tree)
                 }
             }
             cmdItem.Object2 = folders;
