@@ -84,7 +84,7 @@ namespace JalroTor.Tests.ServerComm
             Assert.Equal(new[] { "store.example_games", "store.example_personalise" }, configuration.ClientConfiguration.Catalogs.Keys.OrderBy(k => k));
             PCClientConfiguration pc = configuration.ClientConfiguration.PCClientConfiguration;
             Assert.Equal(m_engine.Store.BaseUri + "store", pc.PCConfigurationCatalogs["download"].UriAddress);
-            Assert.True(pc.PCConfigurationCatalogs.ContainsKey("userguides"));
+            Assert.True(pc.PCConfigurationCatalogs.ContainsKey("manuals"));
             Assert.Equal(m_engine.Store.BaseUri + "devices/NokiaN95_device.zip", pc.PCClientConfigurations["deviceImage"]);
             Assert.Contains(configuration.ActionRequest.Values, action => action.Target == "pcclient" && action.UpdateDetails.Version == "1.0.0.0");
 

@@ -79,6 +79,20 @@ namespace JalroTor.Tests.UI
         }
 
         [Fact]
+        public void HomeCatalogsShowAButtonPerCatalogAndOneOpensItsCatalog()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                HomeCatalogsButton games = null;
+                Screen.Until(form, () => (games = Screen.Child<HomeCatalogsButton>(form.HomePanel, b => b.Text == "Games")) != null && games.Width > TextRenderer.MeasureText(games.Text, games.Font).Width
+                                         && Screen.Child<HomeCatalogsButton>(form.HomePanel, b => b.Text == "Personalise") != null, "the catalogs' buttons, wide enough for their names");
+                Screen.Click(games, games.Width / 2, games.Height / 2);
+                Screen.Until(form, () => form.CatalogsPanel.Visible && Row(form.CatalogsPanel.CatalogsItemSubPanel.CatalogsItemSubPanelList, "Snake") != null, "the Games catalog's rows");
+            }
+        }
+
+        [Fact]
         public void ACatalogOpensAfterItsDisclaimerAndItsListWalksIntoAFolderAndBack()
         {
             using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))

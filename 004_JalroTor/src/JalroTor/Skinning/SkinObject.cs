@@ -979,7 +979,7 @@ namespace JalroTor
         /// <summary>
         /// Sizes the control to its bitmaps, when allowed: the state bitmap,
         /// the height (or width) of tiled bitmaps, the background, the
-        /// animation, or the icon of a button without text.
+        /// animation, or the icon of a button (and its text).
         /// </summary>
         private void ApplySize()
         {
@@ -1024,6 +1024,12 @@ namespace JalroTor
             else if (m_icon != null && m_image == null && string.IsNullOrEmpty(m_control.Text))
             {
                 m_control.Size = m_icon.Size;
+            }
+            else if (m_icon != null && m_image == null)
+            {
+                // the icon with the text beside it, within the marginals
+                m_control.Size = new Size(m_leftMarginal + m_textAdjustementHorizontal + m_icon.Width + TextRenderer.MeasureText(m_control.Text, m_control.Font).Width + m_rightMarginal,
+                                          m_topMarginal + m_icon.Height + m_bottomMarginal);
             }
         }
 
