@@ -772,9 +772,11 @@ namespace JalroTor
 
             m_targetIconName = fileName;
 
-            if (File.Exists(folder + fileName))
+            // the download keeps the file's own name when the uri has one
+            string file = File.Exists(folder + fileName) ? fileName : Path.GetFileName(uri);
+            if (File.Exists(folder + file))
             {
-                SetIcon((Bitmap)Bitmap.FromFile(folder + fileName));
+                SetIcon(new Bitmap(Bitmap.FromFile(folder + file)));
                 return null;
             }
 
@@ -808,7 +810,7 @@ namespace JalroTor
                 return;
             }
 
-            SetIcon((Bitmap)Bitmap.FromFile(fileName));
+            SetIcon(new Bitmap(Bitmap.FromFile(fileName)));
             FireBitmapLoaded();
         }
 

@@ -1606,11 +1606,12 @@ namespace JalroTor
                     fileName = System.Web.HttpUtility.UrlEncode(fileName);
                     string downloadPath = (Folders.GetIconDownloadsFolder(SkinOptions.MainForm.Settings, SkinOptions.MainForm.ActiveDevice) + System.IO.Path.DirectorySeparatorChar);
 
-                    if (File.Exists(downloadPath + fileName) == true)
+                    string file = File.Exists(downloadPath + fileName) ? fileName : System.IO.Path.GetFileName(((LocalEntity)dataEntity).Icon.Uri);
+                    if (File.Exists(downloadPath + file) == true)
                     {
                         try
                         {
-                            image = (Bitmap)Bitmap.FromFile(downloadPath + fileName);
+                            image = (Bitmap)Bitmap.FromFile(downloadPath + file);
                             iconId = fileName;
                         }
                         catch (Exception)
