@@ -34,9 +34,9 @@ namespace SkinResources
             new[] { "COLOR1004", "0,0,0", "0,0,0" },              // list text
             new[] { "COLOR1005", "255,255,255", "255,255,255" },  // selected list text
             new[] { "COLOR1007", "200,200,200", "180,180,180" },  // separators, column headers
-            new[] { "COLOR1008", "255,255,255", "255,255,255" },  // status bar text
+            new[] { "COLOR1008", "0,51,102", "40,40,40" },        // status bar text
             new[] { "COLOR3000", "0,0,0", "0,0,0" },              // button text
-            new[] { "COLOR3001", "255,255,255", "255,255,255" },  // checked button text
+            new[] { "COLOR3001", "0,51,153", "51,51,51" },        // checked button text, hovered tree row
             new[] { "COLOR4000", "240,244,250", "245,245,245" },  // panel gradient start
             new[] { "COLOR4001", "214,227,242", "225,225,225" },  // panel gradient end
             new[] { "COLOR4002", "255,255,255", "255,255,255" },  // sub panel gradient start
