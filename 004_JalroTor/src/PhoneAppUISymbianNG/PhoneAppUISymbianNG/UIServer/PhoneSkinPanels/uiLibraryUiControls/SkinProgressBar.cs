@@ -64,7 +64,7 @@ namespace JalroTor
 
             m_borderColor = Color.Black;
             m_progress = new Rectangle(0, 0, 0, 0);
-            m_type = SkinProgressBarType.EHorizontal;
+            m_type = SkinProgressBarType.EVertical;
         }
 
         public AldavoError SetProgressBarDimensions( int length, int thickness )
