@@ -75,6 +75,9 @@ namespace JalroTor.Tests.UI
                              "the music player's SVG icon");
                 ClickNode(tree, player);
                 Screen.Until(form, () => form.HomePanel.HomeItemDetailPanel.Visible, "the item's details");
+                // its product name, content type and version, as the Catalogs item details show them
+                Screen.Until(form, () => Screen.Child<SkinTextPanel>(form.HomePanel.HomeItemDetailPanel, t => t.Text.Contains("Music player") && t.Text.Contains("application/vnd.symbian.install") && t.Text.Contains("1.2")) != null,
+                             "the item's name, type and version");
             }
         }
 

@@ -584,11 +584,11 @@ namespace JalroTor
 
 				DataEntity entity = catalogNode.GetEntity();
 				LocalEntity localEntity = (LocalEntity)entity;
-				string info = this.m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ProductName")
+				string info = this.m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ProductName") + localEntity.Name
 					+Environment.NewLine
-					+ this.m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ContentType")
+					+ this.m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ContentType") + entity.DownloadableContent.Mime
 					+Environment.NewLine
-					+ this.m_skinOptions.MainForm.Lang.GetString("MyDownloadsPanel.ItemDetail.Version")
+					+ this.m_skinOptions.MainForm.Lang.GetString("MyDownloadsPanel.ItemDetail.Version") + entity.DownloadableContent.Version
 					+Environment.NewLine;
 
 				m_parent.PanelHeader.Text = localEntity.Name;
