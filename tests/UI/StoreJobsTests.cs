@@ -75,6 +75,23 @@ namespace JalroTor.Tests.UI
                              "the music player's SVG icon");
                 ClickNode(tree, player);
                 Screen.Until(form, () => form.HomePanel.HomeItemDetailPanel.Visible, "the item's details");
+                // its product name, content type and version, as the Catalogs item details show them
+                Screen.Until(form, () => Screen.Child<SkinTextPanel>(form.HomePanel.HomeItemDetailPanel, t => t.Text.Contains("Music player") && t.Text.Contains("application/vnd.symbian.install") && t.Text.Contains("1.2")) != null,
+                             "the item's name, type and version");
+            }
+        }
+
+        [Fact]
+        public void HomeCatalogsShowAButtonPerCatalogAndOneOpensItsCatalog()
+        {
+            using (EngineHarness harness = new EngineHarness(true, "NokiaN95"))
+            {
+                MainForm form = Screen.WaitFor<MainForm>();
+                HomeCatalogsButton games = null;
+                Screen.Until(form, () => (games = Screen.Child<HomeCatalogsButton>(form.HomePanel, b => b.Text == "Games")) != null && games.Width > TextRenderer.MeasureText(games.Text, games.Font).Width
+                                         && Screen.Child<HomeCatalogsButton>(form.HomePanel, b => b.Text == "Personalise") != null, "the catalogs' buttons, wide enough for their names");
+                Screen.Click(games, games.Width / 2, games.Height / 2);
+                Screen.Until(form, () => form.CatalogsPanel.Visible && Row(form.CatalogsPanel.CatalogsItemSubPanel.CatalogsItemSubPanelList, "Snake") != null, "the Games catalog's rows");
             }
         }
 

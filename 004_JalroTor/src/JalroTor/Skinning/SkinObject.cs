@@ -772,9 +772,11 @@ namespace JalroTor
 
             m_targetIconName = fileName;
 
-            if (File.Exists(folder + fileName))
+            // the download keeps the file's own name when the uri has one
+            string file = File.Exists(folder + fileName) ? fileName : Path.GetFileName(uri);
+            if (File.Exists(folder + file))
             {
-                SetIcon((Bitmap)Bitmap.FromFile(folder + fileName));
+                SetIcon(new Bitmap(Bitmap.FromFile(folder + file)));
                 return null;
             }
 
@@ -808,7 +810,7 @@ namespace JalroTor
                 return;
             }
 
-            SetIcon((Bitmap)Bitmap.FromFile(fileName));
+            SetIcon(new Bitmap(Bitmap.FromFile(fileName)));
             FireBitmapLoaded();
         }
 
@@ -979,7 +981,7 @@ namespace JalroTor
         /// <summary>
         /// Sizes the control to its bitmaps, when allowed: the state bitmap,
         /// the height (or width) of tiled bitmaps, the background, the
-        /// animation, or the icon of a button without text.
+        /// animation, or the icon of a button (and its text).
         /// </summary>
         private void ApplySize()
         {
@@ -1024,6 +1026,12 @@ namespace JalroTor
             else if (m_icon != null && m_image == null && string.IsNullOrEmpty(m_control.Text))
             {
                 m_control.Size = m_icon.Size;
+            }
+            else if (m_icon != null && m_image == null)
+            {
+                // the icon with the text beside it, within the marginals
+                m_control.Size = new Size(m_leftMarginal + m_textAdjustementHorizontal + m_icon.Width + TextRenderer.MeasureText(m_control.Text, m_control.Font).Width + m_rightMarginal,
+                                          m_topMarginal + m_icon.Height + m_bottomMarginal);
             }
         }
 
