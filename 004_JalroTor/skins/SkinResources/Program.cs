@@ -147,14 +147,15 @@ namespace SkinResources
 
         /// <summary>
         /// A blank bitmap; those that a user must see to use them (check boxes, plus/minus signs, tabs, the
-        /// Mobile tab's copy and delete buttons) get a frame (the chosen tab's black, a dimmed button's light), a checked box
-        /// a filled square, a plus/minus sign its lines.
+        /// Mobile tab's copy and delete buttons, a download's cancel button) get a frame (the chosen tab's black, a dimmed
+        /// button's light), a checked box a filled square, a plus/minus sign its lines, a download's progress a grey fill.
         /// </summary>
         private static Bitmap Placeholder(string name, Size size)
         {
             Bitmap bitmap = Blank(size);
             int id;
-            if (!int.TryParse(name.Substring(3), out id) || !(In(id, 9026, 9029) || In(id, 9034, 9037) || In(id, 9090, 9091) || In(id, 7004, 7005)))
+            if (!int.TryParse(name.Substring(3), out id) || !(In(id, 9026, 9029) || In(id, 9034, 9037) || In(id, 9047, 9049) || In(id, 9055, 9057)
+                || In(id, 9090, 9091) || In(id, 7004, 7005)))
             {
                 return bitmap;
             }
@@ -162,6 +163,10 @@ namespace SkinResources
             {
                 int w = size.Width - 1;
                 int h = size.Height - 1;
+                if (In(id, 9047, 9049))
+                {
+                    g.Clear(Color.Gray);
+                }
                 g.DrawRectangle(id == 9029 ? Pens.LightGray : id == 7004 ? Pens.Black : Pens.Gray, 0, 0, w, h);
                 if (id == 9036 || id == 9037)
                 {
