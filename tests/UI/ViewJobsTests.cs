@@ -138,7 +138,13 @@ namespace JalroTor.Tests.UI
                 Assert.Equal(0, EngineHarness.Count(harness.Ui, ECommandNumber.Shutdown));
 
                 // the close button closes the window the same way
-                form.BeginInvoke((MethodInvoker)delegate { form.Close(); });
+                // (a close that comes while the first question's loop is still ending is dropped: closed again then)
+                for (int i = 0; i < 10 && Screen.Find<ConfirmationDlg>() == null; i++)
+                {
+                    form.BeginInvoke((MethodInvoker)delegate { if (Screen.Find<ConfirmationDlg>() == null) form.Close(); });
+                    for (int j = 0; j < 40 && Screen.Find<ConfirmationDlg>() == null; j++)
+                        Thread.Sleep(50);
+                }
                 question = Screen.WaitFor<ConfirmationDlg>();
                 Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));
                 Assert.True(Task.Run(() => harness.UI.Join()).Wait(10000));
