@@ -155,17 +155,24 @@ namespace JalroTor.Tests.Engine
 
         public void Dispose()
         {
-            // dialogs and a main window left open by a failed test are closed without asking
-            List<System.Windows.Forms.Form> forms = new List<System.Windows.Forms.Form>();
-            foreach (System.Windows.Forms.Form open in System.Windows.Forms.Application.OpenForms)
-                forms.Insert(open is MainForm ? forms.Count : 0, open);
-            foreach (System.Windows.Forms.Form form in forms)
-                form.Invoke((System.Windows.Forms.MethodInvoker)delegate
-                {
-                    if (form is MainForm)
-                        ((MainForm)form).DirectShutdown = ((MainForm)form).ShutdownEnabled = true;
-                    form.Close();
-                });
+            // dialogs and a main window left open by a failed test are closed without asking (again while one is
+            // open: a close that comes while a dialog's modal loop is ending is dropped, and the window would stay
+            // for the next test)
+            for (int i = 0; i < 20 && System.Windows.Forms.Application.OpenForms.Count > 0; i++)
+            {
+                List<System.Windows.Forms.Form> forms = new List<System.Windows.Forms.Form>();
+                foreach (System.Windows.Forms.Form open in System.Windows.Forms.Application.OpenForms)
+                    forms.Insert(open is MainForm ? forms.Count : 0, open);
+                foreach (System.Windows.Forms.Form form in forms)
+                    if (form.IsHandleCreated)
+                        form.Invoke((System.Windows.Forms.MethodInvoker)delegate
+                        {
+                            if (form is MainForm)
+                                ((MainForm)form).DirectShutdown = ((MainForm)form).ShutdownEnabled = true;
+                            form.Close();
+                        });
+                System.Threading.Thread.Sleep(100);
+            }
             JalroTor.Program.Shutdown(Modules);
             // the UI's thread ends before the next start's (two message loops at once crash Mono's X input method)
             if (UI != null)
