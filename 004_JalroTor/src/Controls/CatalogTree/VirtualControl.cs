@@ -96,7 +96,6 @@ namespace JalroTor
             {
                 case VirtualType.ECheckbox:
                     m_nodeParent.IsChecked = !m_nodeParent.IsChecked;
-                    m_bIsChecked = m_nodeParent.IsChecked;
                     break;
 
                 case VirtualType.EPlusMinus:
@@ -207,11 +206,14 @@ namespace JalroTor
             }
         }
 
+        /// <summary>
+        /// A tree node's check box is checked as its node is
+        /// </summary>
         public bool IsChecked
         {
             get
             {
-                return m_bIsChecked;
+                return m_type == VirtualType.ECheckbox && m_nodeParent != null ? m_nodeParent.IsChecked : m_bIsChecked;
             }
             set
             {

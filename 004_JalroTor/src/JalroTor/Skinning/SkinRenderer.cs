@@ -800,10 +800,6 @@ namespace JalroTor
                 for (int i = 0; i < node.VirtualControls.Count && i < tree.SkinControls.Count; i++)
                 {
                     VirtualControl control = node.VirtualControls[i];
-                    if (control.Type == VirtualType.ECheckbox)
-                    {
-                        control.IsChecked = node.IsChecked;
-                    }
                     Rectangle rect = new Rectangle(row.X + node.VirtualX + tree.SkinControls[i].PositionX + control.LeftMarginal,
                                                    row.Y + control.TopMarginal, control.VirtualWidth, control.VirtualHeight);
                     Bitmap icon = control.Type == VirtualType.EIconButton && node.ImageKey != null ? tree.GetIcon(node.ImageKey) : null;
