@@ -821,9 +821,9 @@ namespace JalroTor
             }
             // the node takes the clicks on its row, to the tree's right edge, and on its expanded children's rows
             node.VirtualHeight = y - node.VirtualY;
-            if (node.VirtualWidth != row.Right - row.X - node.VirtualX)
+            if (node.VirtualWidth != row.Width - node.VirtualX)
             {
-                node.VirtualWidth = row.Right - row.X - node.VirtualX;
+                node.VirtualWidth = row.Width - node.VirtualX;
             }
             return y;
         }
