@@ -21,5 +21,20 @@ namespace JalroTor.Tests
             }
             return target;
         }
+
+        /// <summary>
+        /// Before a start: a phone's phone.xml with texts replaced (each text followed by its replacement).
+        /// </summary>
+        public static System.Action<string> Edit(string phone, params string[] replacements)
+        {
+            return phonesFolder =>
+            {
+                string xml = Path.Combine(phonesFolder, phone, "phone.xml");
+                string text = File.ReadAllText(xml);
+                for (int i = 0; i < replacements.Length; i += 2)
+                    text = text.Replace(replacements[i], replacements[i + 1]);
+                File.WriteAllText(xml, text);
+            };
+        }
     }
 }

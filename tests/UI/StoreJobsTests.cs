@@ -496,11 +496,7 @@ namespace JalroTor.Tests.UI
         [Fact]
         public void AnOlderMobileClientOnThePhoneIsOfferedInTheNotificationsPanelAndDownloaded()
         {
-            Action<string> older = phones =>
-            {
-                string xml = Path.Combine(phones, "NokiaN95", "phone.xml");
-                File.WriteAllText(xml, File.ReadAllText(xml).Replace("<mobileClientVersion>1.0.0<", "<mobileClientVersion>0.9.0<"));
-            };
+            Action<string> older = SamplePhones.Edit("NokiaN95", "<mobileClientVersion>1.0.0<", "<mobileClientVersion>0.9.0<");
             using (EngineHarness harness = new EngineHarness(true, older, "NokiaN95"))
             {
                 MainForm form = Screen.WaitFor<MainForm>();
@@ -520,11 +516,7 @@ namespace JalroTor.Tests.UI
         public void APhoneOfAModelWithATheme_GetsTheThemeFromTheServerAndItsSkinFromIt()
         {
             // a phone of the model for which the server has a theme (the stand-in's RM-320, "Nokia7500")
-            Action<string> themed = phones =>
-            {
-                string xml = Path.Combine(phones, "Nokia6300", "phone.xml");
-                File.WriteAllText(xml, File.ReadAllText(xml).Replace("RM-217", "RM-320").Replace("<deviceModel>Nokia6300<", "<deviceModel>Nokia7500<"));
-            };
+            Action<string> themed = SamplePhones.Edit("Nokia6300", "RM-217", "RM-320", "<deviceModel>Nokia6300<", "<deviceModel>Nokia7500<");
             string theme = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "skins", "Nokia7500_theme.zip");
             File.Delete(theme);
             try

@@ -156,11 +156,7 @@ namespace JalroTor.Tests.UI
         [Fact]
         public void APhoneMarkedNotCompatibleShowsTheNotCompatiblePage()
         {
-            Action<string> notCompatible = phones =>
-            {
-                string xml = Path.Combine(phones, "Nokia6300", "phone.xml");
-                File.WriteAllText(xml, File.ReadAllText(xml).Replace("<catalogsCompatible>true<", "<catalogsCompatible>false<"));
-            };
+            Action<string> notCompatible = SamplePhones.Edit("Nokia6300", "<catalogsCompatible>true<", "<catalogsCompatible>false<");
             using (EngineHarness harness = new EngineHarness(true, notCompatible, "Nokia6300"))
             {
                 MainForm form = Start(harness);
