@@ -96,9 +96,11 @@ namespace JalroTor.Tests.UI
                 Screen.Until(form, () => File.Exists(copied) && pc.ListViewItems.Exists(i => i.AbsolutePath[0] == copied), "Sunset.png copied to the PC and listed");
 
                 // Set as Wallpaper, Set as Ringtone
-                // (a phone still busy with the copy may refuse it: the item is used again then)
+                // (a phone still busy with the copy may refuse it: the item is used again then; the phone's update, seen
+                // within a second, has the tree list the phone anew, which drops its ticks: that new list is waited for)
                 Action<string, string, string> setAs = (name, item, set) =>
                 {
+                    int notices = EngineHarness.Count(harness.Ui, ECommandNumber.DeviceUpdatedNtf);
                     Func<bool> done = () => File.ReadAllText(Path.Combine(phone, "phone.xml")).Contains(set);
                     for (int i = 0; i < 3 && !done(); i++)
                     {
@@ -107,6 +109,9 @@ namespace JalroTor.Tests.UI
                             System.Threading.Thread.Sleep(50);
                     }
                     Assert.True(done(), item);
+                    Seen notice = EngineHarness.WaitFor(harness.Ui, ECommandNumber.DeviceUpdatedNtf, null, notices + 1);
+                    Func<bool> relisted = () => { lock (harness.Ui) return harness.Ui.FindIndex(harness.Ui.IndexOf(notice), s => s.CommandNumber == ECommandNumber.CmdGetDeviceFileList && s.Response) >= 0; };
+                    Screen.Until(form, () => relisted() && listed(name), "the phone listed anew");
                 };
                 setAs("Sunset.png", "Set as Wallpaper", @"<wallpaper>C:\Data\Images\Sunset.png<");
                 setAs("Chime.mid", "Set as Ringtone", @"<ringtone>E:\Sounds\Digital\Chime.mid<");
@@ -134,17 +139,20 @@ namespace JalroTor.Tests.UI
         }
 
         /// <summary>
-        /// A click on a control of a list row where the list paints it: its check box, or a button (without waiting: it may open a question).
+        /// A click on a control of a list row where the list paints it: its check box, or a button (without waiting: it may open a question),
+        /// once the list shows the row (a list is hidden while it is filled, and may be filled again: the row is found at the click).
         /// </summary>
-        private static void Press(MainForm form, SkinListViewNew view, VirtualItem row, Predicate<VirtualControl> control)
+        private static void Press(MainForm form, SkinListViewNew view, Predicate<VirtualItem> row, Predicate<VirtualControl> control)
         {
             SkinObjectGroupNew list = Screen.On(form, () => Screen.Child<SkinObjectGroupNew>(view));
+            Screen.Until(form, () => list.Visible && list.Items.Exists(row), "the row shown");
             Screen.ClickAt(list, () =>
             {
                 list.Refresh();
-                SkinControl template = list.Item.Controls[row.Controls.FindIndex(control)];
+                VirtualItem item = list.Items.Find(row);
+                SkinControl template = list.Item.Controls[item.Controls.FindIndex(control)];
                 return new Point(template.PositionX + template.SkinObject.LeftMarginal + Math.Min(template.VirtualWidth / 2, 5) - list.VirtualX,
-                                 row.PositionY + template.SkinObject.TopMarginal + template.VirtualHeight / 2 - list.VirtualY);
+                                 item.PositionY + template.SkinObject.TopMarginal + template.VirtualHeight / 2 - list.VirtualY);
             });
         }
 
@@ -184,19 +192,17 @@ namespace JalroTor.Tests.UI
 
                 // the PC tab lists the downloaded files: a phone application's Install sends it to the phone, which installs it
                 tab(ButtonId.EPCTab, downloads.PCTabPage);
-                VirtualItem row = null;
-                Screen.Until(form, () => (row = pcTab.ListViewItems.Find(i => ((string)i.DataTag).EndsWith("Tetris.jar"))) != null, "the downloaded application in the PC tab");
-                Press(form, pcTab, row, c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.InstallToDevice);
+                Press(form, pcTab, i => ((string)i.DataTag).EndsWith("Tetris.jar"), c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.InstallToDevice);
                 Yes(form); // to the memory card
                 MessageDlg message = Screen.WaitFor<MessageDlg>();
                 Screen.Click(Screen.Child<SkinButton>(message, b => b.m_buttonId == ButtonId.EOk));
                 Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "applications.xml")).Contains("Tetris"), "Tetris installed on the phone");
 
                 // a row's Delete deletes its file after the question
-                Screen.Until(form, () => (row = pcTab.ListViewItems.Find(i => (string)i.DataTag == downloaded)) != null, "the downloaded file in the PC tab");
-                Press(form, pcTab, row, c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.DeleteContentFromPC);
+                Predicate<VirtualItem> setup = i => (string)i.DataTag == downloaded;
+                Press(form, pcTab, setup, c => c.CmdItem != null && c.CmdItem.CommandNumber == ECommandNumber.DeleteContentFromPC);
                 Yes(form);
-                Screen.Until(form, () => !File.Exists(downloaded) && !pcTab.ListViewItems.Contains(row), "the file deleted");
+                Screen.Until(form, () => !File.Exists(downloaded) && !pcTab.ListViewItems.Exists(setup), "the file deleted");
 
                 // Import file on the Mobile tab's PC list (after its file dialog): copied to the Imported folder and listed
                 tab(ButtonId.EMobileTab, mobile);
@@ -205,11 +211,11 @@ namespace JalroTor.Tests.UI
                 Screen.On(form, () => pc.ImportFile(new[] { picture }, true));
                 string imported = Path.Combine(Folders.GetImportedFolder(harness.Settings, Screen.On(form, () => form.ActiveDevice)), "Lake.png");
                 Assert.True(File.Exists(imported));
-                Screen.Until(form, () => (row = pc.ListViewItems.Find(i => i.AbsolutePath[0] == imported)) != null, "the imported file listed");
+                Predicate<VirtualItem> lake = i => i.AbsolutePath[0] == imported;
 
                 // Copy to phone (the PC side focused): to the memory card, and set as wallpaper
                 Screen.On(form, () => mobile.MobileTabPCSubPanel.FirePanelFocusedEvent());
-                Press(form, pc, row, c => c.Type == VirtualType.ECheckbox);
+                Press(form, pc, lake, c => c.Type == VirtualType.ECheckbox);
                 Screen.Until(form, () => button(ButtonId.ECopyToMobile).SkinOptions.ObjectState == ObjectState.ENormal, "Copy to phone enabled");
                 Screen.ClickAt(button(ButtonId.ECopyToMobile), () => new Point(5, 5));
                 Yes(form);
@@ -221,7 +227,7 @@ namespace JalroTor.Tests.UI
                 // Delete (the button, the row still checked): the file goes from the PC and the list
                 Screen.ClickAt(button(ButtonId.EDelete), () => new Point(5, 5));
                 Yes(form);
-                Screen.Until(form, () => !File.Exists(imported) && !pc.ListViewItems.Contains(row), "the imported file deleted");
+                Screen.Until(form, () => !File.Exists(imported) && !pc.ListViewItems.Exists(lake), "the imported file deleted");
             }
         }
     }

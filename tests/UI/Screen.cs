@@ -83,6 +83,9 @@ namespace JalroTor.Tests.UI
         public static void Press(Control control, Point at, MouseButtons button = MouseButtons.Left)
         {
             Point point = control.PointToScreen(at);
+            // the pointer goes there first, as a user's mouse does: a control shown again under the pointer is entered
+            // (left in the screen's middle, it entered the Mobile tab's PC list, which took the focus from the phone's side)
+            Cursor.Position = point;
             Control target = control.FindForm();
             for (Control child; (child = target.GetChildAtPoint(target.PointToClient(point), GetChildAtPointSkip.Invisible)) != null; )
                 target = child;

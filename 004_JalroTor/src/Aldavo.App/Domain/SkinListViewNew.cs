@@ -455,6 +455,13 @@ namespace JalroTor
             try
             {
                 System.Threading.Monitor.Enter(synchronizer);
+                // the list is shown and laid out on its own thread (shown from an updater's thread, under Mono it took
+                // its new place only later, and its rows lay under its column header)
+                if (InvokeRequired)
+                {
+                    BeginInvoke((MethodInvoker)DisableProcessingMode);
+                    return;
+                }
 
                 if (m_bProcessingModeEnabled == true)
                 {
