@@ -455,11 +455,11 @@ namespace JalroTor
             try
             {
                 System.Threading.Monitor.Enter(synchronizer);
-                // the list is shown and laid out on its own thread (shown from an updater's thread, under Mono it took
+                // the list is shown and laid out on the UI's thread (shown from an updater's thread, under Mono it took
                 // its new place only later, and its rows lay under its column header)
-                if (InvokeRequired)
+                if (GetMainForm().InvokeRequired)
                 {
-                    BeginInvoke((MethodInvoker)DisableProcessingMode);
+                    GetMainForm().BeginInvoke((MethodInvoker)DisableProcessingMode);
                     return;
                 }
 

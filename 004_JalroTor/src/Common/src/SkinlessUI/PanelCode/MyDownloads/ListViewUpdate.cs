@@ -129,10 +129,10 @@ namespace JalroTor
 
         void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // the list is cleared and filled on its own thread, where it is painted and takes clicks (a list's two
+            // the list is cleared and filled on the UI's thread, where it is painted and takes clicks (a list's two
             // updaters did it at once on worker threads, also after one of them had shown the list again)
             if (e.Argument != null)
-                listView.Invoke((System.Windows.Forms.MethodInvoker)delegate { updateStrategy.UpdateData(e.Argument); });
+                listView.GetMainForm().Invoke((System.Windows.Forms.MethodInvoker)delegate { updateStrategy.UpdateData(e.Argument); });
         }
 
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
