@@ -155,9 +155,9 @@ namespace JalroTor.Tests.Engine
 
         public void Dispose()
         {
-            // dialogs and a main window left open by a failed test are closed without asking (again while one is
-            // open: a close that comes while a dialog's modal loop is ending is dropped, and the window would stay
-            // for the next test)
+            // dialogs and a main window left open by a test are closed without asking, each dialog once its
+            // ShowDialog has destroyed its window (the main window closed inside a dialog's ending loop left the UI's
+            // thread in its message loop for good); again while one is open (the code that showed a dialog may show another)
             for (int i = 0; i < 20 && System.Windows.Forms.Application.OpenForms.Count > 0; i++)
             {
                 List<System.Windows.Forms.Form> forms = new List<System.Windows.Forms.Form>();
@@ -165,12 +165,16 @@ namespace JalroTor.Tests.Engine
                     forms.Insert(open is MainForm ? forms.Count : 0, open);
                 foreach (System.Windows.Forms.Form form in forms)
                     if (form.IsHandleCreated)
+                    {
                         form.Invoke((System.Windows.Forms.MethodInvoker)delegate
                         {
                             if (form is MainForm)
                                 ((MainForm)form).DirectShutdown = ((MainForm)form).ShutdownEnabled = true;
                             form.Close();
                         });
+                        for (int j = 0; j < 100 && !(form is MainForm) && form.IsHandleCreated; j++)
+                            System.Threading.Thread.Sleep(50);
+                    }
                 System.Threading.Thread.Sleep(100);
             }
             JalroTor.Program.Shutdown(Modules);

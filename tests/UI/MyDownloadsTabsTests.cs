@@ -35,7 +35,7 @@ namespace JalroTor.Tests.UI
         {
             ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
             Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));
-            Screen.Until(form, () => !question.Visible, "the question answered");
+            Screen.Closed(form, question);
         }
 
         /// <summary>
@@ -128,6 +128,7 @@ namespace JalroTor.Tests.UI
                 // the Engine tells the UI that it is uninstalling: "complete the uninstallation on the phone"
                 MessageDlg message = Screen.WaitFor<MessageDlg>();
                 Screen.Click(Screen.Child<SkinButton>(message, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Closed(form, message);
                 Screen.Until(form, () => !listed("Maps"), "Maps uninstalled");
                 Assert.DoesNotContain("Maps", File.ReadAllText(Path.Combine(phone, "applications.xml")));
 
@@ -196,6 +197,7 @@ namespace JalroTor.Tests.UI
                 Yes(form); // to the memory card
                 MessageDlg message = Screen.WaitFor<MessageDlg>();
                 Screen.Click(Screen.Child<SkinButton>(message, b => b.m_buttonId == ButtonId.EOk));
+                Screen.Closed(form, message);
                 Screen.Until(form, () => File.ReadAllText(Path.Combine(phone, "applications.xml")).Contains("Tetris"), "Tetris installed on the phone");
 
                 // a row's Delete deletes its file after the question

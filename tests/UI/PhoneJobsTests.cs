@@ -76,8 +76,9 @@ namespace JalroTor.Tests.UI
                     Message press = Message.Create(list.Handle, 0x0201, IntPtr.Zero, IntPtr.Zero);
                     list.GetType().GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(list, new object[] { press });
                 });
-                Press(Screen.WaitFor<ConfirmationDlg>(), ButtonId.ECancel);
-                Screen.Until(form, () => Screen.Find<ConfirmationDlg>() == null, "the question closed");
+                ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
+                Press(question, ButtonId.ECancel);
+                Screen.Closed(form, question);
                 Screen.On(form, () => form.DevicePanel.TransferProgressbar.Visible = false);
 
                 // a phone taken away stays listed, disconnected: the list is asked again
@@ -179,8 +180,9 @@ namespace JalroTor.Tests.UI
                 MessageDlg refused = Screen.WaitFor<MessageDlg>();
                 Assert.NotNull(Screen.On(refused, () => Screen.Child<SkinTextPanel>(refused, p => p.Text == form.Lang.GetString("ErrorMsg.RemovingConnectedDevice"))));
                 Press(refused, ButtonId.EOk);
+                Screen.Closed(form, refused);
                 Press(dialog, ButtonId.ECancel);
-                Screen.Until(form, () => Screen.Find<RemoveDeviceDlg>() == null, "the dialog closed");
+                Screen.Closed(form, dialog);
 
                 // a phone no longer connected is removed after the confirmation
                 IDevice n95 = Screen.On(form, () => form.DevicePanel.DeviceList.Items.Cast<IDevice>().First(d => d.DeviceModel == "NokiaN95"));
@@ -207,7 +209,9 @@ namespace JalroTor.Tests.UI
                 // the last phone, disconnected: the question to end, then the program ends
                 int lists = EngineHarness.Count(harness.Ui, ECommandNumber.ECmdUpdateDeviceList);
                 Directory.Delete(Path.Combine(harness.Settings.PhonesFolder, SamplePhones.Nokia6300), true);
-                Press(Screen.WaitFor<MessageDlg>(), ButtonId.EOk); // the connection lost
+                MessageDlg lost = Screen.WaitFor<MessageDlg>(); // the connection lost
+                Press(lost, ButtonId.EOk);
+                Screen.Closed(form, lost);
                 EngineHarness.WaitFor(harness.Ui, ECommandNumber.ECmdUpdateDeviceList, null, lists + 1);
                 Screen.Menu(form, "Tools", "DeletePhone");
                 dialog = Screen.WaitFor<RemoveDeviceDlg>();

@@ -121,6 +121,16 @@ namespace JalroTor.Tests.UI
         }
 
         /// <summary>
+        /// Waits until a dialog has closed and its ShowDialog has returned, so that the code that showed it has gone on.
+        /// Under Mono a dialog hides while its modal loop is still ending, and what the UI's thread runs in that gap (a
+        /// click, a close of the main window) runs inside that loop; ShowDialog destroys the dialog's window after it.
+        /// </summary>
+        public static void Closed(Control form, Form dialog)
+        {
+            Until(form, () => !dialog.IsHandleCreated, "the " + dialog.GetType().Name + " closed");
+        }
+
+        /// <summary>
         /// Waits until a condition read on the UI's thread holds.
         /// </summary>
         public static void Until(Control control, Func<bool> condition, string what)

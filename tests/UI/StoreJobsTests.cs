@@ -480,15 +480,19 @@ namespace JalroTor.Tests.UI
                 Screen.On(form, () => form.StartDownload(personalise.EntityRefs["sunrise"]));
                 ConfirmationDlg copy = Screen.WaitFor<ConfirmationDlg>();
                 Screen.Click(Screen.Child<SkinButton>(copy, b => b.m_buttonId == ButtonId.ECancel));
+                Screen.Closed(form, copy);
                 VirtualItem download = null;
                 Screen.Until(form, () => (download = list.Items.Find(row => ((NotificationMessage)row.Tag).CommandItem.CommandNumber == ECommandNumber.ECommandNumber_GetDownloadNotifications)) != null,
                              "the download notice");
                 Assert.Equal("1 new item on the PC", Screen.On(form, () => ((NotificationMessage)download.Tag).Name));
 
-                // its button asks to copy it now; no: My Downloads › Mobile
+                // its button asks to copy it now; no: My Downloads › Mobile (from Home, as My Downloads may show already)
+                Screen.Menu(form, "View", "Home");
+                Screen.Until(form, () => form.HomePanel.Visible && !form.MyDownloadsPanel.Visible, "Home");
                 ClickNotice(list, download);
                 ConfirmationDlg now = Screen.WaitFor<ConfirmationDlg>();
                 Screen.Click(Screen.Child<SkinButton>(now, b => b.m_buttonId == ButtonId.ECancel));
+                Screen.Closed(form, now);
                 Screen.Until(form, () => form.MyDownloadsPanel.Visible && form.MyDownloadsPanel.MyDownloadsSubPanel.MobileTabPage.Visible, "My Downloads › Mobile");
             }
         }
@@ -573,6 +577,7 @@ namespace JalroTor.Tests.UI
                 Screen.On(form, () => form.StartDownload(personalise.EntityRefs["sunrise"]));
                 ConfirmationDlg copy = Screen.WaitFor<ConfirmationDlg>();
                 Screen.Click(Screen.Child<SkinButton>(copy, b => b.m_buttonId == ButtonId.ECancel));
+                Screen.Closed(form, copy);
                 Func<bool> notice = () => history.NotificationItems.Exists(i => ((Aldavo.Common.DataTypes.PurchaseSync.HistoryData)i.DataTag).Name == "Sunrise");
                 Screen.Until(form, () => row("Sunrise") != null && notice(), "the notice of the download");
                 string key = Screen.On(form, () => row("Sunrise").Value.Key);

@@ -113,6 +113,7 @@ namespace JalroTor.Tests.UI
                     Screen.Menu(form, "Help", "AboutPCDownload");
                     AboutDlg about = Screen.WaitFor<AboutDlg>();
                     Screen.On(about, () => about.Close());
+                    Screen.Closed(form, about);
                 }
             }
             finally
@@ -133,18 +134,13 @@ namespace JalroTor.Tests.UI
                 Screen.Menu(form, "File", "Exit");
                 ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
                 Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.ECancel));
-                Screen.Until(form, () => Screen.Find<ConfirmationDlg>() == null, "the question closed");
+                Screen.Closed(form, question);
                 Assert.True(Screen.On(form, () => form.Visible));
                 Assert.Equal(0, EngineHarness.Count(harness.Ui, ECommandNumber.Shutdown));
 
-                // the close button closes the window the same way
-                // (a close that comes while the first question's loop is still ending is dropped: closed again then)
-                for (int i = 0; i < 10 && Screen.Find<ConfirmationDlg>() == null; i++)
-                {
-                    form.BeginInvoke((MethodInvoker)delegate { if (Screen.Find<ConfirmationDlg>() == null) form.Close(); });
-                    for (int j = 0; j < 40 && Screen.Find<ConfirmationDlg>() == null; j++)
-                        Thread.Sleep(50);
-                }
+                // the close button closes the window the same way (once the first question's OnFormClosing has
+                // returned, as a user's later click)
+                form.BeginInvoke((MethodInvoker)delegate { form.Close(); });
                 question = Screen.WaitFor<ConfirmationDlg>();
                 Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.EOk));
                 Assert.True(Task.Run(() => harness.UI.Join()).Wait(10000));
