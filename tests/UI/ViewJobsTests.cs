@@ -133,6 +133,8 @@ namespace JalroTor.Tests.UI
 
                 Screen.Menu(form, "File", "Exit");
                 ConfirmationDlg question = Screen.WaitFor<ConfirmationDlg>();
+                // a close that comes while the question's loop ends (its window destroyed) is dropped, as while it shows
+                Screen.On(form, () => question.HandleDestroyed += delegate { form.Close(); });
                 Screen.Click(Screen.Child<SkinButton>(question, b => b.m_buttonId == ButtonId.ECancel));
                 Screen.Closed(form, question);
                 Assert.True(Screen.On(form, () => form.Visible));

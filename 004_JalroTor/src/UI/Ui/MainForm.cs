@@ -87,6 +87,7 @@ namespace JalroTor
         private bool m_bIsOnline;
         public bool DirectShutdown;
         public bool ShutdownEnabled;
+        private bool m_exitQuestionShown;
         #endregion Members
 
         private System.ComponentModel.IContainer components = null;
@@ -602,7 +603,10 @@ namespace JalroTor
             LocalizationProvider lp = Lang;
 
             ConfirmationDlg cfmDlg = new ConfirmationDlg(this, lp.GetString("MessageBox.Exit"), "Nokia Download!");
-            if (DirectShutdown == true || DialogResult.OK == cfmDlg.ShowDialog())
+            m_exitQuestionShown = true;
+            bool exit = DirectShutdown == true || DialogResult.OK == cfmDlg.ShowDialog();
+            m_exitQuestionShown = false;
+            if (exit)
             {
                 this.IsClosing = true;
 
@@ -617,6 +621,15 @@ namespace JalroTor
             }
 
             base.OnClosing(e);
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            // a close while the exit question is up is dropped (under Mono, one that comes as the question's loop
+            // ends would dispose the window without asking, and the UI's thread would stay in its message loop)
+            if (m.Msg == 0x0010 && m_exitQuestionShown) // WM_CLOSE
+                return;
+            base.WndProc(ref m);
         }
 
         private void HandleCatalogsCompatibilityCheck(ConfigurationResponse config)
