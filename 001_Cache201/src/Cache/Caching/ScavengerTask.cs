@@ -20,7 +20,9 @@ namespace Aldavo.Cache
                     foreach (KeyValuePair<string, CacheItem> kv in items)
                         {
                             CacheItem itemTobeRemoved = kv.Value;
-                            CacheItem currentItemInCache = m_cache.CacheData[kv.Key];
+                            CacheItem currentItemInCache;
+                            if (!m_cache.CacheData.TryGetValue(kv.Key, out currentItemInCache))
+                                continue;
 
                             //scavengerTask and GETfun can compete with each other for m_cache lock
                             //We check that we are removing the correct item from the database                            
