@@ -82,6 +82,8 @@ namespace Aldavo.Cache
             long currentTime = 0;
             CacheItem thisItem = null;
 
+            lock (locker)
+            {
             if (m_cacheData.ContainsKey(key))
             {
                 currentTime = DateTime.Now.ToFileTimeUtc();
@@ -89,6 +91,7 @@ namespace Aldavo.Cache
                 m_storage.LoadedData[key].LastAccessedTime = currentTime;
                 
                 thisItem = m_storage.LoadedData[key];
+            }
             }
             return thisItem;
         }
