@@ -34,7 +34,7 @@ namespace Aldavo.Cache
                 return; 
             }
 
-            m_queue.Enqueue(objMessage);
+            lock (this) { m_queue.Enqueue(objMessage); }
             try { 
               m_queuedItemEvent.Set();
             }
@@ -59,10 +59,13 @@ namespace Aldavo.Cache
                 while (true)
                 {
                     T CurrentMsg = default(T);
+                    lock (this)
+                    {
                     if (m_queue.Count > 0)
                         CurrentMsg = m_queue.Dequeue();
                     else
                         CurrentMsg = null;
+                    }
 
                     if (CurrentMsg != null)
                         m_msgHandler.HandleQueueMessage(CurrentMsg);
@@ -73,7 +76,8 @@ namespace Aldavo.Cache
 
                         lock (this)
                         {
-                            m_queuedItemEvent.Reset();
+                            if (m_queue.Count == 0)
+                                m_queuedItemEvent.Reset();
                         }
                         m_queuedItemEvent.WaitOne();
                     }
