@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
+using Aldavo.Common;
 using Common;
 
 namespace Engine
@@ -29,15 +30,20 @@ namespace Engine
 
         public void DispatchCommand(CommandItem cmdItem, IEngine engine, ISettings settings)
         {
-            try
+            CommandDelegate del = m_CommandDel;
+            if (del != null)
             {
-                if (m_CommandDel != null)
+                foreach (CommandDelegate listener in del.GetInvocationList())
                 {
-                    m_CommandDel(cmdItem, engine, settings);
+                    try
+                    {
+                        listener(cmdItem, engine, settings);
+                    }
+                    catch (Exception)
+                    {
+                        cmdItem.ErrorCode = AldavoError.Implementation_Error;
+                    }
                 }
-            }
-            catch (Exception)
-            {
             }
         }
 
