@@ -99,7 +99,7 @@ namespace Engine.EngineServices.MyNokia
                     foreach(KeyValuePair<string, string> crumb 
                             in cookie.Values)
                     {
-                        strCrumbValue = (strCrumbValue + strCrumbValue) + crumb.Value;
+                        strCrumbValue = strCrumbValue + crumb.Value;
                         tmpCookieString = tmpCookieString + key + "=" + strCrumbValue;
                         aldavoHttpCookie.CookieString = tmpCookieString;
                         aldavoHttpCookie.SourceUrl = cookie.SourceUri;
