@@ -1209,6 +1209,7 @@ namespace Engine.EngineServices.PurchaseSync
                 }
                 catch
                 {
+                    throw;
                 }
             }
         }
