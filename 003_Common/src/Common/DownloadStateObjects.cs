@@ -4,6 +4,7 @@ namespace Common
     using System.Xml;
     using System.Xml.XPath;
     using System.IO;
+    using System.Text.RegularExpressions;
 
     /// <summary>
     /// Helps Download Manager to pass along received downloads
@@ -24,7 +25,7 @@ namespace Common
         {
             StreamReader sr = new StreamReader(dataStream);
             string xmlStr = sr.ReadToEnd();
-            xmlStr = xmlStr.Replace("&", "&amp;");
+            xmlStr = Regex.Replace(xmlStr, "&(?!(?:amp|lt|gt|quot|apos|#[0-9]+|#x[0-9A-Fa-f]+);)", "&amp;");
 
             DownloadDescriptorParser.ParsedDescriptor descriptor;
             descriptor.m_extension = String.Empty;
