@@ -792,8 +792,10 @@ namespace Common
                 m_downloadManager.Proxy = proxy;
                 m_downloadManager.RunDownload(m_uri, new DownloadCarrier(this, Identifier, null));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                m_errorMessage = ex.Message;
+                FireDownloadCompleted(this, EDownloadStatus.Failed, m_targetFile);
             }
         }
 
@@ -956,7 +958,7 @@ namespace Common
                 // if we have no extention we'll add one
                 //
                 string targetFileExt = Path.GetExtension(m_targetFile);
-                if (targetFileExt.Length < 1 || targetFileExt.Length > 4)
+                if (targetFileExt.Length < 1 || targetFileExt.Length > 5)
                 {
                     //
                     // try to extract extension from content disposition first
@@ -969,9 +971,9 @@ namespace Common
                     //
                     // take the shortest version if too long
                     //
-                    if (targetFileExt.Length > 4)
+                    if (targetFileExt.Length > 5)
                     {
-                        targetFileExt = targetFileExt.Substring(0, 4);
+                        targetFileExt = targetFileExt.Substring(0, 5);
                     }
 
                     m_targetFile += targetFileExt;
@@ -989,8 +991,11 @@ namespace Common
                     m_size = contentLength;
                 }
             }
-            catch (IOException)
-            { }
+            catch (IOException ex)
+            {
+                dlStatus = EDownloadStatus.Failed;
+                m_errorMessage = ex.Message;
+            }
             catch (Exception ex)
             {
                 CancelOperation();
