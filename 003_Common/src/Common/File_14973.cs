@@ -73,6 +73,17 @@ namespace Aldavo.Common.DataTypes.Preminet20
 
         public virtual void AddChild(TreeNode<TKey, TValue> child)
 		{
+            TreeNode<TKey, TValue> oldParent = child.m_parentNode;
+            if (child.m_prevSibling != null)
+                child.m_prevSibling.m_nextSibling = child.m_nextSibling;
+            else if (oldParent != null && oldParent.m_firstChild == child)
+                oldParent.m_firstChild = child.m_nextSibling;
+            if (child.m_nextSibling != null)
+                child.m_nextSibling.m_prevSibling = child.m_prevSibling;
+            else if (oldParent != null && oldParent.m_lastChild == child)
+                oldParent.m_lastChild = child.m_prevSibling;
+            child.m_prevSibling = null;
+            child.m_nextSibling = null;
             child.ParentNode = this;
             if (HasChildren == false)
             {
