@@ -57,15 +57,31 @@ namespace Aldavo.Common.DataTypes.Preminet20
             Catalog.EntityRefs.Add(child.Key, child);
             if (child.HasChildren)
             {
-                CatalogNode grandChild = (CatalogNode)child.FirstChild;
-                while (grandChild != null)
-                {
-                    AddChild(grandChild);
-                    grandChild = (CatalogNode)grandChild.NextSibling;
-                }
+                RegisterDescendants(child);
             }
             return true;
 		}
+
+        private void RegisterDescendants(CatalogNode node)
+        {
+            CatalogNode grandChild = (CatalogNode)node.FirstChild;
+            while (grandChild != null)
+            {
+                if (grandChild.Catalog == null || String.Equals(grandChild.Catalog.UriAddress, Catalog.UriAddress))
+                {
+                    grandChild.Catalog = Catalog;
+                }
+                if (!Catalog.EntityRefs.ContainsKey(grandChild.Key))
+                {
+                    Catalog.EntityRefs.Add(grandChild.Key, grandChild);
+                    if (grandChild.HasChildren)
+                    {
+                        RegisterDescendants(grandChild);
+                    }
+                }
+                grandChild = (CatalogNode)grandChild.NextSibling;
+            }
+        }
 
 
 		public DataEntity GetEntity()
@@ -102,8 +118,9 @@ namespace Aldavo.Common.DataTypes.Preminet20
 					while(childNodeToMerge != null)
 					{
 						// also check for duplicate key and add any missing childnodes
+						CatalogNode nextChildNodeToMerge = (CatalogNode)childNodeToMerge.NextSibling;
 						AddChild(childNodeToMerge);
-						childNodeToMerge = (CatalogNode)childNodeToMerge.NextSibling;
+						childNodeToMerge = nextChildNodeToMerge;
 					}
 				}
 
