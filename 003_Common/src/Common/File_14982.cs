@@ -175,7 +175,7 @@ namespace Aldavo.Common.DataTypes.Preminet20
                 foreach (KeyValuePair<string, EntityDependency> dependency in m_dataEntity.DownloadableContent.Dependencies)
                 {
                     if (dependency.Value.DownloadDetails != null)
-                        return;
+                        continue;
                     
                     if (!confirmationInfo.PurchaseEntity.ContainsKey(m_dataEntity.Id))
                         return;
