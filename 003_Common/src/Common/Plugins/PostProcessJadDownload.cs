@@ -65,30 +65,27 @@ namespace Common
             {
                 string strDummy = null;
                 string installNotifyUri = String.Empty;
-                if (Path.GetExtension(targetFile) != String.Empty)
+                reader = new StreamReader(dataStream);
+
+                strDummy = reader.ReadToEnd();
+
+                installNotifyUri = GetValue(strDummy, "MIDlet-Install-Notify:");
+
+                bool gotName = false;
+                string nameStr = null;
+
+                if ((nameStr = GetValue(strDummy, "MIDlet-Name:")) != null)
                 {
-                    bool gotName = false;
-                    string nameStr = null;
+                    targetFile = download.TargetPath + Path.GetFileName(nameStr) + ".jad";
+                    gotName = true;
+                }
 
-                    reader = new StreamReader(dataStream);
-
-                    strDummy = reader.ReadToEnd();
-
-                    if ((nameStr = GetValue(strDummy, "MIDlet-Name:")) != null)
-                    {
-                        targetFile = download.TargetPath + Path.GetFileName(nameStr) + ".jad";
-                        gotName = true;
-                    }
-
-                    installNotifyUri = GetValue(strDummy, "MIDlet-Install-Notify:");
-
-                    //
-                    // No name found add file extention
-                    //
-                    if (!gotName)
-                    {
-                       targetFile = targetFile + ".jad";
-                    }
+                //
+                // No name found add file extention
+                //
+                if (!gotName && Path.GetExtension(targetFile) == String.Empty)
+                {
+                   targetFile = targetFile + ".jad";
                 }
 
                 //
