@@ -110,6 +110,8 @@ namespace Common
 
                 m_cancelled = false;
                 m_completed = false;
+                m_bitmap = null;
+                m_resetEvent.Reset();
                 m_svgRasterizer = new Rasterizer();
                 m_svgRasterizer.AddWorkerCompletedListener(new RunWorkerCompletedEventHandler(OnConversionCompleted));
                 m_svgRasterizer.ConvertSvgToBitmap(dataStream, x, y);
