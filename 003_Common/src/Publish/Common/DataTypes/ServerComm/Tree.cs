@@ -36,11 +36,11 @@ namespace Aldavo.Common.DataTypes.Preminet20
         {
             parentNode.AddChild(currentNode);
             
-            TNode firstChild = dic[currentNode.FirstChild.Key];
+            TNode firstChild = currentNode.FirstChild != null && dic.ContainsKey(currentNode.FirstChild.Key) ? dic[currentNode.FirstChild.Key] : null;
             if (firstChild != null)
                 BuildHierarchy(currentNode, firstChild, dic);
             
-            TNode nextSibling = dic[currentNode.NextSibling.Key];
+            TNode nextSibling = currentNode.NextSibling != null && dic.ContainsKey(currentNode.NextSibling.Key) ? dic[currentNode.NextSibling.Key] : null;
             if (nextSibling != null)
                 BuildHierarchy(parentNode, nextSibling, dic);
         }
