@@ -62,7 +62,8 @@ namespace Common
                         break;
                     lock (m_lock)
                     {
-                        m_queuedItemEvent.Reset();
+                        if (m_queue.Count == 0 && m_queueClosed == false)
+                            m_queuedItemEvent.Reset();
                     }
                     m_queuedItemEvent.WaitOne();
                 }
@@ -94,7 +95,7 @@ namespace Common
             lock (m_lock)
             {
                 if (m_queue.Count + 1 > m_maxItemsInQueue)
-                    return 10;
+                    return 0;
             }
 
             if (0 == cmdItem.TicketID)
