@@ -87,6 +87,11 @@ namespace JalroTor
 
             }
 
+            if (downloadCatalog == null)
+            {
+                return;
+            }
+
             CommandItem cmdItem = new CommandItem((ECommandNumber)PreminetCommands_e.CMD_CATALOG_BROWSE);
 
             cmdItem.Object = downloadCatalog;
