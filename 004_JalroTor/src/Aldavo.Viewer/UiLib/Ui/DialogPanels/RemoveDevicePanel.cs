@@ -36,6 +36,17 @@ namespace JalroTor
             m_skinOptions.MainForm.Lang.LanguageEvents -= OnLanguageChange;
         }
         //--------------------------------------------------------------------
+        protected override void Dispose(bool disposing)
+          //---------------------------------------------
+        {
+            if (disposing)
+            {
+                m_skinOptions.MainForm.UICommandReceivedEvent -= OnCommandReceivedEvent;
+                m_skinOptions.MainForm.Lang.LanguageEvents -= OnLanguageChange;
+            }
+            base.Dispose(disposing);
+        }
+        //--------------------------------------------------------------------
         public override AldavoError Initialize()
           //------------------------------------
         {
@@ -121,6 +132,8 @@ namespace JalroTor
             const AldavoError err = AldavoError.OperationOk;
             LocalizationProvider localizer = m_skinOptions.MainForm.Lang;
             IDevice device = (IDevice)m_deviceList.SelectedItem;
+            if (device == null)
+                return (err);
             if (device.IsConnected && device.IsFileSystemOpen)
             {
                 //The device is connected - show a message box
