@@ -467,6 +467,10 @@ namespace JalroTor
 
             m_parentNodes.Clear();
             m_parentNodes.AddRange(FindAllNodes(ref m_root));
+            if (m_parentNodes.Count == 0)
+            {
+                return null;
+            }
             VirtualNode targetNode = m_parentNodes[0].Parent;
             while (targetNode != null)
             {
@@ -475,6 +479,10 @@ namespace JalroTor
                     break;
                 }
                 targetNode = targetNode.Parent;
+            }
+            if (targetNode == null)
+            {
+                return null;
             }
             return m_icons[targetNode.ImageKey];
         }
@@ -496,7 +504,10 @@ namespace JalroTor
             m_keyToFound = node.Key;
             m_parentNodes.Clear();
             m_parentNodes.AddRange(FindAllNodes(ref m_root));
-            m_parentNodes[0].Collapse();
+            if (m_parentNodes.Count > 0)
+            {
+                m_parentNodes[0].Collapse();
+            }
         }
 
         public void ExpandNodes()
@@ -1644,6 +1655,11 @@ namespace JalroTor
 
         void OnDownloadCompleted(Object sender, uint status, string fileName)
         {
+            if (ProgressMonitorUtil.CheckInvokeRequiredOnMonitorProcessCompletedCallback(m_skinOptions.MainForm,
+                new ProgressCompletedHandler(OnDownloadCompleted), sender, status, fileName) == true)
+            {
+                return;
+            }
             m_iconsToDonwload--;
             if (m_bTreeConstructComplete == false && m_iconsToDonwload <= 0 && m_commandsInProgess.Count <= 0)
             {
@@ -1651,11 +1667,6 @@ namespace JalroTor
                 FireTreeConstructComplete(this);
             }
             if (status != 0)
-            {
-                return;
-            }
-            if (ProgressMonitorUtil.CheckInvokeRequiredOnMonitorProcessCompletedCallback(m_skinOptions.MainForm,
-                new ProgressCompletedHandler(OnDownloadCompleted), sender, status, fileName) == true)
             {
                 return;
             }
