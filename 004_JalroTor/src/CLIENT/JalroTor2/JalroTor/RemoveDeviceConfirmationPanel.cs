@@ -110,6 +110,7 @@ namespace JalroTor
                     m_text.Recalculate(left, Height / 4, Width - 1, Height - 1);
                 }
 
+                m_skinOptions.MainForm.Lang.LanguageEvents -= new LocalizationProvider.LanguageNotificationCallback(this.OnLanguageChange);
                 m_skinOptions.MainForm.Lang.LanguageEvents += new LocalizationProvider.LanguageNotificationCallback(this.OnLanguageChange);
 
                 UpdateLocalizations(m_skinOptions.MainForm.Lang);
