@@ -638,7 +638,7 @@ namespace JalroTor
                 }
                 else if (i == 3)
                 {
-                    x = cartButton.Left - cartButton.Margin.Left - overallWidth2;
+                    x = this.ClientRectangle.Right - overallWidth3 - overallWidth2;
                     y = this.ClientRectangle.Height / 2 - control.Height / 2;
                 }
 
@@ -850,7 +850,7 @@ namespace JalroTor
                 }
                 else if (i == 2)
                 {
-                    x = cartButton.Left - cartButton.Margin.Left - overallWidth3;
+                    x = this.ClientRectangle.Right - overallWidth2 - overallWidth3;
                     y = this.ClientRectangle.Height / 2 - control.Height / 2;
                 }
 
