@@ -73,6 +73,7 @@ namespace JalroTor
             m_skinOptions.MainForm.Lang.LanguageEvents +=
                 new LocalizationTools.LocalizationProvider.LanguageNotificationCallback(
                  OnLanguageChange);
+            Disposed += new EventHandler(OnPanelDisposed);
 
             UpdateLocalizations(m_skinOptions.MainForm.Lang);
 
@@ -86,6 +87,13 @@ namespace JalroTor
         private void OnLanguageChange(LocalizationProvider localizer)
         {
             UpdateLocalizations(localizer);
+        }
+
+        private void OnPanelDisposed(object sender, EventArgs e)
+        {
+            m_skinOptions.MainForm.Lang.LanguageEvents -=
+                new LocalizationTools.LocalizationProvider.LanguageNotificationCallback(
+                OnLanguageChange);
         }
 
         /// <summary>
