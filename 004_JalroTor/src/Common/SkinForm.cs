@@ -621,6 +621,10 @@ namespace JalroTor
                 case WM_NCPAINT:
                 case WM_NCUAHDRAWCAPTION:
                 case WM_CAPTURECHANGED:  
+                    if (m.Msg == WM_SIZE || m.Msg == WM_ACTIVATE || m.Msg == WM_ACTIVATEAPP)
+                    {
+                        base.WndProc(ref m);
+                    }
                     if (m_bClosing == false)
                     {
                         UpdateLayout();
@@ -707,7 +711,7 @@ namespace JalroTor
             }
             
             // Client origin
-            Int32 val = (Int32)m.LParam;
+            Int32 val = unchecked((Int32)m.LParam.ToInt64());
             Int32 tmpX = (Int16)(val & 0xffff);
             Int32 tmpY = (Int32)(val >> 16);
             Point org = new Point(tmpX, tmpY);
@@ -775,7 +779,7 @@ namespace JalroTor
             }
             
             // Client origin
-            Int32 val = (Int32)m.LParam;
+            Int32 val = unchecked((Int32)m.LParam.ToInt64());
             Int32 tmpX = (Int32)(val & 0xffff);
             Int32 tmpY = (Int32)(val >> 16);
             Point org = new Point(tmpX, tmpY);
@@ -814,7 +818,7 @@ namespace JalroTor
             }
 
             // Client origin
-            Int32 val = (Int32)m.LParam;
+            Int32 val = unchecked((Int32)m.LParam.ToInt64());
             Int32 tmpX = (Int32)(val & 0xffff);
             Int32 tmpY = (Int32)(val >> 16);
             Point org = new Point(tmpX, tmpY);
@@ -869,7 +873,7 @@ namespace JalroTor
             }
                         
             // Client origin
-            Int32 val = (Int32)m.LParam;
+            Int32 val = unchecked((Int32)m.LParam.ToInt64());
             Int32 tmpX = (Int32)(val & 0xffff);
             Int32 tmpY = (Int32)(val >> 16);
             Point org = new Point(tmpX, tmpY);
