@@ -100,6 +100,12 @@ namespace JalroTor
             this.ObjectStateChangedEvent -= new ObjectStateChanged(VirtualNode_ObjectStateChangedEvent);
             this.NodeCollapsingEvent -= new NodeCollapsing(VirtualNode_NodeCollapsingEvent);
 
+            if (m_parent != null)
+            {
+                m_parent.NodeExpandedEvent -= new NodeExpanded(m_parent_NodeExpandedEvent);
+                m_parent.NodeCollapsedEvent -= new NodeCollapsed(m_parent_NodeCollapsedEvent);
+            }
+
             #endregion ' Remove event handlers '
             #region ' Dispose child nodes '
             if (m_childNodes != null)
