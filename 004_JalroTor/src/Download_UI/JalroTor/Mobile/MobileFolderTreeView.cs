@@ -1294,6 +1294,10 @@ namespace JalroTor
             if (isPresent != m_isMemoryCardUsed)
             {
                 m_isMemoryCardUsed = isPresent;
+                if (isPresent)
+                {
+                    m_isMemoryCardTreeInitialized = true;
+                }
                 m_skinOptions.MainForm.EnqueueCommand(new CommandItem(ECommandNumber.CmdGetAppListFromDevice));
                 GetDeviceFileList();
             }
