@@ -66,10 +66,11 @@ namespace JalroTor
         /// <param name="width">Width of panel</param>
         /// <param name="height">Height of panel</param>
         public DevicePanel(MainForm parent, int x, int y, int width, int height) : 
-            base(parent)
+            this(parent)
         {
             m_skinOptions.SetTransparent(false);
             m_skinOptions.SetSaveBehind(true);
+            this.SetBounds(x, y, width, height);
         }
 
         ~DevicePanel()
