@@ -202,7 +202,12 @@ namespace JalroTor
                 try
                 {
                     DataEntity entity = (DataEntity)node.GetEntity();
-                    System.Diagnostics.Process.Start(entity.Preview["0"].UriAddress);
+                    System.Uri previewUri = new System.Uri(entity.Preview["0"].UriAddress);
+                    if (previewUri.Scheme != System.Uri.UriSchemeHttp && previewUri.Scheme != System.Uri.UriSchemeHttps)
+                    {
+                        throw new InvalidOperationException();
+                    }
+                    System.Diagnostics.Process.Start(previewUri.AbsoluteUri);
                 }
                 catch (Exception e)
                 {
