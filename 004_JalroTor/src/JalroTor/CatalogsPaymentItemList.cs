@@ -71,7 +71,7 @@ namespace JalroTor
             ClearList(false);
             this.Visible = true;
             DataEntity entity = node.GetEntity();
-            string title = ((LocalEntity)entity).Name;
+            string title = (entity != null) ? ((LocalEntity)entity).Name : String.Empty;
             title += "\n";
             SkinItem listBoxItem = new SkinItem(this, title, 0);
             listBoxItem.Height = 10;
@@ -131,7 +131,7 @@ namespace JalroTor
             ClearList(false);
             this.Visible = true;
             DataEntity entity = node.GetEntity();
-            string title = ((LocalEntity)entity).Name;
+            string title = (entity != null) ? ((LocalEntity)entity).Name : String.Empty;
             title += "\n";
             title += option.PriceText;
             SkinItem listBoxItem = new SkinItem(this, title, 0);
