@@ -69,6 +69,8 @@ namespace JalroTor
 			set
 			{
 				m_namespace = value;
+				m_language = value.Substring(value.LastIndexOf('.') + 1);
+				m_resourceManager = null;
 				try
 				{
 					if (cd != null) cd(this);
