@@ -174,7 +174,14 @@ namespace JalroTor
             VersionData current = null;
             if (entry.Versions.TryGetValue(entry.CurrentVersion, out current))
             {
-                Process.Start(Path.Combine(m_manualsFolder, current.DocumentName));
+                try
+                {
+                    Process.Start(Path.Combine(m_manualsFolder, current.DocumentName));
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    // the document is missing or no program opens this kind of document here
+                }
             }
             else if (m_catalogGuides.ContainsKey(entry.Id) && !m_downloading.ContainsKey(entry.Id))
             {
