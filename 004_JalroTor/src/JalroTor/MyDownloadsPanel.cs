@@ -140,6 +140,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
                 case Win32API.WM_PAINT:
@@ -156,6 +157,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
 
                     break;
@@ -196,7 +198,7 @@ namespace JalroTor
                         }
 
                     }
-                    break;
+                    return;
 
 
                 case Win32API.WM_VSCROLL:
@@ -221,7 +223,7 @@ namespace JalroTor
                             Update();
                         }
                     }
-                    break;
+                    return;
 
                 default:
                     break;
