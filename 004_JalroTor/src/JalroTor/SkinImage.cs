@@ -159,6 +159,7 @@ namespace JalroTor
 					else
 					{
 						base.WndProc(ref m);
+						return;
 					}
 					
 					
@@ -170,10 +171,12 @@ namespace JalroTor
 					{
 					m=new Message();
 					m.Msg=Win32API.WM_ERASEBKGND;
+					return;
 					}
 					else
 					{
 					base.WndProc(ref m);
+					return;
 					}
 					
 
@@ -182,7 +185,7 @@ namespace JalroTor
 
 				default:
 					base.WndProc(ref m );
-				break;
+				return;
 			
 			}
 			base.WndProc(ref m);
