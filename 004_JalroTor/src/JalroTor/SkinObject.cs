@@ -56,6 +56,7 @@ namespace JalroTor
         public SkinToolStripRenderer(SkinTabPage parent)
         {
             m_tabPageParent = parent;
+            m_skinObject = new SkinObject(parent.m_parent.GetMainForm());
 
             m_systemTextColor = SystemColors.ControlText;
 
