@@ -501,6 +501,7 @@ namespace JalroTor
         public virtual void RemoveItem( int index, bool invalidate )
         {
             VirtualItem item = m_controls[ index ];
+            UpdateControlPositions( index );
             m_controls.Remove( item );
         }
 
