@@ -404,7 +404,7 @@ namespace JalroTor
 
                 case Win32API.WM_MEASUREITEM:
                     // Get measureitem structure
-                    Win32API.MEASUREITEMSTRUCT Item = (Win32API.MEASUREITEMSTRUCT)System.Runtime.InteropServices.Marshal.PtrToStructure(m.WParam,
+                    Win32API.MEASUREITEMSTRUCT Item = (Win32API.MEASUREITEMSTRUCT)System.Runtime.InteropServices.Marshal.PtrToStructure(m.LParam,
                                                                                                                                         typeof(Win32API.MEASUREITEMSTRUCT));
 
 
