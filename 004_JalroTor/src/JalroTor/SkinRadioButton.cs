@@ -102,15 +102,15 @@ namespace JalroTor
             this.Width = width;
             this.Height = height;
             int controlCount = this.Controls.Count;
-            int y0 = x + m_skinOptions.GetStateFrame().Width;
+            int y0 = this.ClientRectangle.Left + m_skinOptions.GetStateFrame().Width;
             int y1 = this.ClientRectangle.Top + m_skinOptions.GetStateFrame().Height;
             
             for(int i = 0; i < controlCount; i++)
             {
                 Control control = this.Controls[i];
-                y0 += control.Margin.Left;
-                control.Location = new Point(y0, y1);
-                control.Width = this.Width - y0;
+                int cx = y0 + control.Margin.Left;
+                control.Location = new Point(cx, y1);
+                control.Width = this.Width - cx;
                 y1 += control.Height;
             }
 
