@@ -66,6 +66,7 @@ namespace JalroTor
             MainForm mainForm = m_parent.GetMainForm();
 
             Text = text;
+            SetBounds(X, Y, Width, Height);
 
             m_fontColorNormal = mainForm.SkinLoader.GetColor("COLOR3000");
             m_fontColorChecked = mainForm.SkinLoader.GetColor("COLOR3001");
