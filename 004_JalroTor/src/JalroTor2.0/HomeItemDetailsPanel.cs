@@ -192,6 +192,7 @@ namespace JalroTor
                 {
                     node = null;
                     this.m_parent.GoToHomeBasicView();
+                    return AldavoError.ENoError;
                 }
 
                 if ((node != null) && (node.ParentNode.IsRoot))
