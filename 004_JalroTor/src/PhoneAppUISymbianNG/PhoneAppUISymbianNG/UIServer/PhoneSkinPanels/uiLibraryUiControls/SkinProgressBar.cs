@@ -243,7 +243,7 @@ namespace JalroTor
                 {
                     m_beginFillPercentage = (float)m_skinOptions.FillBeginBitmap.Width / (float)Width;
                     m_endFillPercentage = (float)m_skinOptions.FillEndBitmap.Width /(float)Width;
-                    percentage = (float)progress / (float)Width;
+                    percentage = (float)progress / m_hundredPercentage;
 
                     if( percentage < m_beginFillPercentage )
                     {
@@ -260,7 +260,7 @@ namespace JalroTor
                     }
                     else
                         if( percentage > m_endFillPercentage &&
-                            percentage < m_hundredPercentage - m_endFillPercentage )
+                            percentage < 1.0f - m_endFillPercentage )
                         {
                             m_bDrawBeginPiece = true;
                             m_bDrawMiddlePiece = true;
