@@ -250,7 +250,7 @@ namespace JalroTor
 
 		protected void DisposeControlCollection()
 		{
-			for (int i=0;i<Controls.Count;i++)
+			for (int i=Controls.Count-1;i>=0;i--)
 			{
 				if (Controls[i] != null)
 				{
