@@ -207,11 +207,15 @@ namespace JalroTor
 			set
 			{
 				m_checked = value;
+				m_bChecked = value;
+				if (GetObjectState() != ObjectState.EDimmed)
+					SetObjectState(value ? ObjectState.EPushed : ObjectState.ENormal);
+				Invalidate();
 			}
 
 			get
 			{
-				return m_checked;
+				return m_bChecked;
 			}
 		}
 
