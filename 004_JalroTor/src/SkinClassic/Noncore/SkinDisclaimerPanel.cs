@@ -152,7 +152,7 @@ namespace JalroTor
             if (m_banner != null)
             {
                 int left2 = MARGINAL_LEFT;
-                int top2 = ProgramHeader.Height + MARGINAL_TOP + 10 + 29 + m_disclaimerText.Height;
+                int top2 = ProgramHeader.Height + MARGINAL_TOP + 10 + 29 + (m_disclaimerText != null ? m_disclaimerText.Height : 0);
                 m_banner.Location = new Point(left2, top2);
             }
 
