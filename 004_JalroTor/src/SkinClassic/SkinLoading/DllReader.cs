@@ -43,7 +43,8 @@ namespace JalroTor.SkinLoading
             {
                 skinName = "Classic";
             }
-            m_currentSkin = new ResourceSet(m_rscAssy.GetManifestResourceStream(skinName + "." + skinName + "." + skinName + ".resources"));
+            System.IO.Stream skinStream = m_rscAssy.GetManifestResourceStream(skinName + "." + skinName + "." + skinName + ".resources");
+            m_currentSkin = (skinStream != null) ? new ResourceSet(skinStream) : null;
             if (m_currentSkin == null)
             {
                 error = AldavoError.ECfgLoadSkinningFail;
