@@ -98,7 +98,7 @@ namespace JalroTor.SkinLoading
                 }
                 else
                 {
-                    reader.ReadEndElement();
+                    reader.Skip();
                 }
 
                 retValue = true;
@@ -123,7 +123,7 @@ namespace JalroTor.SkinLoading
                 settings.IgnoreProcessingInstructions = true;
                 settings.IgnoreWhitespace = true;
                 
-                FileStream fs = new FileStream(Path.Combine(m_archivePath, "colors.xml"), FileMode.Open);
+                FileStream fs = new FileStream(Path.Combine(m_archivePath, "colors.xml"), FileMode.Open, FileAccess.Read);
                 
                 using(XmlReader reader = XmlReader.Create(fs, settings))
                 {
