@@ -156,6 +156,7 @@ namespace JalroTor
                 {
                     node = null;
                     m_parent.GoToCatalogBasicView();
+                    return AldavoError.Success;
                 }
                 m_parent.GoToCatalogBrowsedView();
                 m_parent.CatalogsTreeSubPanel.CatalogsTreeView.ExpandNode(node);
