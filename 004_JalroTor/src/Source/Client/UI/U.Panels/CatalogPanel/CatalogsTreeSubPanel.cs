@@ -369,6 +369,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
                 case Win32API.WM_PAINT:
@@ -383,6 +384,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
 
@@ -410,7 +412,7 @@ namespace JalroTor
                         Update();
                     }                 
                 
-                    break;
+                    return;
 
                 case Win32API.WM_HSCROLL:
                     Win32API.SetRedraw(Handle, 0);
@@ -424,7 +426,7 @@ namespace JalroTor
                     {
                         Update();
                     }
-                    break;
+                    return;
             }
             base.WndProc(ref m); // call the normal stuff
         }
