@@ -62,7 +62,7 @@ namespace JalroTor.DialogContent
                 }
                 if (m_serverTimeout != null)
                 {
-                    m_serverTimeout.SetBounds(this.Width / 2, 40 + m_proxy.Height, this.Width / 3 + 10, 20);
+                    m_serverTimeout.SetBounds(this.Width / 2, 40 + (m_proxy != null ? m_proxy.Height : 0), this.Width / 3 + 10, 20);
                 }
                 if (m_ProxyTitle != null)
                 {
@@ -70,7 +70,7 @@ namespace JalroTor.DialogContent
                 }
                 if (m_TimeoutTitle != null)
                 {
-                    m_TimeoutTitle.SetBounds(10, 40 + m_proxy.Height, this.Width / 2 - 10, 20);
+                    m_TimeoutTitle.SetBounds(10, 40 + (m_proxy != null ? m_proxy.Height : 0), this.Width / 2 - 10, 20);
                 }
             }
             return err;
@@ -155,7 +155,8 @@ namespace JalroTor.DialogContent
         {
             int serverTimeOut = 30;
             m_parent.Settings.Delay = true;
-            m_parent.Settings.ProxyAddress = m_proxy.Text.Trim();
+            if (m_proxy != null)
+                m_parent.Settings.ProxyAddress = m_proxy.Text.Trim();
             if (int.TryParse(m_serverTimeout.Text, out serverTimeOut))
                 m_parent.Settings.ServerTimeOut = (int)serverTimeOut * 1000;
             m_parent.Settings.Delay = false;
