@@ -27,6 +27,16 @@ namespace JalroTor
             m_skinOptions.MainForm.Lang.LanguageEvents -=
                 new LocalizationProvider.LanguageNotificationCallback(OnLanguageChange);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                m_skinOptions.MainForm.Lang.LanguageEvents -=
+                    new LocalizationProvider.LanguageNotificationCallback(OnLanguageChange);
+            }
+            base.Dispose(disposing);
+        }
         
         public override AldavoError Initialize()
         {
