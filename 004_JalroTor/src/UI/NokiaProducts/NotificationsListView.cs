@@ -142,7 +142,10 @@ namespace JalroTor
                     try
                     {
 
-                        m_itemsInNotificationsList.Remove(((HistoryData)msg.CommandItem.Object).Key);
+                        if (!m_itemsInNotificationsList.Remove(((HistoryData)msg.CommandItem.Object).Key))
+                        {
+                            return AldavoError.ALDAVO_ERROR_OK;
+                        }
 
                         if (AldavoError.ALDAVO_PROGRESS == this.UpdateCounters(cmdItem, "remove", out count))
                         {
@@ -769,8 +772,7 @@ namespace JalroTor
             }
             catch (Exception ex)
             {
-                
-                
+                throw;
             }
 
         }
