@@ -1170,7 +1170,7 @@ namespace JalroTor
             info.FileName = fileName;
             info.UseShellExecute = true;
             info.Verb = "open";
-            info.WorkingDirectory = Path.GetFullPath(fileName);
+            info.WorkingDirectory = Path.GetDirectoryName(Path.GetFullPath(fileName));
 
             customAction = new CommandItem(ECommandNumber.OnOpenExternalFile);
             customAction.Object = info;
@@ -1287,7 +1287,6 @@ namespace JalroTor
         private void OnExtractZipCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             string deviceModel = ActiveDevice.DeviceModel;
-            string fileName = (string)e.Result;
 
             if (e.Error != null) {
                 return;
@@ -1297,6 +1296,8 @@ namespace JalroTor
             {
                 return;
             }
+
+            string fileName = (string)e.Result;
 
             if (Path.GetFileNameWithoutExtension(fileName).Equals(deviceModel + "_theme"))
             {
@@ -1404,7 +1405,7 @@ namespace JalroTor
             info.FileName           = fileName;
             info.UseShellExecute    = true;
             info.Verb               = "open";
-            info.WorkingDirectory   = Path.GetFullPath(fileName);
+            info.WorkingDirectory   = Path.GetDirectoryName(Path.GetFullPath(fileName));
 
             customAction            = new CommandItem(ECommandNumber.OnOpenExternalFile);
             customAction.Object     = info;
