@@ -214,7 +214,7 @@ namespace JalroTor
         /// <returns>non-zero on success, zero otherwise.</returns>
         [DllImport("User32.dll", SetLastError = true)]
         public static extern Boolean GetClassName(IntPtr hWnd,
-            out StringBuilder wParam, int maxCount);
+            StringBuilder wParam, int maxCount);
 
         /// <summary>
         /// The GetKeyState function retrieves the status of the specified 
@@ -532,11 +532,11 @@ namespace JalroTor
             TRACKMOUSEEVENT trackStruct;
             trackStruct = new TRACKMOUSEEVENT();
             Point p = new Point();
-            trackStruct.cbSize = (ulong)Marshal.SizeOf(trackStruct);
+            trackStruct.cbSize = (uint)Marshal.SizeOf(trackStruct);
             trackStruct.dwFlags = 0x00000002 | 0x00000010; 
             // TME_NONCLIENT = 0x10 | TME_LEAVE = 0x00000002
             trackStruct.hwndTrack = hWnd;
-            trackStruct.ptMinPosition = p;
+            trackStruct.ptMinPosition = 0;
 
             TrackMouseEvent(ref trackStruct);
 
@@ -646,8 +646,8 @@ namespace JalroTor
         /// <returns>non-zero on success, zero otherwise.</returns>
         private static Boolean CallBack(IntPtr hWnd, IntPtr lParam)
         {
-            StringBuilder className = new StringBuilder();
-            GetClassName(hWnd, out className, 255);
+            StringBuilder className = new StringBuilder(256);
+            GetClassName(hWnd, className, 255);
 
             return true;
         }
@@ -676,7 +676,7 @@ namespace JalroTor
                 new CallBackDelegate(CallBack);
             EnumChildWindows(trayWindow, myCallBackDelegate, hWndNull);
 
-            return desktopPosition;
+            return trayPosition;
         }
 
         /// <summary>
@@ -834,11 +834,11 @@ namespace JalroTor
             /// <summary>
             /// The size, in bytes, of the TRACKMOUSEEVENT structure.
             /// </summary>
-            public ulong cbSize;
+            public uint cbSize;
             /// <summary>
             /// A set of bit flags that specify how tracking is to be performed.
             /// </summary>
-            public ulong dwFlags;
+            public uint dwFlags;
             /// <summary>
             /// A handle to the window to track.
             /// </summary>
@@ -848,7 +848,7 @@ namespace JalroTor
             /// This member can be HOVER_DEFAULT, which means that the system 
             /// hover time-out should be used.
             /// </summary>
-            public Point ptMinPosition;
+            public uint ptMinPosition;
         }
 
         /// <summary>
