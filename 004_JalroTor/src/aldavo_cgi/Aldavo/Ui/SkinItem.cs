@@ -146,6 +146,9 @@ namespace JalroTor
             this.m_width = 0;
             this.Width = 0;
             this.m_objectCount = 0;
+            this.m_fixedItemsWidth = 0;
+            this.m_scalableItemsCount = 0;
+            this.m_separatorCount = 0;
             this.Recalculate();
 
             return nError;
@@ -897,7 +900,7 @@ namespace JalroTor
                         bNeedFire = false;
                         currentSeparator.Left = ClientRectangle.Left;
                     }
-                    else if (currentSeparator.Right > nextSeparator.Left)
+                    else if (nextSeparator != null && currentSeparator.Right > nextSeparator.Left)
                     {
                         bNeedFire = false;
                         currentSeparator.Location = new Point(nextSeparator.Left-currentSeparator.Width, currentSeparator.Location.Y);
