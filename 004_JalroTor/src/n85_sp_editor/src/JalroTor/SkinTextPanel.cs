@@ -31,7 +31,10 @@ namespace JalroTor
 
             m_skinOptions.IsFixed           = false;
 
-            Height                          = m_parent.Height - m_skinOptions.TopMarginal - m_skinOptions.BottomMarginal;
+            if (m_parent != null)
+            {
+                Height                      = m_parent.Height - m_skinOptions.TopMarginal - m_skinOptions.BottomMarginal;
+            }
 
             m_normalFont                    = new Font("Nokia Sans", 8.0f, FontStyle.Regular);
             m_hyperlinkFont                 = new Font("Nokia Sans", 8.0f, FontStyle.Underline);
