@@ -48,11 +48,12 @@ namespace Aldavo.ServerComm
             BrowseCatalogState s = state as BrowseCatalogState;
 
             AsyncCompletedEventArgs completedArgs = new AsyncCompletedEventArgs(null, false, s);
-			Thread.CurrentThread.Name = GetType().ToString();
+			if (Thread.CurrentThread.Name == null)
+				Thread.CurrentThread.Name = GetType().ToString();
 
 			lock (m_userBrowsesToLifetime.SyncRoot)
 			{
-				m_userBrowsesToLifetime.Remove(s.AsyncOperation.UserSuppliedState);
+				m_userBrowsesToLifetime.Remove(((CommandItem)s.AsyncOperation.UserSuppliedState).TicketID);
 			}
 			try {
                 s.AsyncOperation.PostOperationCompleted(onCompletedDelegate, completedArgs);
