@@ -146,7 +146,7 @@ namespace Aldavo.Protocol.Configuration10
                             if (catalog != null)
                             {
                                 pcClientConfig.PCConfigurationCatalogs.Add(catalog.Id, catalog);
-                                pcClientConfig.PCConfigurationCatalogs.Add(config.Value.Id, catalog);
+                                pcClientConfig.PCConfigurationCatalogs[config.Value.Id] = catalog;
                             }
                         }
                         break;
