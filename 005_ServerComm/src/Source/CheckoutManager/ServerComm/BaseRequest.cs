@@ -383,10 +383,6 @@ namespace Aldavo.ServerComm
             writer.WriteAttributeString("key", "");
             writer.WriteAttributeString("value", "");
             writer.WriteEndElement();
-            if (obj != null)
-            {
-                PrepareDetails(writer, obj, prefix, ns);
-            }
             writer.WriteStartElement(prefix, "xmlFragment", ns);
             writer.WriteAttributeString("key", "");
             writer.WriteAttributeString("value", "");
