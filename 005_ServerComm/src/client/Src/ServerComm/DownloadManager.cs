@@ -103,10 +103,10 @@ namespace Aldavo.ServerComm
 
         public void ShutDown()
         {
-            foreach (KeyValuePair<string, FileDownload> item in m_downloadsInProgress)
+            foreach (FileDownload item in DownloadsInProgress)
             {
-                if (item.Value != null)
-                    item.Value.CancelOperation();
+                if (item != null)
+                    item.CancelOperation();
             }
         }
     }
