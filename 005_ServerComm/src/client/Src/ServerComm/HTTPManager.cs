@@ -437,6 +437,20 @@ namespace Aldavo.ServerComm.HTTPManager
                 return true;
             }
 
+            if ((sslPE & SslPolicyErrors.RemoteCertificateNotAvailable) != 0 ||
+                ((sslPE & SslPolicyErrors.RemoteCertificateNameMismatch) != 0 && !((HttpWebRequest)sender).Address.Equals(m_settings.MasterUri)))
+            {
+                return false;
+            }
+
+            foreach (X509ChainStatus chainStatus in chain.ChainStatus)
+            {
+                if (chainStatus.Status != X509ChainStatusFlags.NoError && chainStatus.Status != X509ChainStatusFlags.NotTimeValid)
+                {
+                    return false;
+                }
+            }
+
             if (!CheckCertificationValidity(chain))
             {
                 return false;
@@ -492,7 +506,7 @@ namespace Aldavo.ServerComm.HTTPManager
         private bool CheckCertificationName(object sender, X509Certificate cert)
         {
             if (((HttpWebRequest)sender).Address.Equals(m_settings.MasterUri) &&
-                !cert.Subject.Contains("CN=config.catalogserver.example"))
+                new X509Certificate2(cert).GetNameInfo(X509NameType.SimpleName, false) != "config.catalogserver.example")
             {
                 HandleYesNoMessageBox("MessageBox.ServerCertificationNameConflict");
 
