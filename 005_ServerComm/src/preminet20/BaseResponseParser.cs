@@ -795,7 +795,7 @@ namespace Aldavo.Protocol.Preminet20
 
                     if (reader.MoveToAttribute("name"))
                     {
-                        includeElement.Name = reader.Value;
+                        excudeElement.Name = reader.Value;
                     }
                     reader.MoveToElement();
                 }
