@@ -38,6 +38,7 @@ namespace SVGRasterizer
 		{
 			m_bgWorker = new ExtendedBackgroundWorker();
 			m_bgWorker.UserData = this;
+			m_bgWorker.WorkerSupportsCancellation = true;
 			m_bgWorker.DoWork += new DoWorkEventHandler(OnDoWork);
 			m_bgWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnWorkerCompleted);
 		}
