@@ -334,6 +334,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
 

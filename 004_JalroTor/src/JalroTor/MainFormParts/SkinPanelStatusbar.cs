@@ -42,6 +42,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
                 case 0x0014:  // WM_ERASEBKGND
@@ -53,6 +54,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
             }

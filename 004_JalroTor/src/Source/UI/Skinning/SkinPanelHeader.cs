@@ -82,6 +82,7 @@ namespace JalroTor
 					else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
 
@@ -97,6 +98,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
 

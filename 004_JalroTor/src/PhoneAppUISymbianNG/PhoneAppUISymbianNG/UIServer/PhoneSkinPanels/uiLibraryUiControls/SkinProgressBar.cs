@@ -466,6 +466,7 @@ namespace JalroTor
                     else
                     {
                         base.WndProc(ref m);
+                        return;
                     }
                     break;
                 case 0x0014: // erase background
@@ -478,6 +479,7 @@ namespace JalroTor
                         else
                         {
                             base.WndProc(ref m);
+                            return;
                         }
                     }
                     break;
