@@ -148,7 +148,7 @@ namespace JalroTor.SkinLoading
                     if (reader.IsEmptyElement)
                         reader.Read();
                     else
-                        reader.ReadEndElement();
+                        reader.Skip();
 
                     result = true;
                 }
