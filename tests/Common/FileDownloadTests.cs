@@ -85,6 +85,10 @@ namespace JalroTor.Tests.Common
 
             Assert.Equal(EDownloadStatus.OK, result.Status);
             Assert.Equal(Path.Combine(m_folder.Path, "tune.mid"), result.FileName);
+
+            // an extension of four letters is kept whole
+            Result sisx = Run(Download(m_server.Add("/files/tones.sisx", "application/octet-stream", new byte[] { 4, 5 })));
+            Assert.Equal(Path.Combine(m_folder.Path, "tones.sisx"), sisx.FileName);
         }
 
         [Fact]
@@ -101,6 +105,11 @@ namespace JalroTor.Tests.Common
             CommandItem notify = Assert.Single(m_engine.Commands);
             Assert.Equal(ECommandNumber.SendInstallNotify, notify.CommandNumber);
             Assert.Equal("http://127.0.0.1/notify/1", notify.Object);
+
+            // a descriptor named without an extension and without a MIDlet-Name is read and saved as .jad
+            Result unnamed = Run(Download(m_server.Add("/apps/tetris", "text/vnd.sun.j2me.app-descriptor", "MIDlet-Jar-URL: tetris.jar\n")));
+            Assert.Equal(Path.Combine(m_folder.Path, "tetris.jad"), unnamed.FileName);
+            Assert.Contains("MIDlet-Jar-URL: tetris.jar", File.ReadAllText(unnamed.FileName));
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.Queueing;
 using Common;
 using Common.DataTypes.CookieSync;
+using Engine.EngineServices.MyNokia;
 using Xunit;
 
 namespace JalroTor.Tests.Engine
@@ -58,6 +59,22 @@ namespace JalroTor.Tests.Engine
                 Assert.Equal(new[] { "locale", "timezone" }, sent.Keys.OrderBy(k => k));
                 Assert.Equal("fi-FI", sent["locale"].Values["0"]);
                 Assert.Equal(ETargetBrowser.LANDING_VIEW, EngineHarness.WaitFor(engine.Ui, ECommandNumber.UpdateBrowsers, null, browsedBefore + 3).Object);
+            }
+        }
+
+        [Fact]
+        public void ACookieOfSeveralCrumbsReachesTheBrowsersWhole()
+        {
+            using (TempFolder folder = new TempFolder())
+            {
+                CookieSync sync = new CookieSync(folder.Path);
+                sync.Setup("ssid");
+                sync.UpdateSharedCookies("locale");
+                CookieOperation cookie = Cookie("locale", "fi");
+                cookie.Values.Add("1", "-FI");
+                sync.SyncCookies(new Dictionary<string, CookieOperation> { { "locale", cookie } });
+
+                Assert.Equal("locale=fi-FI", sync.GetHttpCookies().Last().CookieString);
             }
         }
 
