@@ -41,37 +41,37 @@ namespace Common
                 ddXmlDocument.LoadXml(xmlStr);
                 XPathNavigator xpNavTag = ddXmlDocument.DocumentElement.CreateNavigator();
                 XPathNodeIterator iter = xpNavTag.Select("media");
-                XPathNavigator xpNavMediaChild = iter.Current; //media element
-                XPathNavigator xpNavMediaChildChildChild = null;
+                XPathNavigator mediaElement = iter.Current; //media element
+                XPathNavigator mediaChild = null;
 
-                iter = xpNavMediaChild.SelectChildren(XPathNodeType.All); //media children
+                iter = mediaElement.SelectChildren(XPathNodeType.All); //media children
                 while (iter.MoveNext())
                 {
-                    xpNavMediaChildChildChild = iter.Current;
-                    switch (xpNavMediaChildChildChild.Name)
+                    mediaChild = iter.Current;
+                    switch (mediaChild.Name)
                     {
                         case "name":
-                            descriptor.m_name = xpNavMediaChildChildChild.Value;
+                            descriptor.m_name = mediaChild.Value;
                             break;
                         case "type":
-                            if (xpNavMediaChildChildChild.Value.Equals("application/java-archive"))
+                            if (mediaChild.Value.Equals("application/java-archive"))
                             {
                                 descriptor.m_extension = ".jar";
                             }
                             if (!descriptor.m_type.Equals(String.Empty))
                             {
-                                descriptor.m_type = descriptor.m_type + ";" + xpNavMediaChildChildChild.Value;
+                                descriptor.m_type = descriptor.m_type + ";" + mediaChild.Value;
                             }
                             else
                             {
-                                descriptor.m_type = xpNavMediaChildChildChild.Value;
+                                descriptor.m_type = mediaChild.Value;
                             }
                             break;
                         case "objectURI":
-                            descriptor.m_objectUri = xpNavMediaChildChildChild.Value;
+                            descriptor.m_objectUri = mediaChild.Value;
                             break;
                         case "installNotifyURI":
-                            descriptor.m_installNotifyUri = xpNavMediaChildChildChild.Value;
+                            descriptor.m_installNotifyUri = mediaChild.Value;
                             break;
                         default:
                             break;

@@ -63,18 +63,18 @@ namespace Common
 
             try
             {
-                string strDummy = null;
+                string descriptorText = null;
                 string installNotifyUri = String.Empty;
                 reader = new StreamReader(dataStream);
 
-                strDummy = reader.ReadToEnd();
+                descriptorText = reader.ReadToEnd();
 
-                installNotifyUri = GetValue(strDummy, "MIDlet-Install-Notify:");
+                installNotifyUri = GetValue(descriptorText, "MIDlet-Install-Notify:");
 
                 bool gotName = false;
                 string nameStr = null;
 
-                if ((nameStr = GetValue(strDummy, "MIDlet-Name:")) != null)
+                if ((nameStr = GetValue(descriptorText, "MIDlet-Name:")) != null)
                 {
                     targetFile = download.TargetPath + Path.GetFileName(nameStr) + ".jad";
                     gotName = true;
@@ -99,7 +99,7 @@ namespace Common
                 fileStream = FileDownload.GetFileStream(targetFile);
                 writer     = new StreamWriter(fileStream);
 
-                writer.Write(strDummy);
+                writer.Write(descriptorText);
                 writer.Flush();
 
                 download.MimeType = Key;

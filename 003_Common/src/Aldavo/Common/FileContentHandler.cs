@@ -79,59 +79,58 @@ namespace Aldavo.Common
         }
         private EContentType StringToContentType(string contentType)
         {
-            EContentType unknown = EContentType.EUnknown;
+            EContentType result = EContentType.EUnknown;
             if (!string.IsNullOrEmpty(contentType))
             {
-                string str = contentType;
-                switch (str)
+                switch (contentType)
                 {
                     case "ContentType.Other":
-                        unknown = EContentType.EUnknown;
+                        result = EContentType.EUnknown;
                         break;
 
                     case "ContentType.Ringtone":
-                        unknown = EContentType.ERingtone;
+                        result = EContentType.ERingtone;
                         break;
 
                     case "ContentType.Wallpaper":
-                        unknown = EContentType.EWallpaper;
+                        result = EContentType.EWallpaper;
                         break;
 
                     case "ContentType.Music":
-                        unknown = EContentType.EMusic;
+                        result = EContentType.EMusic;
                         break;
 
                     case "ContentType.Application":
-                        unknown = EContentType.EApplication;
+                        result = EContentType.EApplication;
                         break;
 
                     case "ContentType.Theme":
-                        unknown = EContentType.ETheme;
+                        result = EContentType.ETheme;
                         break;
 
                     case "ContentType.Html":
-                        unknown = EContentType.EHtmlPage;
+                        result = EContentType.EHtmlPage;
                         break;
 
                     case "ContentType.Video":
-                        unknown = EContentType.EVideo;
+                        result = EContentType.EVideo;
                         break;
 
                     case "ContentType.Game":
-                        unknown = EContentType.EGame;
+                        result = EContentType.EGame;
                         break;
 
                     case "ContentType.Screensaver":
-                        unknown = EContentType.EScreensaver;
+                        result = EContentType.EScreensaver;
                         break;
 
                     default:
-                        unknown = EContentType.EUnknown;
+                        result = EContentType.EUnknown;
                         break;
                 }
             }
 
-            return unknown;
+            return result;
         }
 
         public string Extension()

@@ -299,23 +299,23 @@ namespace Aldavo.ServerComm
             lock (this)
             {
                 string retVal;
-                UInt64 ramSizeBytes = 0;
-                UInt64 ramSizeMega = 0;
+                UInt64 ramSize = 0;
+                UInt64 moduleCapacity = 0;
                 ManagementObjectSearcher searcher;
                 try
                 {
                     searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMemory");
                     foreach (ManagementObject o in searcher.Get())
                     {
-                        ramSizeMega = (UInt64)o["Capacity"];
-                        ramSizeBytes += ramSizeMega;
+                        moduleCapacity = (UInt64)o["Capacity"];
+                        ramSize += moduleCapacity;
                     }
-                    ramSizeBytes = ramSizeBytes / 1000000;
+                    ramSize = ramSize / 1000000;
                 }
                 catch (Exception)
                 {
                 }
-                retVal = ramSizeBytes.ToString();
+                retVal = ramSize.ToString();
                 return retVal;
             }
         }

@@ -171,7 +171,7 @@ namespace Aldavo.ServerComm
                         {
                             CatalogNode selectedCatalogNode = null;
                             ICatalogBrowse catalogBrowse = null;
-                            Dictionary<string, PurchaseEntity> hyperlinks = null;
+                            Dictionary<string, PurchaseEntity> purchaseEntities = null;
 
                             if(cmdItem.Object is CatalogNode)
                             {
@@ -183,10 +183,10 @@ namespace Aldavo.ServerComm
                             }
                             if(cmdItem.Object2 is Dictionary<string, PurchaseEntity>)
                             {
-                                hyperlinks = (Dictionary<string, PurchaseEntity>)cmdItem.Object2;
+                                purchaseEntities = (Dictionary<string, PurchaseEntity>)cmdItem.Object2;
                             }
 
-                            cmdItem.ErrorCode = m_serverComm.PurchaseMgr.ManageSubscriptions(m_activeDevice, selectedCatalogNode, hyperlinks, catalogBrowse);
+                            cmdItem.ErrorCode = m_serverComm.PurchaseMgr.ManageSubscriptions(m_activeDevice, selectedCatalogNode, purchaseEntities, catalogBrowse);
                             if (cmdItem.ErrorCode == AldavoError.None)
                             {
                                 cmdItem.Object = m_serverComm.PurchaseMgr.SubscriptionStatus;

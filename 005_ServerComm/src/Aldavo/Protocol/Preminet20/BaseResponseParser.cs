@@ -1116,25 +1116,25 @@ namespace Aldavo.Protocol.Preminet20
 
         protected Detail ParseDetailMessage(XmlReader reader)
         {
-            Detail descriptor = new Detail();
+            Detail detail = new Detail();
             if (reader.Name.Equals("detail"))
             {
                 if (reader.HasAttributes)
                 {
                     if (reader.MoveToAttribute("identifier"))
                     {
-                        descriptor.Identifier = reader.Value;
+                        detail.Identifier = reader.Value;
                     }
                     if (reader.MoveToAttribute("value"))
                     {
-                        descriptor.Value = reader.Value;
+                        detail.Value = reader.Value;
                     }
                     reader.MoveToElement();
                 }
                 reader.Read();
                 
             }
-            return descriptor;
+            return detail;
         }
 
         private ActionData ParseActionEntity(XmlReader reader)

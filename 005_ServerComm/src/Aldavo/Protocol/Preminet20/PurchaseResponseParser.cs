@@ -87,7 +87,7 @@ namespace Aldavo.Protocol.Preminet20{
 			//parse disclaimer
 			if (reader.Name.Equals("disclaimer"))
 			{
-				m_purchase.Information.Disclamer = m_purchase.Information.Disclamer = ParseServerMessage(reader) ;
+				m_purchase.Information.Disclamer = ParseServerMessage(reader) ;
 				ReadEndElement(reader, "disclaimer");//read disclaimer
 			}
 			//parse totalPrice
@@ -221,8 +221,8 @@ namespace Aldavo.Protocol.Preminet20{
 			int deliveries = 0;
 			while(reader.Name.Equals("delivery"))
 			{
-				Delivery deliveryParserate = ParseDelivery(reader);
-                entity.Deliveries.Add(Convert.ToString(deliveries), deliveryParserate.DeliveryMethod);
+				Delivery delivery = ParseDelivery(reader);
+                entity.Deliveries.Add(Convert.ToString(deliveries), delivery.DeliveryMethod);
 				ReadNext(reader);
 				deliveries++;
 			}

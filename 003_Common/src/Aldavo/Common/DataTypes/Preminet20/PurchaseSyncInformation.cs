@@ -98,9 +98,9 @@ namespace Aldavo.Common.DataTypes.Preminet20
 
         private void GetEntityId(Dictionary<string, Entity> purchasedEntity)
         {
-            foreach (KeyValuePair<string, Entity> purchasedEntityId in purchasedEntity)
+            foreach (KeyValuePair<string, Entity> entry in purchasedEntity)
             {
-                m_entityId = purchasedEntityId.Value.Id;
+                m_entityId = entry.Value.Id;
                 break;
             }
         }
