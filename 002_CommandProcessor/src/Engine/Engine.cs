@@ -423,23 +423,23 @@ namespace Engine
 
         public void AddFavorite(Aldavo.Common.DataTypes.IFavorite f, Aldavo.Common.DataTypes.IDevice device)
         {
-            global::Engine.EngineServices.Favorites.Favorites f2 = GetFavorites(device);
-            f2.Add(f);
-            f2.Save();
+            global::Engine.EngineServices.Favorites.Favorites favorites = GetFavorites(device);
+            favorites.Add(f);
+            favorites.Save();
         }
 
         public void RemoveFavorite(List<IFavorite> f, Aldavo.Common.DataTypes.IDevice device)
         {
-            global::Engine.EngineServices.Favorites.Favorites f2 = GetFavorites(device);
-            f2.Remove(f);
-            f2.Save();
+            global::Engine.EngineServices.Favorites.Favorites favorites = GetFavorites(device);
+            favorites.Remove(f);
+            favorites.Save();
         }
 
         public void UpdateFavorite(Aldavo.Common.DataTypes.IFavorite f, Aldavo.Common.DataTypes.IDevice device)
         {
-            global::Engine.EngineServices.Favorites.Favorites f2 = GetFavorites(device);
-            f2.Update(f);
-            f2.Save();
+            global::Engine.EngineServices.Favorites.Favorites favorites = GetFavorites(device);
+            favorites.Update(f);
+            favorites.Save();
         }
 
         private PurchaseSync GetPurchaseSync(IDevice device)

@@ -66,25 +66,25 @@ namespace SVGRasterizer
 		{	
 			try
 			{
-				GdiRenderer q = new GdiRenderer();
-				q.BackColor = Color.Transparent;
-				SvgWindow w = new SvgWindow(m_width, m_height, q);
+				GdiRenderer renderer = new GdiRenderer();
+				renderer.BackColor = Color.Transparent;
+				SvgWindow w = new SvgWindow(m_width, m_height, renderer);
 				ExtendedSvgDocument d = new ExtendedSvgDocument(w);
 				
 				d.Load(m_svgStream);
 				
-				SvgSvgElement e0 = d.RootElement as SvgSvgElement;
+				SvgSvgElement root = d.RootElement as SvgSvgElement;
 			
-				float viewBoxWidth = (float)e0.ViewBox.BaseVal.Width;
-				float viewBoxHeight = (float)e0.ViewBox.BaseVal.Height;
-				float s = (float)0;
+				float viewBoxWidth = (float)root.ViewBox.BaseVal.Width;
+				float viewBoxHeight = (float)root.ViewBox.BaseVal.Height;
+				float s = 0;
 
 				// To render SVG document, CurrentScale must be set
 				float ws = m_width / viewBoxWidth;
 				float hs = m_height / viewBoxHeight;
 				s = ws < hs ? ws : hs;
-				e0.CurrentScale = (float)s;
-				m_result = q.Render(d);
+				root.CurrentScale = s;
+				m_result = renderer.Render(d);
 				e.Result = m_result;
 			}
 			catch (System.Exception)

@@ -178,8 +178,8 @@ namespace Engine.EngineServices.PurchaseSync
                 new Dictionary<EContentFilter, List<HistoryData>>();
 
            
-            List<HistoryData> hdMusicList = new List<HistoryData>();
-            List<HistoryData> hdContentList = new List<HistoryData>();
+            List<HistoryData> contentList = new List<HistoryData>();
+            List<HistoryData> musicList = new List<HistoryData>();
             List<HistoryData> hdList = new List<HistoryData>();
 
             while (m_enumerator.MoveNext())
@@ -193,18 +193,18 @@ namespace Engine.EngineServices.PurchaseSync
                 if ((EContentFilter.MUSIC == ph.ContentFilter) &&
                     (ph.PCPurchase) && (ph.IsItemInPC))
                 {
-                    hdContentList.Add(hd);
+                    musicList.Add(hd);
                 }
                 else if ((EContentFilter.CONTENT == ph.ContentFilter)
                     && (ph.IsItemInPC))
                 {
-                    hdMusicList.Add(hd);
+                    contentList.Add(hd);
                 }
             }
 
             result.Add(EContentFilter.FILTER_NONE, hdList);
-            result.Add(EContentFilter.MUSIC, hdContentList);
-            result.Add(EContentFilter.CONTENT, hdMusicList);
+            result.Add(EContentFilter.MUSIC, musicList);
+            result.Add(EContentFilter.CONTENT, contentList);
 
             return result;
         }
@@ -256,13 +256,13 @@ namespace Engine.EngineServices.PurchaseSync
 
             hd.ContentFilter = purchase.ContentFilter;
 
-            long ClusterSize = 0;
+            long fileSize = 0;
 
             if (purchase.Size != null && !purchase.Size.Equals(String.Empty))
             {
                 try
                 {
-                    ClusterSize = Int64.Parse(purchase.Size);
+                    fileSize = Int64.Parse(purchase.Size);
                 }
                 catch (Exception)
                 {
@@ -273,7 +273,7 @@ namespace Engine.EngineServices.PurchaseSync
                             try
                             {
                                 FileInfo info = new FileInfo(filePath);
-                                ClusterSize += info.Length;
+                                fileSize += info.Length;
                             }
                             catch (Exception)
                             {
@@ -284,9 +284,9 @@ namespace Engine.EngineServices.PurchaseSync
             }
 
             // actually this value in GUI should be displayed by unit KB...
-            ClusterSize = (ClusterSize + 512) / 1024;
+            fileSize = (fileSize + 512) / 1024;
 
-            hd.FileSize = ClusterSize.ToString();
+            hd.FileSize = fileSize.ToString();
             hd.AbsolutePCPaths= purchase.DownloadedPCFiles;
             hd.ContentType = ctr.GetContentType(purchase.Purpose);
 
@@ -512,15 +512,15 @@ namespace Engine.EngineServices.PurchaseSync
 
             while (m_enumerator.MoveNext())
             {
-                PurchaseHistory text = m_enumerator.Current.Value;
+                PurchaseHistory purchase = m_enumerator.Current.Value;
 
-                if (text.DownloadedPCFiles != null)
+                if (purchase.DownloadedPCFiles != null)
                 {
-                    foreach (String filePath in text.DownloadedPCFiles)
+                    foreach (String filePath in purchase.DownloadedPCFiles)
                     {
                         if (fullPath.Equals(filePath))
                         {
-                            keyList.Add(text.Key);
+                            keyList.Add(purchase.Key);
                         }
                     }
                 }

@@ -400,8 +400,7 @@ namespace Engine.EngineServices.PurchaseSync
 
         public PurchaseHistory GetPurchaseHistory(String key)
         {
-            PurchaseHistory ph = m_histories[key] as PurchaseHistory;
-            return ph;
+            return m_histories[key];
         }
 
         /// <summary>
@@ -434,7 +433,7 @@ namespace Engine.EngineServices.PurchaseSync
             if (!m_histories.ContainsKey(key))
                 return;
 
-            PurchaseHistory ph = m_histories[key] as PurchaseHistory;
+            PurchaseHistory ph = m_histories[key];
 
             if (ph.DownloadDetailList != null && ph.DownloadDetailList.Count > 0)
             {
