@@ -23,7 +23,7 @@ namespace Aldavo.Request
         {
             ActionData actionData = null;
             Entity entity = GetEntity(m_catalog.GetCatalog20());
-            if (entity != null && entity.GetType().Name.ToString().Equals("ActionData"))
+            if (entity != null && entity.GetType().Name.Equals("ActionData"))
             {
                 actionData = GetEntity(m_catalog.GetCatalog20()) as ActionData;
 

@@ -622,7 +622,7 @@ namespace Aldavo.Protocol.Preminet20
             }
             if (reader.Name.Equals("download"))
             {
-                entity.Download = (Uri)ParseDownload1(reader);
+                entity.Download = ParseDownload1(reader);
             }
             return entity;
         }

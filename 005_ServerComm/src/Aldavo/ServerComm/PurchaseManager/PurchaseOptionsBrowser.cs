@@ -42,20 +42,19 @@ namespace Aldavo.ServerComm.PurchaseManager
             GetPaymentMethodsRequest request = state.RequestInstance as GetPaymentMethodsRequest;
             try
             {
-                if((state.Status = httpMgr.ProcessRequest(((BaseCatalog)(node.Catalog)).UriAddress, 
+                if((state.Status = httpMgr.ProcessRequest(node.Catalog.UriAddress, 
                     request)) == AldavoError.ALDAVO_ERROR_OK)
                 {
                     state.ResultData = request.PaymentMethods;
-                    CatalogManager.CatalogManager.ProcessInformation(engine, (request.PaymentMethods as 
-                        IPreminetResponse).Information);
+                    CatalogManager.CatalogManager.ProcessInformation(engine, request.PaymentMethods.Information);
                     //process the error element
-                    CatalogManager.CatalogManager.ProcessServerErrors(engine, (request.PaymentMethods as IBasePreminetResponse20).Error, 
-																		((BaseCatalog)(node.Catalog)).UriAddress);
+                    CatalogManager.CatalogManager.ProcessServerErrors(engine, request.PaymentMethods.Error, 
+																		node.Catalog.UriAddress);
                     //process the specific error element for the purchase
-                    PurchaseManager.ProcessPurchaseServerErrors(engine, (request.PaymentMethods as IBasePreminetResponse20).Error, 
-                                                                ((BaseCatalog)(node.Catalog)).UriAddress);
+                    PurchaseManager.ProcessPurchaseServerErrors(engine, request.PaymentMethods.Error, 
+                                                                node.Catalog.UriAddress);
 
-                    if((request.PaymentMethods as IBasePreminetResponse20).Error != null && (request.PaymentMethods as IBasePreminetResponse20).Error.Count >0)
+                    if(request.PaymentMethods.Error != null && request.PaymentMethods.Error.Count >0)
                     {
                         state.Status = AldavoError.ALDAVO_ERROR_SERVER_ERROR_CODE_PRESENT;
                     }
