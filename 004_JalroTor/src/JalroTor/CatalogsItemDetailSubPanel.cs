@@ -42,11 +42,11 @@ namespace JalroTor
             AldavoError err = AldavoError.AldavoSuccess;
 
             //create header panel
-            g = new ThinSkinPanelHeader( this, "" );
-            g.Initialize();
-            m_skinOptions.HeaderHeight = g.Height;
-            g.SkinOptions.SetFontColor("COLOR5000");
-            this.Controls.Add( g );
+            m_panelHeader = new ThinSkinPanelHeader( this, "" );
+            m_panelHeader.Initialize();
+            m_skinOptions.HeaderHeight = m_panelHeader.Height;
+            m_panelHeader.SkinOptions.SetFontColor("COLOR5000");
+            this.Controls.Add( m_panelHeader );
 
 
             //detail container

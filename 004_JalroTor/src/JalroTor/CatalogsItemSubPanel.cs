@@ -137,9 +137,9 @@ namespace JalroTor
 				{
 					m_list.Visible = false;
 				}
-				if (g != null)
+				if (m_panelHeader != null)
 				{
-					g.Visible = false;
+					m_panelHeader.Visible = false;
 				}
 
 				m_skinOptions.DisableGradient();
@@ -153,9 +153,9 @@ namespace JalroTor
 				{
 					m_list.Visible = true;
 				}
-				if (g != null)
+				if (m_panelHeader != null)
 				{
-					g.Visible = true;
+					m_panelHeader.Visible = true;
 				}
 				if (m_banner != null)
 				{
@@ -217,38 +217,38 @@ namespace JalroTor
 		{
 			AldavoError err = AldavoError.ENoError;
 
-			g = new BigSkinPanelHeader(this, "Games, ringtones, wallpapers, themes and much more!");
-			g.SkinOptions.SetSaveBehind(true);
-			g.SkinOptions.SetTransparent(true);
+			m_panelHeader = new BigSkinPanelHeader(this, "Games, ringtones, wallpapers, themes and much more!");
+			m_panelHeader.SkinOptions.SetSaveBehind(true);
+			m_panelHeader.SkinOptions.SetTransparent(true);
 
-			m_skinOptions.HeaderHeight = g.Height;
+			m_skinOptions.HeaderHeight = m_panelHeader.Height;
 
-			g.Initialize();
+			m_panelHeader.Initialize();
 			
-			m_backLink = new SkinTextPanel(g, "");
+			m_backLink = new SkinTextPanel(m_panelHeader, "");
 			m_backLink.SkinOptions.SetFontColor("COLOR5000");
 			m_backLink.UsedFont = new Font("Nokia Sans",12f,FontStyle.Bold);
 			m_backLink.SetHyperlinkFont(new Font("Nokia Sans",12f,FontStyle.Bold | FontStyle.Underline));
 			m_backLink.IsHyperlink = false;
 			m_backLink.Width = 400;
 			m_backLink.SkinOptions.FireSkinChanged();
-			g.Controls.Add(m_backLink);
+			m_panelHeader.Controls.Add(m_backLink);
 
-			m_returnLink = new SkinTextPanel(g, "Back <<");
+			m_returnLink = new SkinTextPanel(m_panelHeader, "Back <<");
 			m_returnLink.SkinOptions.SetFontColor("COLOR5000");
 			m_returnLink.UsedFont = new Font("Nokia Sans",12f,FontStyle.Bold);
 			m_returnLink.SetHyperlinkFont(new Font("Nokia Sans",12f,FontStyle.Bold | FontStyle.Underline));
 			m_returnLink.IsHyperlink = true;
-			m_returnLink.Left = g.Width - 100;
+			m_returnLink.Left = m_panelHeader.Width - 100;
 			m_returnLink.Width = 100;
 			m_returnLink.TextHorizontalAlignement = StringAlignment.Far;
 			m_returnLink.SkinTextPanelClickedEvent += new SkinTextPanelClicked(returnLink_SkinTextPanelClickedEvent);
 			m_returnLink.SkinOptions.FireSkinChanged();
 
-			g.Controls.Add(m_returnLink);
+			m_panelHeader.Controls.Add(m_returnLink);
 			
-			g.SkinOptions.SetFontColor("COLOR5000");
-			this.Controls.Add(g);
+			m_panelHeader.SkinOptions.SetFontColor("COLOR5000");
+			this.Controls.Add(m_panelHeader);
 
 			m_list = new CatalogsItemSubPanelList(this);
 			m_list.Initialize();
@@ -347,7 +347,7 @@ namespace JalroTor
 					m_progress.Recalculate(x,y,width,height);
 				}
 
-				m_returnLink.Left = g.Width - 100;
+				m_returnLink.Left = m_panelHeader.Width - 100;
 			}
 			return err;
 		}

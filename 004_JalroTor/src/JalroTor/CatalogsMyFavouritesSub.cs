@@ -55,12 +55,12 @@ namespace JalroTor
         {
             AldavoError err = AldavoError.EOk;
 
-            g = new ThinSkinPanelHeader(this, "My Favourites");
-            g.Initialize();
-            g.SkinOptions.SetFontColor("COLOR5000");
+            m_panelHeader = new ThinSkinPanelHeader(this, "My Favourites");
+            m_panelHeader.Initialize();
+            m_panelHeader.SkinOptions.SetFontColor("COLOR5000");
 
-            m_skinOptions.HeaderHeight = g.Height;
-            Controls.Add((Control)g);
+            m_skinOptions.HeaderHeight = m_panelHeader.Height;
+            Controls.Add((Control)m_panelHeader);
 
             m_skinOptions.TopMarginal = 16;
             m_skinOptions.LeftMarginal = 16;
@@ -94,7 +94,7 @@ namespace JalroTor
         ///</summary>
         public void UpdateLocalizations(LocalizationProvider localizer)
         {
-            g.Text = localizer.GetString("CatalogsPanel.Favourites.Header");
+            m_panelHeader.Text = localizer.GetString("CatalogsPanel.Favourites.Header");
         }
 
         /// <summary>

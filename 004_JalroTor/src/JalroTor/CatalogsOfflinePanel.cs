@@ -93,14 +93,14 @@ namespace JalroTor
 			Controls.Add(m_progress);
 
 			// Create top bar
-			g = new BigSkinPanelHeader(this, "Fetching content");
-			g.SkinOptions.DrawMode = DrawMode.ETile;
-			g.SkinOptions.SetBitmapIds("PNG5004", "PNG5005", "PNG5006");
-			g.SkinOptions.SetFontColor("COLOR5002");
-			g.SkinOptions.FireSkinChanged();
+			m_panelHeader = new BigSkinPanelHeader(this, "Fetching content");
+			m_panelHeader.SkinOptions.DrawMode = DrawMode.ETile;
+			m_panelHeader.SkinOptions.SetBitmapIds("PNG5004", "PNG5005", "PNG5006");
+			m_panelHeader.SkinOptions.SetFontColor("COLOR5002");
+			m_panelHeader.SkinOptions.FireSkinChanged();
 
-			m_skinOptions.HeaderHeight = g.Height;
-			Controls.Add(g);
+			m_skinOptions.HeaderHeight = m_panelHeader.Height;
+			Controls.Add(m_panelHeader);
 
 			// Create panel icon and text label
 			m_banner = new CatalogsPanelOfflineImage(this);
@@ -119,7 +119,7 @@ namespace JalroTor
 
         public void UpdateLocalizations(LocalizationProvider localizer)
         {
-            g.Text = localizer.GetString("CatalogsPanel.Offline.Header");
+            m_panelHeader.Text = localizer.GetString("CatalogsPanel.Offline.Header");
         }
 
 		public override AldavoError Recalculate()

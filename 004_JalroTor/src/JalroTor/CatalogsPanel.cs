@@ -29,7 +29,7 @@ namespace JalroTor
 		{
 			Name = "CatalogsPanel";
 
-			f				= parent;
+			m_parent				= parent;
 			AutoScroll		= false;
 
 			LoadBackGround("");
@@ -476,14 +476,14 @@ namespace JalroTor
 		{
 			if ( BackgroundImage != null )
 				return (Bitmap)BackgroundImage;
-			return f.GetBehind();
+			return m_parent.GetBehind();
 		}
 
 
         ///////////////////////////////////////////////////////////////////////////////
         public override Bitmap GetParentBehind()
 		{
-			return f.GetBehind();
+			return m_parent.GetBehind();
 		}
 
 #region PublicClacks

@@ -254,7 +254,7 @@ namespace JalroTor
 
         public void UpdateLocalizations(LocalizationProvider localizer)
         {
-            base.g.Text = localizer.GetString("CatalogsPanel.Purchase.Header");
+            base.m_panelHeader.Text = localizer.GetString("CatalogsPanel.Purchase.Header");
 
             m_smsRadioBtn.Text              = localizer.GetString("Purchase.PaymentMethod.Button.SMS");
             m_subscriptionRadioBtn.Text     = localizer.GetString("Purchase.PaymentMethod.Button.Subscription");
@@ -380,7 +380,7 @@ namespace JalroTor
         /// </summary>
         public AldavoError GoToFirstPanel(bool bShowPurchaseOptions)
         {
-            base.g.Text                    = m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.Purchase.Header");
+            base.m_panelHeader.Text                    = m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.Purchase.Header");
 
             m_currentPanel                 = PanelId.ESelectPayment;
             Visible                        = true;
@@ -451,7 +451,7 @@ namespace JalroTor
                 {
                     m_disclaimerText.Visible       = true;
                     m_currentPanel                 = PanelId.EShowDisclaimer;
-                    base.g.Text = m_skinOptions.MainForm.Lang.GetString("Disclaimer.Header");
+                    base.m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("Disclaimer.Header");
 
                     m_parent.ButtonNext.Text       = m_skinOptions.MainForm.Lang.GetString("Disclaimer.Button.Accept");
                     Recalculate();
@@ -464,7 +464,7 @@ namespace JalroTor
                     m_currentPanel                 = PanelId.EConfirmation;
                     FillPurchaseConfirmation(m_paymentInterface, m_purchaseOptionKey);
                     m_creditCardConfirmationList.Visible = true;
-                    base.g.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.Confirm.Header");
+                    base.m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.Confirm.Header");
 
                     m_parent.ButtonNext.Text       = m_skinOptions.MainForm.Lang.GetString("Global.Button.Confirm");
                     Recalculate();
@@ -479,7 +479,7 @@ namespace JalroTor
 
                 FillPurchaseConfirmation(m_paymentInterface, m_purchaseOptionKey);
                 m_creditCardConfirmationList.Visible = true;
-                base.g.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.Confirm.Header");
+                base.m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.Confirm.Header");
 
                 m_parent.ButtonNext.Text       = m_skinOptions.MainForm.Lang.GetString("Global.Button.Confirm");
                 Recalculate();
@@ -493,7 +493,7 @@ namespace JalroTor
                 m_parent.ButtonNext.Text       = m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.Button.Finish");
                 m_currentPanel                 = PanelId.EReceipt;
 
-                base.g.Text = "";
+                base.m_panelHeader.Text = "";
 
                 m_creditCardConfirmationList.Visible = false;
                 Recalculate();
@@ -543,7 +543,7 @@ namespace JalroTor
                 m_parent.SetNextButtonEnabledState(true);
                 m_currentPanel               = PanelId.EConfirmation;
                 m_bIsPurchaseOngoing         = true;
-                base.g.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.Confirm.Header");
+                base.m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.Confirm.Header");
 
                 m_creditCardConfirmationList.Visible = true;
                 Recalculate();
@@ -556,7 +556,7 @@ namespace JalroTor
 
                 ShowRadioButtons();
 
-                base.g.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.PaymentMethod.Header");
+                base.m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.PaymentMethod.Header");
                 Recalculate();
             }
 
@@ -641,11 +641,11 @@ namespace JalroTor
         {
             AldavoError err = AldavoError.ENoError;
 
-            this.g = new ThinSkinPanelHeader((SkinPanel)this, "Select payment method");
-            g.Initialize();
-            m_skinOptions.HeaderHeight = g.Height;
-            g.SkinOptions.SetFontColor("COLOR5000");
-            this.Controls.Add(g);
+            this.m_panelHeader = new ThinSkinPanelHeader((SkinPanel)this, "Select payment method");
+            m_panelHeader.Initialize();
+            m_skinOptions.HeaderHeight = m_panelHeader.Height;
+            m_panelHeader.SkinOptions.SetFontColor("COLOR5000");
+            this.Controls.Add(m_panelHeader);
 
             m_paymentItemList = new CatalogsPaymentItemList(this);
             m_paymentItemList.Initialize();
@@ -976,7 +976,7 @@ namespace JalroTor
 
                 MessageDlg dlg  = new MessageDlg(SkinOptions.MainForm, messageText);
                 
-                g.Text = SkinOptions.MainForm.Lang.GetString("ErrorMsg.Failed.General");
+                m_panelHeader.Text = SkinOptions.MainForm.Lang.GetString("ErrorMsg.Failed.General");
 
                 dlg.ShowDialog();
 				m_parent.SetNextButtonEnabledState(true);
@@ -1029,17 +1029,17 @@ namespace JalroTor
                     string messageContent = string.Format(errorText, errorMsg);
                     MessageDlg dlg        = new MessageDlg(SkinOptions.MainForm, messageContent);
 
-                    g.Text = string.Format(errorText, string.Empty);
+                    m_panelHeader.Text = string.Format(errorText, string.Empty);
 
                     dlg.ShowDialog();
                     NextPanel();
-                    g.Text = string.Format(errorText, string.Empty);
+                    m_panelHeader.Text = string.Format(errorText, string.Empty);
                 }
                 else
                 {
                     m_bPurchaseSuccesfull = true;
                     NextPanel();
-                    g.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.PurchaseComplete");
+                    m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.PurchaseComplete");
 
                     var purchase = m_parent.m_parent.CatalogsItemSubPanel
                                                     .CatalogsItemSubPanelList.SelectedPurchase;
@@ -1067,7 +1067,7 @@ namespace JalroTor
 
         private void SuccessfullPurchasePanel()
         {
-            g.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.PaymentMethod.Header");
+            m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("Purchase.PaymentMethod.Header");
 
             m_parent.ButtonNext.Text = m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.Button.Finish");
             m_parent.ButtonNext.Invalidate();
@@ -1088,7 +1088,7 @@ namespace JalroTor
 
         private void PurchaseFailedPanel()
         {
-            g.Text = m_skinOptions.MainForm.Lang.GetString("ErrorMsg.Failed.General");
+            m_panelHeader.Text = m_skinOptions.MainForm.Lang.GetString("ErrorMsg.Failed.General");
 
             m_parent.ButtonNext.Text = m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.Button.Finish");
             m_parent.ButtonNext.Invalidate();

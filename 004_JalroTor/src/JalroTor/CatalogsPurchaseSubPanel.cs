@@ -196,13 +196,13 @@ namespace JalroTor
 		{
 			AldavoError err = AldavoError.ENoError;
 
-			g = new BigSkinPanelHeader(this, "");
+			m_panelHeader = new BigSkinPanelHeader(this, "");
 
-			g.Initialize();
+			m_panelHeader.Initialize();
 
-			this.SkinOptions.HeaderHeight = g.Height;
-			g.SkinOptions.SetFontColor("COLOR5000");
-			this.Controls.Add(g);
+			this.SkinOptions.HeaderHeight = m_panelHeader.Height;
+			m_panelHeader.SkinOptions.SetFontColor("COLOR5000");
+			this.Controls.Add(m_panelHeader);
 
 			m_buttonBack = new SkinButton(this,"Back",0,200,100,50,ButtonId.EBack);
 			m_buttonBack.Text = this.SkinOptions.MainForm.Lang.GetString("CatalogsPanel.Button.Back");

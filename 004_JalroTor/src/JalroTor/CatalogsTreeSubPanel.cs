@@ -99,10 +99,10 @@ namespace JalroTor
 
             #region Create Header & StatusBar
 
-            g = new BigSkinPanelHeader( this, "Catalogs");
-            g.Initialize();
-            g.SkinOptions.SetFontColor( "COLOR5000" );
-            Controls.Add( g );
+            m_panelHeader = new BigSkinPanelHeader( this, "Catalogs");
+            m_panelHeader.Initialize();
+            m_panelHeader.SkinOptions.SetFontColor( "COLOR5000" );
+            Controls.Add( m_panelHeader );
 
             if( m_statusBarVisible == true )
             {
@@ -273,9 +273,9 @@ namespace JalroTor
                     
                     if (((Entity)firstNode.Value).Id == "catalogs")
                     {
-                        g.Text = ((LocalEntity)firstNode.GetEntity()).Name;
-                        g.Invalidate();
-                        g.Update();
+                        m_panelHeader.Text = ((LocalEntity)firstNode.GetEntity()).Name;
+                        m_panelHeader.Invalidate();
+                        m_panelHeader.Update();
                     }
                     break;
             }
@@ -294,7 +294,7 @@ namespace JalroTor
 
         public void UpdateLocalizations(LocalizationProvider localizer)
         {
-            g.Text = localizer.GetString("CatalogsPanel.Header");
+            m_panelHeader.Text = localizer.GetString("CatalogsPanel.Header");
         }
 
         #endregion

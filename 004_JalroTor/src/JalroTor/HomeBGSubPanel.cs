@@ -68,11 +68,11 @@ namespace JalroTor
         {
             AldavoError err = AldavoError.EOk;
 
-            g = new BigSkinPanelHeader(this, "Extras");
-            g.SkinOptions.SetFontColor("COLOR4004");
-            m_parent.SkinOptions.HeaderHeight = g.Height;
-            g.Initialize();
-            this.Controls.Add((Control)g);
+            m_panelHeader = new BigSkinPanelHeader(this, "Extras");
+            m_panelHeader.SkinOptions.SetFontColor("COLOR4004");
+            m_parent.SkinOptions.HeaderHeight = m_panelHeader.Height;
+            m_panelHeader.Initialize();
+            this.Controls.Add((Control)m_panelHeader);
 
             // tree
             m_nodeGroup = new HomeTree(this);
@@ -266,13 +266,13 @@ namespace JalroTor
                 return;
             }
 
-            if (g.Text.Equals(string.Empty))
+            if (m_panelHeader.Text.Equals(string.Empty))
             {
-                g.Text = (((LocalEntity)node.GetEntity()).Name);
+                m_panelHeader.Text = (((LocalEntity)node.GetEntity()).Name);
             }
 
-            g.Invalidate();
-            g.Update();
+            m_panelHeader.Invalidate();
+            m_panelHeader.Update();
         }
 
         /// <summary>
@@ -292,8 +292,8 @@ namespace JalroTor
         ///</summary>
         public void UpdateLocalizations(LocalizationProvider localizer)
         {
-            g.Invalidate();
-            g.Update();
+            m_panelHeader.Invalidate();
+            m_panelHeader.Update();
         }
 
         public override AldavoError Recalculate()
@@ -315,9 +315,9 @@ namespace JalroTor
                 this.Width = width;
                 this.Height = height;
 
-                if (g != null)
+                if (m_panelHeader != null)
                 {
-                    g.Recalculate();
+                    m_panelHeader.Recalculate();
                 }
 
                 if (m_nodeGroup != null)

@@ -78,11 +78,11 @@ namespace JalroTor
     	{
     		Aldavo.Common.AldavoError		error	= (Aldavo.Common.AldavoError)0;
 
-    		g = new ThinSkinPanelHeader	( this, "Catalogs - games, ringtones, wallpapers, themes and much more!" );
-      		g.Initialize				(); 
-      		g.SkinOptions.SetFontColor	( "COLOR4006" );
-	  		m_skinOptions.HeaderHeight	= g.Height;
-      		Controls.Add				( g );
+    		m_panelHeader = new ThinSkinPanelHeader	( this, "Catalogs - games, ringtones, wallpapers, themes and much more!" );
+      		m_panelHeader.Initialize				(); 
+      		m_panelHeader.SkinOptions.SetFontColor	( "COLOR4006" );
+	  		m_skinOptions.HeaderHeight	= m_panelHeader.Height;
+      		Controls.Add				( m_panelHeader );
 		    
 		    m_descriptionList			= new HomeCatalogsSubPanelDescriptionList( this );
 		    m_descriptionList.Initialize( );
@@ -135,9 +135,9 @@ namespace JalroTor
 			if( SkinOptions.VerScalingAllowed == true )
 					Height					= height;
 
-			if( g != null )
+			if( m_panelHeader != null )
 			{
-				g.Recalculate( );
+				m_panelHeader.Recalculate( );
 			}
 	        
 		    if ( m_catalogsList != null )

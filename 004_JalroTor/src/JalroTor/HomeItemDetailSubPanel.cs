@@ -51,12 +51,12 @@ namespace JalroTor
 		{
 			AldavoError err = AldavoError.ENoError;
 			
-			g = new ThinSkinPanelHeader ( this, "" );			
-			g.Initialize ( );
+			m_panelHeader = new ThinSkinPanelHeader ( this, "" );			
+			m_panelHeader.Initialize ( );
 
-			m_skinOptions.HeaderHeight = g.Height;
-			g.SkinOptions.SetFontColor( "COLOR5000" );
-			Controls.Add ( g );
+			m_skinOptions.HeaderHeight = m_panelHeader.Height;
+			m_panelHeader.SkinOptions.SetFontColor( "COLOR5000" );
+			Controls.Add ( m_panelHeader );
 			
 			m_detail = new HomeItemDetailSubPanelList ( this );
 			

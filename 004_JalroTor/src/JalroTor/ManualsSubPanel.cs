@@ -54,17 +54,17 @@ namespace JalroTor
 			m_list.Initialize();
 			Controls.Add(m_list);
 
-			g=new BigSkinPanelHeader(this,"");
-			g.SkinOptions.DrawMode=DrawMode.ETile;
-			g.Text="Quides & Manuals";
-			g.SkinOptions.SetBitmapIds("PNG6000","PNG6001","PNG6002");
-			g.SkinOptions.SetFontColor("COLOR6000");	
-			g.SkinOptions.FireSkinChanged();
+			m_panelHeader=new BigSkinPanelHeader(this,"");
+			m_panelHeader.SkinOptions.DrawMode=DrawMode.ETile;
+			m_panelHeader.Text="Quides & Manuals";
+			m_panelHeader.SkinOptions.SetBitmapIds("PNG6000","PNG6001","PNG6002");
+			m_panelHeader.SkinOptions.SetFontColor("COLOR6000");	
+			m_panelHeader.SkinOptions.FireSkinChanged();
 
-			SkinOptions.HeaderHeight=g.Height;
+			SkinOptions.HeaderHeight=m_panelHeader.Height;
 
 		
-			Controls.Add(g);
+			Controls.Add(m_panelHeader);
 
 
 
@@ -98,9 +98,9 @@ namespace JalroTor
 			Width=width;
 			Height=height;
 			
-			if(g!=null)
+			if(m_panelHeader!=null)
 			{
-				g.Recalculate();
+				m_panelHeader.Recalculate();
 			}
 
 			if(m_list!=null)
@@ -127,7 +127,7 @@ namespace JalroTor
 
 		public void UpdateLocalizations(LocalizationProvider localizer)
 		{
-			g.Text = localizer.GetString("GuidesAndManualsPanel.Header");
+			m_panelHeader.Text = localizer.GetString("GuidesAndManualsPanel.Header");
 		}
 
 

@@ -33,7 +33,7 @@ namespace JalroTor
 		/// </summary>
 		public void UpdateLocalizations ( LocalizationProvider localizer )
 		{
-			g.Text = localizer.GetString ( "MyNokiaPanel.Header" );
+			m_panelHeader.Text = localizer.GetString ( "MyNokiaPanel.Header" );
 		}
 
         public override AldavoError Initialize( )
@@ -47,15 +47,15 @@ namespace JalroTor
 			
 			this.Controls.Add( m_webBroser );
 
-			g = new BigSkinPanelHeader( this, "" );
-			g.SkinOptions.DrawMode = DrawMode.ETile;
-			g.Text = "My Nokia";
-			g.SkinOptions.SetBitmapIds( "PNG6000", "PNG6001", "PNG6002" );
-			g.SkinOptions.SetFontColor( "COLOR8000" );
-			g.SkinOptions.FireSkinChanged( );
+			m_panelHeader = new BigSkinPanelHeader( this, "" );
+			m_panelHeader.SkinOptions.DrawMode = DrawMode.ETile;
+			m_panelHeader.Text = "My Nokia";
+			m_panelHeader.SkinOptions.SetBitmapIds( "PNG6000", "PNG6001", "PNG6002" );
+			m_panelHeader.SkinOptions.SetFontColor( "COLOR8000" );
+			m_panelHeader.SkinOptions.FireSkinChanged( );
 
-			this.SkinOptions.HeaderHeight =g.Height;
-			this.Controls.Add( g );
+			this.SkinOptions.HeaderHeight =m_panelHeader.Height;
+			this.Controls.Add( m_panelHeader );
 
 			m_skinOptions.MainForm.Settings.AddListener( new SettingsChanged( OnSettingsChanged ) );
 			m_skinOptions.MainForm.Lang.LanguageEvents += new LocalizationProvider.LanguageNotificationCallback ( OnLanguageChange );
@@ -87,12 +87,12 @@ namespace JalroTor
 					
 					if ( m_webBroser != null )
 					{
-						m_webBroser.SetBounds( this.ClientRectangle.Left , g.Bottom, ClientRectangle.Width , ClientRectangle.Height - g.Height );
+						m_webBroser.SetBounds( this.ClientRectangle.Left , m_panelHeader.Bottom, ClientRectangle.Width , ClientRectangle.Height - m_panelHeader.Height );
 						
 					}
-					if ( g != null )
+					if ( m_panelHeader != null )
 					{
-						g.Recalculate( );
+						m_panelHeader.Recalculate( );
 					}
 				}
 			}

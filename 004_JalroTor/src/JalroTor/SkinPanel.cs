@@ -50,9 +50,6 @@ namespace JalroTor
         // Header of the panel
         protected SkinPanelHeader m_panelHeader;
 
-        // The header and the parent form under the names that the subclasses use
-        protected SkinPanelHeader g { get { return m_panelHeader; } set { m_panelHeader = value; } }
-        protected SkinForm f { get { return m_parent; } set { m_parent = value; } }
 
         // BigSkinPanelStatusBar
         protected BigSkinPanelStatusBar m_statusBar;

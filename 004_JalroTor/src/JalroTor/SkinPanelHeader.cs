@@ -20,7 +20,7 @@ namespace JalroTor
 			:base(parent)
 		{
 
-            f = parent;
+            m_parent = parent;
             BorderStyle = BorderStyle.None;
 			this.SetStyle(ControlStyles.ResizeRedraw, true);
 			m_skinOptions.SetSaveBehind(false);
@@ -39,7 +39,7 @@ namespace JalroTor
             }
 			else
 			{
-                return f.GetBehind();
+                return m_parent.GetBehind();
 			}
 		}
 
@@ -47,9 +47,9 @@ namespace JalroTor
 		{
 			AldavoError err = AldavoError.AldavoError_NoError;
 
-			if (f != null)
+			if (m_parent != null)
 			{
-				Rectangle rect = f.ClientRectangle;
+				Rectangle rect = m_parent.ClientRectangle;
 				int x = rect.Left;
 				int y = rect.Top;
 				int width = rect.Width;

@@ -15,7 +15,7 @@ namespace JalroTor
 
         public SkinPanelStatusbar(MainForm parent) : base(parent)
         {
-            f = parent;
+            m_parent = parent;
             
             this.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.SetStyle(System.Windows.Forms.ControlStyles.ResizeRedraw, true);
