@@ -12,7 +12,7 @@ namespace JalroTor
     {
         private DownloadsItemList m_DownloadsListView;
         private MainForm mf;
-        private ThinSkinPanelHeader txt;
+        private ThinSkinPanelHeader m_header;
 
         public DownloadsPanel(MainForm parent) : base(parent)
 		{
@@ -45,7 +45,7 @@ namespace JalroTor
 
         public void UpdateLocalizations(LocalizationProvider localizer)
         {
-            txt.Text = localizer.GetString("DownloadsPanel.Header");
+            m_header.Text = localizer.GetString("DownloadsPanel.Header");
         }
 
         public override AldavoError Initialize()
@@ -56,16 +56,16 @@ namespace JalroTor
             Controls.Add(m_DownloadsListView);
 
 			// Create the title for this panel
-			txt = new ThinSkinPanelHeader(this,"");
-            txt.SkinOptions.SetFontColor("COLOR4007");
-			txt.SkinOptions.SetTransparent(true); 
-			txt.SkinOptions.SetSaveBehind(false);
-			txt.SkinOptions.TextAdjustementHorizontal = 2;
-			txt.SkinOptions.TextAdjustementVertical = 2;
-			txt.Height = 19;
-		    m_skinOptions.HeaderHeight = txt.Height;
-		    txt.Text = m_skinOptions.MainForm.Lang.GetString("DownloadsPanel.Header");
-			Controls.Add(txt);
+			m_header = new ThinSkinPanelHeader(this,"");
+            m_header.SkinOptions.SetFontColor("COLOR4007");
+			m_header.SkinOptions.SetTransparent(true); 
+			m_header.SkinOptions.SetSaveBehind(false);
+			m_header.SkinOptions.TextAdjustementHorizontal = 2;
+			m_header.SkinOptions.TextAdjustementVertical = 2;
+			m_header.Height = 19;
+		    m_skinOptions.HeaderHeight = m_header.Height;
+		    m_header.Text = m_skinOptions.MainForm.Lang.GetString("DownloadsPanel.Header");
+			Controls.Add(m_header);
 
             return ret;
         }

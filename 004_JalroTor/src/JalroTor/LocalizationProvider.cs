@@ -16,7 +16,7 @@ namespace JalroTor
 		private string m_namespace = null;
 		private ResourceManager m_resourceManager = null;
 		private string m_language = null;
-		private LanguageNotificationCallback cd;
+		private LanguageNotificationCallback m_languageEvents;
 		#endregion
 		
 		#region Constructor
@@ -73,7 +73,7 @@ namespace JalroTor
 				m_resourceManager = null;
 				try
 				{
-					if (cd != null) cd(this);
+					if (m_languageEvents != null) m_languageEvents(this);
 				}
 				catch (Exception)
 				{
@@ -90,12 +90,12 @@ namespace JalroTor
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				cd += value;
+				m_languageEvents += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				cd -= value;
+				m_languageEvents -= value;
 			}
 		}
 		#region GetString

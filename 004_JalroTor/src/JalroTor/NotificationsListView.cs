@@ -501,9 +501,9 @@ namespace JalroTor
             new_SkinObject.RedrawOnStateChange = true;
                         
             new_SkinObject.DrawMode = DrawMode.ENormal;
-            string[] testStrngs = { "PNG9066", "PNG9066"
+            string[] stateBitmapIds = { "PNG9066", "PNG9066"
                                  ,"PNG9066","PNG9066"};
-            new_SkinObject.EnableMultistate(testStrngs);
+            new_SkinObject.EnableMultistate(stateBitmapIds);
             new_SkinObject.FireSkinChanged();
             sControl.VirtualWidth = new_SkinObject.VirtualWidth;
             sControl.AddObject(new_SkinObject);

@@ -30,7 +30,7 @@ namespace JalroTor
         protected Dictionary<ulong, string> m_commandsInProgess = new Dictionary<ulong, string>();
         protected Dictionary<string, string> m_requestsOngoing = new Dictionary<string, string>();
         protected VirtualNode m_lastSelected;
-        protected SkinPanel bg;
+        protected SkinPanel m_parentPanel;
         protected MainForm m_mainForm;
         protected int m_virtualWidth;
         protected int m_virtualHeight;
@@ -90,8 +90,8 @@ namespace JalroTor
         public SkinNodeGroup(SkinPanel parent)
             : base(parent.GetMainForm())
         {
-            bg = parent;
-            m_mainForm = bg.GetMainForm();
+            m_parentPanel = parent;
+            m_mainForm = m_parentPanel.GetMainForm();
             m_checkedNodes = new List<VirtualNode>();
 
             m_mainForm.UICommandReceivedEvent += new MainForm.CommandDispatchHandler(OnCommandReceivedEvent);
@@ -153,7 +153,7 @@ namespace JalroTor
         }
         public SkinPanel Parent
         {
-            get { return bg; }
+            get { return m_parentPanel; }
         }
         public int VirtualWidth
         {
@@ -815,8 +815,8 @@ namespace JalroTor
             iconPlate.TextVerticalAlignement = StringAlignment.Center;
             iconPlate.RedrawOnStateChange = true;
             iconPlate.IsTextRendered = false;
-            string[] plates = { "COLOR3000", "COLOR3001", "COLOR3000", "COLOR3001" };
-            iconPlate.SetFontColors(plates);
+            string[] fontColors = { "COLOR3000", "COLOR3001", "COLOR3000", "COLOR3001" };
+            iconPlate.SetFontColors(fontColors);
             iconPlate.FireSkinChanged();
 
             iconPlate.DrawMode = DrawMode.ENormal;
@@ -972,24 +972,24 @@ namespace JalroTor
             control.Name = "downloadbutton";
             control.SkinObject.RedrawOnStateChange = true;
             control.SkinObject.SetMarginals(16, 0, scrollbarWidth, 0);
-            SkinObjectNew selfDirectory = new SkinObjectNew(control);
-            selfDirectory.SetMarginals(16, 0, scrollbarWidth, 0);
-            selfDirectory.IsCheckingUsed = false;
-            selfDirectory.TextHorizontalAlignement = StringAlignment.Center;
-            selfDirectory.TextVerticalAlignement = StringAlignment.Center;
-            selfDirectory.RedrawOnStateChange = true;
-            selfDirectory.IsTextRendered = false;
-            string[] plates = { "COLOR3000", "COLOR3001", "COLOR3000", "COLOR3001" };
-            selfDirectory.SetFontColors(plates);
-            selfDirectory.FireSkinChanged();
-            selfDirectory.IsIcon = true;
-            selfDirectory.DrawMode = DrawMode.ENormal;
-            string[] probes = { "PNG9030", "PNG9031", "PNG9032", "PNG9033" };
+            SkinObjectNew skinObject = new SkinObjectNew(control);
+            skinObject.SetMarginals(16, 0, scrollbarWidth, 0);
+            skinObject.IsCheckingUsed = false;
+            skinObject.TextHorizontalAlignement = StringAlignment.Center;
+            skinObject.TextVerticalAlignement = StringAlignment.Center;
+            skinObject.RedrawOnStateChange = true;
+            skinObject.IsTextRendered = false;
+            string[] fontColors = { "COLOR3000", "COLOR3001", "COLOR3000", "COLOR3001" };
+            skinObject.SetFontColors(fontColors);
+            skinObject.FireSkinChanged();
+            skinObject.IsIcon = true;
+            skinObject.DrawMode = DrawMode.ENormal;
+            string[] stateBitmapIds = { "PNG9030", "PNG9031", "PNG9032", "PNG9033" };
             string[] buttons = { "PNG9062", "PNG9062", "PNG9062", "PNG9062" };
-            selfDirectory.EnableMultistate(probes);
-            selfDirectory.EnableIcons(buttons);
-            selfDirectory.FireSkinChanged();
-            control.AddObject(selfDirectory);
+            skinObject.EnableMultistate(stateBitmapIds);
+            skinObject.EnableIcons(buttons);
+            skinObject.FireSkinChanged();
+            control.AddObject(skinObject);
             AddControl(control);
             if (m_root.VirtualHeight < control.VirtualHeight)
             {
@@ -1002,17 +1002,17 @@ namespace JalroTor
             SkinControl control = new SkinControl(m_root, VirtualType.ECheckbox,null);
             control.Name = "checkbox";
             control.SkinObject.SetMarginals(5, 0, 0, 0);
-            SkinObjectNew selfDirectory = new SkinObjectNew(control);
-            selfDirectory.Name = "checkbox";
-            selfDirectory.IsIcon = true;
-            selfDirectory.IsTextRendered = false;
-            selfDirectory.SetMarginals(0, 0, 0, 0);
-            selfDirectory.DrawMode = DrawMode.ENormal;
-            selfDirectory.UsedFont = new Font("Nokia Sans", 8f, FontStyle.Regular);
+            SkinObjectNew skinObject = new SkinObjectNew(control);
+            skinObject.Name = "checkbox";
+            skinObject.IsIcon = true;
+            skinObject.IsTextRendered = false;
+            skinObject.SetMarginals(0, 0, 0, 0);
+            skinObject.DrawMode = DrawMode.ENormal;
+            skinObject.UsedFont = new Font("Nokia Sans", 8f, FontStyle.Regular);
             string[] checkStates = { "PNG9034", "PNG9035", "PNG9036", "PNG9034", "PNG9037" };
-            selfDirectory.EnableMultistate(checkStates);
-            selfDirectory.FireSkinChanged();
-            control.AddObject(selfDirectory);
+            skinObject.EnableMultistate(checkStates);
+            skinObject.FireSkinChanged();
+            control.AddObject(skinObject);
             AddControl(control);
         }
 
@@ -1021,16 +1021,16 @@ namespace JalroTor
             SkinControl control = new SkinControl(m_root, VirtualType.EPlusMinus, null);
             control.Name = "plusminus";
             control.SkinObject.SetMarginals(3, 3, 3, 3);
-            SkinObjectNew selfDirectory = new SkinObjectNew(control);
-            selfDirectory.Name = "plusminus";
-            selfDirectory.IsIcon = true;
-            selfDirectory.IsTextRendered = false;
-            selfDirectory.SetMarginals(0, 0, 0, 0);
-            selfDirectory.DrawMode = DrawMode.ENormal;
+            SkinObjectNew skinObject = new SkinObjectNew(control);
+            skinObject.Name = "plusminus";
+            skinObject.IsIcon = true;
+            skinObject.IsTextRendered = false;
+            skinObject.SetMarginals(0, 0, 0, 0);
+            skinObject.DrawMode = DrawMode.ENormal;
             string[] checkStates = { "PNG9090", "PNG9090", "PNG9090", "PNG9090", "PNG9091" };
-            selfDirectory.EnableMultistate(checkStates);
-            selfDirectory.FireSkinChanged();
-            control.AddObject(selfDirectory);
+            skinObject.EnableMultistate(checkStates);
+            skinObject.FireSkinChanged();
+            control.AddObject(skinObject);
             AddControl(control);
         }
 
@@ -1104,8 +1104,8 @@ namespace JalroTor
                     PopulateCatalogTree(m_parentNodes[0], (CatalogNode)parentNode.FirstChild);
                 }
             }
-            bg.Invalidate(true);
-            bg.Update();
+            m_parentPanel.Invalidate(true);
+            m_parentPanel.Update();
         }
 
         protected List<VirtualNode> FindAllNodes(ref VirtualNode parentCatalog)
@@ -1206,11 +1206,11 @@ namespace JalroTor
                              + m_controls[0].SkinObject.TopMarginal
                              + m_controls[0].SkinObject.BottomMarginal * 5;
 
-            int verMax = m_virtualHeight - (this.ClientRectangle.Height - bg.SkinOptions.HeaderHeight - bg.SkinOptions.StatusbarHeight) + m_verScroll.LargeChange;
+            int verMax = m_virtualHeight - (this.ClientRectangle.Height - m_parentPanel.SkinOptions.HeaderHeight - m_parentPanel.SkinOptions.StatusbarHeight) + m_verScroll.LargeChange;
             int horMax = m_virtualWidth - this.ClientRectangle.Width  - m_skinOptions.MainForm.GetVScrollWidth();
 
             m_verScroll.Minimum = ClientRectangle.Top;
-            if (verMax - bg.SkinOptions.HeaderHeight - bg.SkinOptions.StatusbarHeight > 0)
+            if (verMax - m_parentPanel.SkinOptions.HeaderHeight - m_parentPanel.SkinOptions.StatusbarHeight > 0)
             {
                 m_verScroll.Maximum = verMax;
                 m_verScroll.Visible = true;
@@ -1240,11 +1240,11 @@ namespace JalroTor
             {
                 return (Bitmap)BackgroundImage;
             }
-            return bg.GetBehind();
+            return m_parentPanel.GetBehind();
         }
         public override Bitmap GetParentBehind()
         {
-            return bg.GetBehind();
+            return m_parentPanel.GetBehind();
         }
         #endregion
 
@@ -1254,10 +1254,10 @@ namespace JalroTor
         {
             AldavoError error = AldavoError.SUCCESS;
             // Calculate the starting co-ordinate
-            int x = bg.ClientRectangle.Left + m_skinOptions.LeftMarginal;
-            int y = bg.ClientRectangle.Top + m_skinOptions.TopMarginal + bg.SkinOptions.HeaderHeight - m_skinOptions.HeaderHeight;
-            int width = bg.ClientRectangle.Width - m_skinOptions.LeftMarginal - m_skinOptions.RightMarginal;
-            int height = bg.ClientRectangle.Height - y - m_skinOptions.BottomMarginal - bg.SkinOptions.StatusbarHeight;
+            int x = m_parentPanel.ClientRectangle.Left + m_skinOptions.LeftMarginal;
+            int y = m_parentPanel.ClientRectangle.Top + m_skinOptions.TopMarginal + m_parentPanel.SkinOptions.HeaderHeight - m_skinOptions.HeaderHeight;
+            int width = m_parentPanel.ClientRectangle.Width - m_skinOptions.LeftMarginal - m_skinOptions.RightMarginal;
+            int height = m_parentPanel.ClientRectangle.Height - y - m_skinOptions.BottomMarginal - m_parentPanel.SkinOptions.StatusbarHeight;
 
             Location = new Point(x, y);
             this.Width = width;
@@ -1290,7 +1290,7 @@ namespace JalroTor
                 {
                     if (Cursor != Cursors.WaitCursor)
                     {
-                        bg.Cursor = Cursors.Default;
+                        m_parentPanel.Cursor = Cursors.Default;
                     }
                     return;
                 }

@@ -34,7 +34,7 @@ namespace JalroTor
 		private string m_path;
 		private ECommandNumber m_cmdNumber;
 
-		protected SkinPanel      bz;
+		protected SkinPanel      m_parentPanel;
 		protected MainForm		 m_mainForm;
 		protected List<VirtualItem> m_controls;
 		
@@ -91,8 +91,8 @@ namespace JalroTor
 
 		public new SkinPanel Parent
 		{
-			get { return bz; }
-			set { bz = value; }
+			get { return m_parentPanel; }
+			set { m_parentPanel = value; }
 		}
 
 		public MainForm MainForm
@@ -218,14 +218,14 @@ namespace JalroTor
 
 		public SkinObjectGroupNew( SkinPanel parent ) : base( parent.GetMainForm() )
 		{
-			bz = parent;
+			m_parentPanel = parent;
 			m_mainForm = parent.GetMainForm();
 			Initialize();
 		}
 
 		public SkinObjectGroupNew( SkinPanel parent, ref SkinItem columnHeader ) : base( parent.GetMainForm() )
 		{
-			bz = parent;
+			m_parentPanel = parent;
 			m_mainForm = parent.GetMainForm();
 			Initialize();
 
@@ -293,9 +293,9 @@ namespace JalroTor
 			AldavoError nError = AldavoError.ENone;
 			
 			int posX = x + m_skinOptions.LeftMarginal;
-			int posY = y + m_skinOptions.TopMarginal + this.bz.SkinOptions.HeaderHeight;
+			int posY = y + m_skinOptions.TopMarginal + this.m_parentPanel.SkinOptions.HeaderHeight;
 
-			int width = this.bz.ClientRectangle.Width - m_skinOptions.LeftMarginal - m_skinOptions.RightMarginal;
+			int width = this.m_parentPanel.ClientRectangle.Width - m_skinOptions.LeftMarginal - m_skinOptions.RightMarginal;
 			int actualHeight = height - m_skinOptions.TopMarginal - m_skinOptions.BottomMarginal;
 
 			this.Location = new Point( posX, posY );
@@ -471,7 +471,7 @@ namespace JalroTor
 				{
 					if( !this.m_verScroll.Visible )
 						this.m_verScroll.Visible = true;
-					this.m_verScroll.Maximum = yDiff + horScrollHeight + bz.SkinOptions.HeaderHeight;
+					this.m_verScroll.Maximum = yDiff + horScrollHeight + m_parentPanel.SkinOptions.HeaderHeight;
 				}
 				else
 					this.m_verScroll.Visible = false;
@@ -555,12 +555,12 @@ namespace JalroTor
 				return (System.Drawing.Bitmap) this.BackgroundImage;
 			}
 
-			return bz.GetBehind();
+			return m_parentPanel.GetBehind();
 		}
 
 		public override System.Drawing.Bitmap GetParentBehind()
 		{
-			return bz.GetBehind();
+			return m_parentPanel.GetBehind();
 		}
 
 		public override AldavoError Recalculate()
@@ -570,11 +570,11 @@ namespace JalroTor
 			int x, y;
 			int width, height;
 
-			x = this.bz.ClientRectangle.Left + m_skinOptions.LeftMarginal;
-			y = this.bz.ClientRectangle.Top + m_skinOptions.TopMarginal + this.bz.SkinOptions.HeaderHeight - m_skinOptions.HeaderHeight;
+			x = this.m_parentPanel.ClientRectangle.Left + m_skinOptions.LeftMarginal;
+			y = this.m_parentPanel.ClientRectangle.Top + m_skinOptions.TopMarginal + this.m_parentPanel.SkinOptions.HeaderHeight - m_skinOptions.HeaderHeight;
 
-			width = this.bz.ClientRectangle.Width - m_skinOptions.LeftMarginal - m_skinOptions.RightMarginal;
-			height = this.bz.ClientRectangle.Height - y - m_skinOptions.BottomMarginal;
+			width = this.m_parentPanel.ClientRectangle.Width - m_skinOptions.LeftMarginal - m_skinOptions.RightMarginal;
+			height = this.m_parentPanel.ClientRectangle.Height - y - m_skinOptions.BottomMarginal;
             
 			this.Location = new Point( x, y );
 			this.Width = width;
@@ -686,8 +686,8 @@ namespace JalroTor
 
 				if( mouseIsOverItem.IsCursorOverControl( false, m_virtualCursorX, m_virtualCursorY, ref m_item ) )
 				{
-					bz.Invalidate( true );
-					bz.Update();
+					m_parentPanel.Invalidate( true );
+					m_parentPanel.Update();
 				}
 				else
 					if( this.Cursor != Cursors.Default )
@@ -919,7 +919,7 @@ namespace JalroTor
 				m_bNameChecked = true;
 
 			int index = 0;
-			if( bz is MobilePCFolderListView )
+			if( m_parentPanel is MobilePCFolderListView )
 				index = 1;
 
 			m_controls.Sort( new StringComparer( m_bNameChecked, index ) );
@@ -934,7 +934,7 @@ namespace JalroTor
 			else
 				m_bContentTypeChecked = true;
 
-			if( bz is MobilePCFolderListView )
+			if( m_parentPanel is MobilePCFolderListView )
 				index = 2;
 
 			m_controls.Sort( new StringComparer( m_bContentTypeChecked, index ) );
@@ -1173,7 +1173,7 @@ namespace JalroTor
 
 		private AldavoError CreateDetailsPanel()
 		{
-			m_detailsPanel = new SkinTextPanel( bz, "Information not available." );
+			m_detailsPanel = new SkinTextPanel( m_parentPanel, "Information not available." );
 			m_detailsPanel.SkinOptions.IsBorders = true;
 			m_detailsPanel.SkinOptions.SetMarginals( 8, 8, 0, 0 );
 			m_detailsPanel.Visible = false;

@@ -208,13 +208,13 @@ namespace JalroTor
         /// Retrieves the name of the specified window's class.
         /// </summary>
         /// <param name="hWnd">handle to window.</param>
-        /// <param name="wParam">pointer to buffer. This buffer is filled
+        /// <param name="className">pointer to buffer. This buffer is filled
         /// with the class name.</param>
         /// <param name="maxCount">size of the buffer.</param>
         /// <returns>non-zero on success, zero otherwise.</returns>
         [DllImport("User32.dll", SetLastError = true)]
         public static extern Boolean GetClassName(IntPtr hWnd,
-            StringBuilder wParam, int maxCount);
+            StringBuilder className, int maxCount);
 
         /// <summary>
         /// The GetKeyState function retrieves the status of the specified 
@@ -536,7 +536,7 @@ namespace JalroTor
             trackStruct.dwFlags = 0x00000002 | 0x00000010; 
             // TME_NONCLIENT = 0x10 | TME_LEAVE = 0x00000002
             trackStruct.hwndTrack = hWnd;
-            trackStruct.ptMinPosition = 0;
+            trackStruct.dwHoverTime = 0;
 
             TrackMouseEvent(ref trackStruct);
 
@@ -848,7 +848,7 @@ namespace JalroTor
             /// This member can be HOVER_DEFAULT, which means that the system 
             /// hover time-out should be used.
             /// </summary>
-            public uint ptMinPosition;
+            public uint dwHoverTime;
         }
 
         /// <summary>
