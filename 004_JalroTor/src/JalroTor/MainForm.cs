@@ -339,7 +339,7 @@ namespace JalroTor
             LoadSystemButtonGraphics();
 
             Message mTemp = new Message();
-            mTemp.Msg = ((int)0x0F);
+            mTemp.Msg = Win32API.WM_PAINT;
             SkinRenderer.RenderFrame(this, ref mTemp);            
         }
 

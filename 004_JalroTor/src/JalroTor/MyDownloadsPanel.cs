@@ -152,7 +152,7 @@ namespace JalroTor
                         // Did not send this command to default wndproc
                         m = new Message();
                         m.HWnd = Handle;
-                        m.Msg = 15;				// WM_PAINT
+                        m.Msg = Win32API.WM_PAINT;
                     }
                     else
                     {
@@ -163,7 +163,7 @@ namespace JalroTor
                     break;
 
 
-                case 522:       // WM_MOUSEWHEEL
+                case Win32API.WM_MOUSEWHEEL:
                     // Supress drawing while scrolling is going on
                     Win32API.SetRedraw(Handle, 0);
                     base.WndProc(ref m);

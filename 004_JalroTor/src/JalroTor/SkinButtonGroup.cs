@@ -474,7 +474,7 @@ namespace JalroTor
 
         protected override void WndProc(ref Message m)
         { // WM_MOUSEWHEEL
-            if (m.Msg == (int)522)
+            if (m.Msg == Win32API.WM_MOUSEWHEEL)
             {
                 return;
             }

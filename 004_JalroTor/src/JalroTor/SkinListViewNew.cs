@@ -26,7 +26,7 @@ namespace JalroTor
         private const int HEADER_COLUMN_HEIGHT = 10;
         private const int COLUMN_HEIGHT = 10;
 
-        protected int m_initialWidth = 712;
+        protected int m_initialWidth = LIST_VIEW_WIDTH;
         private SkinProgressBar m_progress;
         protected bool m_bIsNotificationsList;
         private int m_currentColumn;

@@ -336,7 +336,7 @@ namespace JalroTor
                     break;
 
 
-                case 522:       // WM_MOUSEWHEEL
+                case Win32API.WM_MOUSEWHEEL:
                     // Supress drawing while scrolling is going on
                     Win32API.SetRedraw(Handle, 0);
                     base.WndProc(ref m);

@@ -31,13 +31,13 @@ namespace JalroTor
         {
             switch (m.Msg)
             {
-                case 0x000F:  // WM_PAINT
+                case Win32API.WM_PAINT:
                     if (SkinOptions.SkinningMode == SkinningMode.EFull)
                     {
                         SkinRenderer.RenderClient(this, ref m);
                         m = new System.Windows.Forms.Message();
                         m.HWnd = Handle;
-                        m.Msg = 0x000F;     // WM_PAINT
+                        m.Msg = Win32API.WM_PAINT;
                     }
                     else
                     {
@@ -45,11 +45,11 @@ namespace JalroTor
                         return;
                     }
                     break;
-                case 0x0014:  // WM_ERASEBKGND
+                case Win32API.WM_ERASEBKGND:
                     if (SkinOptions.SkinningMode == SkinningMode.EFull)
                     {
                         m = new System.Windows.Forms.Message();
-                        m.Msg = 0x0014;     // WM_ERASEBKGND
+                        m.Msg = Win32API.WM_ERASEBKGND;
                     }
                     else
                     {

@@ -455,13 +455,13 @@ namespace JalroTor
         {
             switch( m.Msg )
             {
-                case 0x000F: // This is the WM_PAINT message
+                case Win32API.WM_PAINT:
                     if ( SkinOptions.SkinningMode == SkinningMode.ENoCaret )
                     {
                         SkinRenderer.RenderClient( this, ref m );
                         m = new Message();
                         m.HWnd = Handle;
-                        m.Msg = 0x000F; // WM_PAINT
+                        m.Msg = Win32API.WM_PAINT;
                     }
                     else
                     {
@@ -469,12 +469,12 @@ namespace JalroTor
                         return;
                     }
                     break;
-                case 0x0014: // erase background
+                case Win32API.WM_ERASEBKGND:
                     {
                         if ( SkinOptions.SkinningMode == SkinningMode.ENoCaret )
                         {
                             m = new Message();
-                            m.Msg = 0x0014; // erase background
+                            m.Msg = Win32API.WM_ERASEBKGND;
                         }
                         else
                         {
