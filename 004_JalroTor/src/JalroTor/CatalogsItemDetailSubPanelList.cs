@@ -128,7 +128,7 @@ namespace JalroTor
                 m_description.Tag = node;
                 m_banner.Tag = node;
                 m_productIcon.Tag = node;
-                DataEntity entity = (DataEntity)node.GetEntity();
+                DataEntity entity = node.GetEntity();
 
                 string text = m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ProductName") + entity.Name + Environment.NewLine +
                        m_skinOptions.MainForm.Lang.GetString("CatalogsPanel.ItemDetail.ContentType") + entity.DownloadableContent.Mime + Environment.NewLine +

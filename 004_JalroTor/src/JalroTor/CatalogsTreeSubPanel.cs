@@ -267,7 +267,7 @@ namespace JalroTor
             switch( cmdItem.CommandNumber )
             {
                 case ECommandNumber.EBrowseCatalogNodeV2:
-                    root = (CatalogNode)catalog.GetRootNode();
+                    root = catalog.GetRootNode();
                     
                     CatalogNode firstNode = (CatalogNode)root.FirstChild; 
                     

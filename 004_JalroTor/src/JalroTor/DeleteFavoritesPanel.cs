@@ -88,7 +88,7 @@ namespace JalroTor
         {
             AldavoError status = AldavoError.ENoError;
 
-            if (0 < (Int32)this.m_deleteFavoritesSubPanel.FavoritesList.Count())
+            if (0 < this.m_deleteFavoritesSubPanel.FavoritesList.Count())
             {
                 LocalizationProvider localizer = this.SkinOptions.MainForm.Lang;
                 ConfirmationDlg dlg = new ConfirmationDlg(this.SkinOptions.MainForm, localizer.GetString("MessageBox.Deletefavorites"), "Nokia Download!");

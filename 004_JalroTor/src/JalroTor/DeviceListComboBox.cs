@@ -56,7 +56,7 @@ namespace JalroTor
         /// <param name="cmdItem"></param>
         private void OnCommandReceivedEvent(CommandItem cmdItem)
         {            
-            switch ((ECommandNumber)cmdItem.CommandNumber)
+            switch (cmdItem.CommandNumber)
             {
                 case ECommandNumber.ECmdGetDeviceList: //Asking device list, normal request when starting application                    
                     if (this.SkinOptions.MainForm.Settings.FirstTimeDisclaimer)

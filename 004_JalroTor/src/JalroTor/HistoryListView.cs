@@ -100,7 +100,7 @@ namespace JalroTor
         public override AldavoError Initialize()
         {
             AldavoError err = 0;
-            LocalizationProvider lp = (LocalizationProvider)m_skinOptions.MainForm.Lang;
+            LocalizationProvider lp = m_skinOptions.MainForm.Lang;
 
             string[] columnTexts =
 			{

@@ -42,9 +42,9 @@ namespace JalroTor
             m_screenShot.SkinOptions.SetTransparent(true);
             m_screenShot.SkinOptions.SetSaveBehind(true);
 
-            ((MainForm)m_skinOptions.MainForm).ActiveDeviceChangingEvent += new MainForm.ActiveDeviceChanging(MainForm_ActiveDeviceChangingEvent);
-            ((MainForm)m_skinOptions.MainForm).NonCompatibleDeviceEvent += new MainForm.NonCompatibleDevice(MainForm_NonCompatibleDeviceEvent);
-            ((MainForm)m_skinOptions.MainForm).PurchaseSelectedEvent += new JalroTor.MainForm.PurchaseSelected(MainForm_PurchaseSelectedEvent);
+            m_skinOptions.MainForm.ActiveDeviceChangingEvent += new MainForm.ActiveDeviceChanging(MainForm_ActiveDeviceChangingEvent);
+            m_skinOptions.MainForm.NonCompatibleDeviceEvent += new MainForm.NonCompatibleDevice(MainForm_NonCompatibleDeviceEvent);
+            m_skinOptions.MainForm.PurchaseSelectedEvent += new JalroTor.MainForm.PurchaseSelected(MainForm_PurchaseSelectedEvent);
         }
 
         private void MainForm_PurchaseSelectedEvent(object sender, PurchaseOption selectedPurchase)

@@ -238,7 +238,7 @@ namespace JalroTor
             cmdObject.ButtonId = ButtonId.ECatalogs;
             GetMainForm().ActivePanelChanged(cmdObject.ButtonId);
             GetMainForm().NavigationPanel.CheckNavigationButton(cmdObject.ButtonId);
-            String url = (String)cmdObject.DataId;
+            String url = cmdObject.DataId;
             return Aldavo.Common.AldavoError.ENoError;
         }
 

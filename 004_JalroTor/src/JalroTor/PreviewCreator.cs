@@ -201,7 +201,7 @@ namespace JalroTor
             {
                 try
                 {
-                    DataEntity entity = (DataEntity)node.GetEntity();
+                    DataEntity entity = node.GetEntity();
                     System.Uri previewUri = new System.Uri(entity.Preview["0"].UriAddress);
                     if (previewUri.Scheme != System.Uri.UriSchemeHttp && previewUri.Scheme != System.Uri.UriSchemeHttps)
                     {

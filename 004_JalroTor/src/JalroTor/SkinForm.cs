@@ -713,7 +713,7 @@ namespace JalroTor
             // Client origin
             Int32 val = unchecked((Int32)m.LParam.ToInt64());
             Int32 tmpX = (Int16)(val & 0xffff);
-            Int32 tmpY = (Int32)(val >> 16);
+            Int32 tmpY = (val >> 16);
             Point org = new Point(tmpX, tmpY);
             Point point = form.PointToClient(org);
             
@@ -780,8 +780,8 @@ namespace JalroTor
             
             // Client origin
             Int32 val = unchecked((Int32)m.LParam.ToInt64());
-            Int32 tmpX = (Int32)(val & 0xffff);
-            Int32 tmpY = (Int32)(val >> 16);
+            Int32 tmpX = (val & 0xffff);
+            Int32 tmpY = (val >> 16);
             Point org = new Point(tmpX, tmpY);
             form.PointToClient(org);
             
@@ -819,8 +819,8 @@ namespace JalroTor
 
             // Client origin
             Int32 val = unchecked((Int32)m.LParam.ToInt64());
-            Int32 tmpX = (Int32)(val & 0xffff);
-            Int32 tmpY = (Int32)(val >> 16);
+            Int32 tmpX = (val & 0xffff);
+            Int32 tmpY = (val >> 16);
             Point org = new Point(tmpX, tmpY);
             form.PointToClient(org);
               
@@ -874,8 +874,8 @@ namespace JalroTor
                         
             // Client origin
             Int32 val = unchecked((Int32)m.LParam.ToInt64());
-            Int32 tmpX = (Int32)(val & 0xffff);
-            Int32 tmpY = (Int32)(val >> 16);
+            Int32 tmpX = (val & 0xffff);
+            Int32 tmpY = (val >> 16);
             Point org = new Point(tmpX, tmpY);
             form.PointToClient(org);
             

@@ -1119,7 +1119,7 @@ namespace JalroTor
 				skinObject.EnableMultistate( new string[] { "PNG9078", "PNG9079", "PNG9080", "PNG9081", "PNG9082", "PNG9083", "PNG9084", "PNG9085", "PNG9086", "PNG9078", "PNG9079", "PNG9080" } );
 				skinObject.FireSkinChanged();
 
-				skinObject.VirtualWidth = (int) 100;
+				skinObject.VirtualWidth = 100;
 
 				button.AddObject( skinObject );
 				m_item.AddControl( button );
@@ -1142,8 +1142,8 @@ namespace JalroTor
 			skinObject.RedrawOnStateChange = true;
 			skinObject.DrawMode = DrawMode.ENone;
 
-			skinObject.VirtualWidth = (int) 200;
-			skinObject.VirtualHeight = (int) 19;
+			skinObject.VirtualWidth = 200;
+			skinObject.VirtualHeight = 19;
 
 			button.AddObject( skinObject );
 			m_item.AddControl( button );

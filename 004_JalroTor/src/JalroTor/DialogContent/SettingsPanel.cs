@@ -158,7 +158,7 @@ namespace JalroTor.DialogContent
             if (m_proxy != null)
                 m_parent.Settings.ProxyAddress = m_proxy.Text.Trim();
             if (int.TryParse(m_serverTimeout.Text, out serverTimeOut))
-                m_parent.Settings.ServerTimeOut = (int)serverTimeOut * 1000;
+                m_parent.Settings.ServerTimeOut = serverTimeOut * 1000;
             m_parent.Settings.Delay = false;
         }
 
