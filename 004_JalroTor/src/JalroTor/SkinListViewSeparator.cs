@@ -92,8 +92,7 @@ namespace JalroTor
             this.Cursor = Cursors.VSplit;
             if (this.m_bDragged)
             {
-                Point _l = this.Location;
-                int x = _l.X + e.X -this.Width/2;
+                int x = this.Location.X + e.X -this.Width/2;
                 int y = this.Location.Y;
                 this.Location = new Point(x, y);
                 this.FireSeparatorPositionChanged(x,y, this.Name);

@@ -1124,8 +1124,7 @@ namespace JalroTor
 
                 }
             }
-            List<VirtualNode> listResult = parentCatalog.ChildNodes.FindAll(new Predicate<VirtualNode>(MatchedNodes));
-            return listResult;
+            return parentCatalog.ChildNodes.FindAll(new Predicate<VirtualNode>(MatchedNodes));
         }
 
         protected CatalogNode FindFavoritesNodeFromCatalog(Catalog20 catalog)
@@ -1135,8 +1134,7 @@ namespace JalroTor
             {
                 return null;
             }
-            CatalogNode node = FindFavoritesNode(root);
-            return node;
+            return FindFavoritesNode(root);
         }
 
         protected CatalogNode FindFavoritesNode(CatalogNode node)

@@ -1008,9 +1008,7 @@ namespace JalroTor
 
         private bool ShowDisclaimer(CatalogNode node)
         {
-            Catalog20 cat = node.Catalog;
-
-            return cat.DisclaimerShown;
+            return node.Catalog.DisclaimerShown;
         }
 
         private bool IsRootLevelFolderNode(VirtualNode vnode)
