@@ -651,8 +651,7 @@ namespace Engine
 
         public ulong EnqueueCommand(CommandItem commandItem)
         {
-            ulong id = this.m_CommandQueue.EnqueueCommand(commandItem);
-            return id;
+            return this.m_CommandQueue.EnqueueCommand(commandItem);
         }
 
         public IEngine EngineInstance { get { return this; } }

@@ -356,9 +356,7 @@ namespace JalroTor
 		{
 			if (this.BackgroundImage != null)
 			{
-				Bitmap bmp = (Bitmap)this.BackgroundImage;
-
-				return bmp;
+				return (Bitmap)this.BackgroundImage;
 			} 
 			else
 			{

@@ -48,9 +48,7 @@ namespace JalroTor
         /// <returns>zero on success, non-zero otherwise.</returns>
         public override AldavoError Recalculate()
         {
-            AldavoError status = AldavoError.ALDAVO_NO_ERROR;
-
-            return status;
+            return AldavoError.ALDAVO_NO_ERROR;
         }
 
         /// <summary>

@@ -286,8 +286,7 @@ namespace JalroTor
 
         public override AldavoError Initialize()
         {
-            AldavoError err = AldavoError.ENoError;
-            return err;
+            return AldavoError.ENoError;
         }
 
         public override AldavoError Recalculate()

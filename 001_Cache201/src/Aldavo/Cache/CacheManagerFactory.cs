@@ -23,9 +23,7 @@ namespace Aldavo.Cache
             cache.Initialize(backgroundScheduler);
             timer.StartPolling(backgroundScheduler.ExpirationCheckTimeout, settings.CacheExpirationPollingFrequency);
 
-            CacheManager cacheManager = new CacheManager(cache, backgroundScheduler, timer);
-            
-            return cacheManager;
+            return new CacheManager(cache, backgroundScheduler, timer);
         }        
 
         public static IScavengingPolicy CreateScavengerPolicy(string settingName)

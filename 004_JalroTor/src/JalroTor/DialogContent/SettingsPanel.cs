@@ -165,8 +165,7 @@ namespace JalroTor.DialogContent
         private AldavoError m_buttonApply_SkinButtonClickedEvent(object sender, CmdObject cmdObject, object data)
         {
             PopulateSettings();
-            AldavoError err = AldavoError.ENoError;
-            return err;
+            return AldavoError.ENoError;
         }
 
         private AldavoError m_buttonCancel_SkinButtonClickedEvent(object sender, CmdObject cmdObject, object data)

@@ -35,9 +35,7 @@ namespace JalroTor.SkinLoading
         /// <returns>Result code of the native call.</returns>
         public uint OpenArchive(string ArchievePath, string themeName)
         {
-            uint returnCode = ZipLib.ZipLib.OpenArchive(ref m_hHandle, ArchievePath);
-
-            return returnCode;
+            return ZipLib.ZipLib.OpenArchive(ref m_hHandle, ArchievePath);
         }
 
         /// <summary>

@@ -449,8 +449,7 @@ namespace Aldavo.Common.DataTypes.PurchaseSync
             get
             {
                 ContentTypeResolver resolver = new ContentTypeResolver();
-                string value = resolver.GetContentType(m_purpose);
-                return value;
+                return resolver.GetContentType(m_purpose);
             }
         }
 

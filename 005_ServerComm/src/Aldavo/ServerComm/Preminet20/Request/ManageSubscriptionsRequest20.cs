@@ -76,9 +76,7 @@ namespace Aldavo.ServerComm.Preminet20.Request
                     {
                         if (!p.Value.DependencyId.Equals(String.Empty))
                         {
-                            string dependency = p.Value.DependencyId;
-
-                            return dependency;
+                            return p.Value.DependencyId;
                         }
                     }
                 }
@@ -93,8 +91,7 @@ namespace Aldavo.ServerComm.Preminet20.Request
             {
                 if (p.Value.Id.Equals(purchaseOptionId))
                 {
-                    ParentSubscription parentSubscription = p.Value.ParentSubscription;
-                    return parentSubscription;
+                    return p.Value.ParentSubscription;
                 }
             }
             return null;
