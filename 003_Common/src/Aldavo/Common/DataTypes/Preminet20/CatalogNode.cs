@@ -49,37 +49,25 @@ namespace Aldavo.Common.DataTypes.Preminet20
             {
                 return false;
             }
-            if (child.Catalog == null || String.Equals(child.Catalog.UriAddress, Catalog.UriAddress))
-            {
-                child.Catalog = Catalog; // process same catalog only once
-            }
             base.AddChild(child);
-            Catalog.EntityRefs.Add(child.Key, child);
-            if (child.HasChildren)
-            {
-                RegisterDescendants(child);
-            }
+            Register(child);
             return true;
 		}
 
-        private void RegisterDescendants(CatalogNode node)
+        private void Register(CatalogNode node)
         {
-            CatalogNode grandChild = (CatalogNode)node.FirstChild;
-            while (grandChild != null)
+            if (node.Catalog == null || String.Equals(node.Catalog.UriAddress, Catalog.UriAddress))
             {
-                if (grandChild.Catalog == null || String.Equals(grandChild.Catalog.UriAddress, Catalog.UriAddress))
-                {
-                    grandChild.Catalog = Catalog;
-                }
-                if (!Catalog.EntityRefs.ContainsKey(grandChild.Key))
-                {
-                    Catalog.EntityRefs.Add(grandChild.Key, grandChild);
-                    if (grandChild.HasChildren)
-                    {
-                        RegisterDescendants(grandChild);
-                    }
-                }
-                grandChild = (CatalogNode)grandChild.NextSibling;
+                node.Catalog = Catalog; // process same catalog only once
+            }
+            if (Catalog.EntityRefs.ContainsKey(node.Key))
+            {
+                return;
+            }
+            Catalog.EntityRefs.Add(node.Key, node);
+            for (CatalogNode child = (CatalogNode)node.FirstChild; child != null; child = (CatalogNode)child.NextSibling)
+            {
+                Register(child);
             }
         }
 
