@@ -100,6 +100,11 @@ namespace JalroTor.Tests.Cache
             Assert.Null(first.Get("catalog"));
             Assert.Equal("of phone 1", Create("SERIAL-1").Get("catalog"));
             Assert.Equal("of phone 2", Create("SERIAL-2").Get("catalog"));
+
+            // an archive that holds a type other than the cache's, the catalogs' and their collections is not loaded
+            second.Add("catalog", new Version(1, 0));
+            second.Flush();
+            Assert.Null(Create("SERIAL-2").Get("catalog"));
         }
     }
 }

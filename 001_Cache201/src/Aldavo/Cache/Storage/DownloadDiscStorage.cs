@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 
@@ -21,6 +23,7 @@ namespace Aldavo.Cache.Storage
         {
             FileStream cacheFileStream = null;
             BinaryFormatter cacheBinaryFormatter = new BinaryFormatter();
+            cacheBinaryFormatter.Binder = new ArchieveBinder();
             
             try
             {
@@ -94,6 +97,48 @@ namespace Aldavo.Cache.Storage
                 {
                     cacheFileStream.Close();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Lets the archieve hold only the types of this product (the cache's and the catalogs') and the collections
+        /// that they use: a changed file can't make the formatter create any other type.
+        /// </summary>
+        private class ArchieveBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Assembly.Load(assemblyName).GetType(typeName, true);
+                if (!IsArchieveType(type))
+                {
+                    throw new SerializationException(typeName + " is not a type of the cache archieve");
+                }
+                return type;
+            }
+
+            private static bool IsArchieveType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsArchieveType(type.GetElementType());
+                }
+                if (type == EqualityComparer<string>.Default.GetType())
+                {
+                    return true;
+                }
+                if (type.IsGenericType)
+                {
+                    foreach (Type argument in type.GetGenericArguments())
+                    {
+                        if (!IsArchieveType(argument))
+                        {
+                            return false;
+                        }
+                    }
+                    type = type.GetGenericTypeDefinition();
+                    return type == typeof(Dictionary<,>) || type == typeof(KeyValuePair<,>) || type == typeof(List<>);
+                }
+                return type.IsPrimitive || type == typeof(string) || (type.Namespace != null && type.Namespace.StartsWith("Aldavo."));
             }
         }
     }
