@@ -2,11 +2,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml;
 using Aldavo.Common;
 using Aldavo.Common.DataTypes;
 using Aldavo.Common.DataTypes.Configuration10;
 using Aldavo.Common.DataTypes.Preminet20;
 using Aldavo.Common.Queueing;
+using Aldavo.Protocol.Preminet20;
 using Common;
 using JalroTor.Tests.Engine;
 using Xunit;
@@ -227,6 +229,29 @@ namespace JalroTor.Tests.ServerComm
 
             // no server at all
             Assert.Equal(AldavoError.SendHttpRequestError, Ask(ECommandNumber.SCGetCatalogs).ErrorCode);
+        }
+    }
+
+    public class ResponseParserTests
+    {
+        private class DescriptorParser : BaseResponseParser
+        {
+            public Descriptor Descriptor;
+
+            protected override void ParseContextResponse(XmlReader reader)
+            {
+                Descriptor = ParseDescriptor(reader);
+            }
+        }
+
+        [Fact]
+        public void ADescriptorKeepsItsTypeAndItsUri()
+        {
+            DescriptorParser parser = new DescriptorParser();
+            Assert.Equal(AldavoError.NO_ERROR, parser.ParseResponse("<descriptor type=\"application/vnd.oma.dd+xml\" name=\"game.dd\" uri=\"http://store/game.dd\">MAC</descriptor>"));
+            Assert.Equal("application/vnd.oma.dd+xml", parser.Descriptor.Type);
+            Assert.Equal("http://store/game.dd", parser.Descriptor.Uri);
+            Assert.Equal("MAC", parser.Descriptor.Value);
         }
     }
 }

@@ -1710,7 +1710,7 @@ namespace Aldavo.Protocol.Preminet20
                 }
                 if (reader.MoveToAttribute("uri"))
                 {
-                    descriptor.Type = reader.Value;
+                    descriptor.Uri = reader.Value;
                 }
                 reader.MoveToElement();
             }
