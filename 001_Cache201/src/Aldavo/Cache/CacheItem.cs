@@ -54,6 +54,14 @@ namespace Aldavo.Cache
             set
             {
                 m_lastAccessedTime = value;
+                if (m_Expirations != null)
+                {
+                    foreach (ICacheItemExpiration expiration in m_Expirations)
+                    {
+                        if (expiration is Expiration.SlidingTime)
+                            ((Expiration.SlidingTime)expiration).Refresh();
+                    }
+                }
             }  
         }
 
