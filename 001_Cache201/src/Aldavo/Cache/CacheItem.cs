@@ -58,8 +58,7 @@ namespace Aldavo.Cache
                 {
                     foreach (ICacheItemExpiration expiration in m_Expirations)
                     {
-                        if (expiration is Expiration.SlidingTime)
-                            ((Expiration.SlidingTime)expiration).Refresh();
+                        expiration.Notify();
                     }
                 }
             }  

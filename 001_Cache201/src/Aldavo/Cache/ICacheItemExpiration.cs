@@ -11,5 +11,10 @@ namespace Aldavo.Cache
         /// </summary>
         /// <returns>True if the item has expired.</returns>
         bool HasExpired();
+
+        /// <summary>
+        /// Tells the expiration that its <see cref="CacheItem"/> has just been used.
+        /// </summary>
+        void Notify();
     }
 }

@@ -26,5 +26,12 @@ namespace Aldavo.Cache.Expiration
                 return false;
             }
         }
+
+        /// <summary>
+        /// An absolute time does not move when the item is used.
+        /// </summary>
+        public void Notify()
+        {
+        }
     }
 }

@@ -11,18 +11,18 @@ namespace Aldavo.Cache.Expiration
         public SlidingTime(int ExpireTimeInMinutes)
         {
             m_expireTimeInMinutes = ExpireTimeInMinutes;
-            m_dateWhenExpires = DateTime.Now;
-            // Starting from the current date and time, add the expiration value (in minutes).
-            System.Globalization.Calendar c = System.Globalization.CultureInfo.InvariantCulture.Calendar;
-            m_dateWhenExpires = c.AddMinutes(m_dateWhenExpires, ExpireTimeInMinutes);
+            Notify();
         }
 
         /// <summary>
-        /// Starts the expiration period again from the current date and time: the item has just been used.
+        /// Starts the expiration period again: the item has just been used.
         /// </summary>
-        public void Refresh()
+        public void Notify()
         {
-            m_dateWhenExpires = System.Globalization.CultureInfo.InvariantCulture.Calendar.AddMinutes(DateTime.Now, m_expireTimeInMinutes);
+            m_dateWhenExpires = DateTime.Now;
+            // Starting from the current date and time, add the expiration value (in minutes).
+            System.Globalization.Calendar c = System.Globalization.CultureInfo.InvariantCulture.Calendar;
+            m_dateWhenExpires = c.AddMinutes(m_dateWhenExpires, m_expireTimeInMinutes);
         }
 
         public bool HasExpired()
